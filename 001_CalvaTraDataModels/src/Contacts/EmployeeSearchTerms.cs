@@ -1,0 +1,14 @@
+using System.Linq.Expressions;
+using CramEntities;
+using Microsoft.EntityFrameworkCore;
+
+namespace CalvaTra.DataModels.Contacts
+{
+    /// <summary>
+    /// Adds nothing to BaseSearchModel; all search terms come from the base with a string key.
+    /// </summary>
+    public class EmployeeSearchTerms : BaseSearchModel<string> 
+    {
+
+    }
+}

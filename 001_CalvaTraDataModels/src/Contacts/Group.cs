@@ -1,0 +1,9 @@
+namespace CalvaTra.DataModels.Contacts
+{
+    /// <summary>
+    /// Adds no members; everything comes from BaseNamedModel.
+    /// </summary>
+    public class Group : BaseNamedModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace CalvaTra.DataModels {
+    /// <summary>
+    /// Shipping is 0, so an unassigned CustomerType reads as Shipping.
+    /// </summary>
+    public enum CustomerType {
+        Shipping,
+        Billing
+    }
+}

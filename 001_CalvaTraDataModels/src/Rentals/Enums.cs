@@ -1,0 +1,53 @@
+namespace CalvaTra.DataModels.Rentals
+{
+    public enum CustomerAddressType
+    {
+        Shipping,
+        Billing
+    }
+    public enum NoteTypes
+    {
+        Pickup,
+        Delivery,
+        General
+    }
+    public enum RentalMaintenancePriority
+    {
+        OnNextMaintenance,
+        BeforeNextRental
+    }
+    public enum RentalServiceStatus
+    {
+        /// <summary>
+        /// Underscores stay part of the member names, so any string form of these values keeps
+        /// them.
+        /// </summary>
+        Ready_to_Go,
+        Needs_Serviced,
+        Out_of_Service,
+        Rented
+    }
+    public enum RentalStatus
+    {
+        /// <summary>
+        /// Not_Set is first, so it is the zero default for an unassigned rental status.
+        /// </summary>
+        Not_Set,
+        Confirmed,
+        Booked,
+        Delivered,
+        Returned,
+        Ready_for_Pickup,
+        Cancelled
+    }
+    public enum RentalType
+    {
+        Delivery,
+        Pickup,
+        /// <summary>
+        /// NotSet is last here, unlike Not_Set in RentalStatus, so the zero default of RentalType
+        /// is Delivery.
+        /// </summary>
+        NotSet
+    }
+}

@@ -1,0 +1,12 @@
+using CalvaTra.Server.Features;
+
+namespace CalvaTra.Server.Integrations.AddressLookup.Google
+{
+	/// <summary>
+	/// Holds only the key used for lookup requests; the settings binder sets it.
+	/// </summary>
+	public class GoogleAddressLookupConfig : IIntegrationConfig
+	{
+		public string ApiKey { get; set; }
+	}
+}

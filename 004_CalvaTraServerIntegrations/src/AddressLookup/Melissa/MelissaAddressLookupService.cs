@@ -1,0 +1,86 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
+using System.Web;
+using CalvaTra.DataModels.Addresses;
+using CalvaTra.DataModels.Addresses.Lookup;
+using CalvaTra.DataModels.Contacts;
+using CalvaTra.Server.Features;
+using CalvaTra.Server.Features.AddressLookup;
+using CalvaTra.Server.Features.Mapping;
+using Newtonsoft.Json;
+
+namespace CalvaTra.Server.Integrations.AddressLookup.Melissa
+{
+	public class MelissaAddressLookupConfig : IIntegrationConfig
+	{
+		public string ApiKey { get; set; }
+	}
+	
+	public class MelissaAddressLookupService : IAddressLookupService
+	{
+		public static IFeatureDescriptor FeatureDescriptor => IAddressLookupService.FeatureDescriptor;
+		
+		public static IIntegrationDescriptor IntegrationDescriptor => new IntegrationDescriptor("melissa", "Melissa Address Lookup",
+			"Provides access to the Melissa APIs for verifying and geocoding addresses.", "/images/integrations/melissa.png", typeof(MelissaAddressLookupConfig), typeof(MelissaAddressLookupService));
+
+		public MelissaAddressLookupService(MelissaAddressLookupConfig config)
+		{
+			Configuration = config;
+		}
+
+		public MelissaAddressLookupConfig Configuration { get; set; }
+		
+		public async Task<CalvaTra.DataModels.Addresses.Lookup.Address> GetLocationAsync(string address = null, CalvaTra.DataModels.Addresses.Address parsed = null)
+		{
+			// The key goes into the query string unencoded, while the address is URL-encoded
+			// because it contains spaces and commas.
+			var request = WebRequest.Create("https://www.melissa.com/v2/lookups/addresscheck/address/?freeForm=" + HttpUtility.UrlEncode(Helpers.ResolveAddress(address, parsed)) + "&fmt=json&id=" + Configuration.ApiKey);
+			
+			using var response = await request.GetResponseAsync();
+			using var stream = response.GetResponseStream();
+			using var reader = new StreamReader(stream);
+			
+			// The body is parsed as a JSON array; a literal null body yields null results, which
+			// is reported as a key problem.
+			var results = JsonConvert.DeserializeObject<MelissaSearch[]>(await reader.ReadToEndAsync());
+				
+			if (results == null)
+			{
+				throw new Exception("Melissa address search was not successful. Please verify that your API key is correct.");
+			}
+
+			if (results.Length == 0)
+			{
+				throw new Exception("Melissa address search did not return any results.");
+			}
+				
+			// Only the first match is used, and the others are ignored.
+			var result = results.First();
+
+			// Mapping as written: HouseNumber receives the caller's raw address, and Code receives
+			// the house number field.
+			var locationResult = new CalvaTra.DataModels.Addresses.Lookup.Address
+			{
+				Street = result.AddressStreetName,
+				HouseNumber = address,
+				Longitude = string.IsNullOrEmpty(result.Longitude) ? default(double?) : double.Parse(result.Longitude),
+				Latitude = string.IsNullOrEmpty(result.Latitude) ? default(double?) : double.Parse(result.Latitude),
+				PostalCode = new PostalCode
+				{
+					Code = result.AddressHouseNumber,
+					City = result.City,
+					Area = result.CountyName,
+					State = result.State,
+					Country = result.CountryCode
+				},
+				VerificationId = result.MelissaAddressKey,
+				VerificationProvider = AddressLookupOptions.Melissa
+			};
+
+			return locationResult;
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.IO;
+using CalvaTra.Server.HttpProtocol.Data;
+using CalvaTra.Server.Interfaces;
+using Pigeon.Server;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace CalvaTra.Server.HttpProtocol.Handlers
+{
+	[Export]
+	class DocsDirectoryHandler
+		: DocsHandler
+	{
+		protected override void Process(Uri baseUri, Uri requestedUri, ServerRequest request)
+		{
+			var location = requestedUri.LocalPath;
+
+			if (!Directory.Exists(location))
+			{
+				request.SendJson(200, new DirectoryData(null, new FileData[0]));
+				return;
+			}
+
+			var files = new DirectoryInfo(location).EnumerateFileSystemInfos().Select(FileData.Create).ToArray();
+			var parents = new List<DirectoryParent>();
+			var parent = requestedUri;
+			while (parent.LocalPath.TrimEnd('\\') != baseUri.LocalPath.TrimEnd('\\') && baseUri.IsBaseOf(requestedUri))
+			{
+				var split = parent.LocalPath.Split('\\');
+				parent = new Uri(string.Join("\\", split.Take(split.Count() - 1)), UriKind.Absolute);
+				var name = split[split.Count() - 2];
+				parents.Add(new DirectoryParent(name, parent.ToString()));
+			}
+
+			request.SendJson(200, new DirectoryData(parents.ToArray(), files));
+		}
+	}
+}

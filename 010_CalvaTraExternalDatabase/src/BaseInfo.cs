@@ -1,0 +1,8 @@
+namespace CalvaTra.ExternalDatabase
+{
+    public class BaseInfo
+    {
+        public string Id { get; set; }
+        public int UserNumber { get; set; }
+    }
+}

@@ -1,0 +1,86 @@
+using CalvaTra.Server.Data.CompanyDb.Repositories;
+
+
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Metadata;
+using Microsoft.EntityFrameworkCore.Migrations;
+
+namespace CalvaTra.Server.Data.CompanyDb.Migrations
+{
+    [DbContext(typeof(CompanyDbContext))]
+    [Migration("20210322201310_Add_Report_Authorization")]
+    public partial class Add_Report_Authorization : Migration
+    {
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            // operation and report_is_custom are the only required columns. The report, location
+            // and category references and restrict may all be null.
+            migrationBuilder.CreateTable(
+                name: "report_authorization_rules",
+                columns: table => new
+                {
+                    operation = table.Column<string>(type: "text", nullable: false),
+                    report_id = table.Column<string>(type: "text", nullable: true),
+                    location_id = table.Column<string>(type: "text", nullable: true),
+                    restrict = table.Column<bool>(type: "boolean", nullable: true),
+                    category_id = table.Column<string>(type: "text", nullable: true),
+                    report_id1 = table.Column<string>(type: "text", nullable: true),
+                    report_is_custom = table.Column<bool>(type: "boolean", nullable: false)
+                });
+            
+            // Both indexes reference the new table, so they must come after CreateTable.
+            migrationBuilder.CreateIndex(
+                name: "ix_report_authorization_rules_category_id",
+                table: "report_authorization_rules",
+                column: "category_id");
+
+            // Composite index for lookups that match report_id1 together with report_is_custom,
+            // with report_id1 as the leading column.
+            migrationBuilder.CreateIndex(
+                name: "ix_report_authorization_rules_report_id1_report_is_custom",
+                table: "report_authorization_rules",
+                columns: new[] { "report_id1", "report_is_custom" });
+
+            // Seeds the nine standard categories into report_categories, a table this migration
+            // does not create, so it must already exist when Up runs. Ids are the text strings '1'
+            // to '9', and every seeded row has is_custom set to false.
+            migrationBuilder.Sql(@"
+                INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom) 
+                VALUES ('1', '2021-01-30 08:19:31.737529', false, '2021-01-30 08:19:31.737529', null, 'Inventory', 'Inventory Reports', false);
+
+                INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
+                VALUES ('2', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Purchases', 'Purchases Reports', false);
+
+                INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
+                VALUES ('3', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Sales', 'Sales Reports', false);
+
+                INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
+                VALUES ('4', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Financial and Payroll', 'Financial and Payroll Reports', false);
+
+                INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
+                VALUES ('5', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Job Costing', 'Job Costing Reports', false);
+
+                INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
+                VALUES ('6', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Utility', 'Miscellaneous Utility Reports', false);
+
+                INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
+                VALUES ('7', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Import / Export', 'Utilities for Importing and Exporting Data', false);
+
+                INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
+                VALUES ('8', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Utilies - Functions', 'Utilities for Manipulating Data', false);
+
+                INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
+                VALUES ('9', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Miscellaneous', 'Miscellaneous (Custom) Reports', false);
+");
+        }
+
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            // Only the rules table is dropped, so the category rows inserted by Up stay in place
+            // after a rollback.
+            migrationBuilder.DropTable(
+                name: "report_authorization_rules");
+        }
+    }
+}

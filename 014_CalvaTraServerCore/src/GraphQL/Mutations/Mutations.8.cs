@@ -1,0 +1,6 @@
+namespace CalvaTra.Server.Core.GraphQL.Mutations
+{
+	public partial class Mutations
+	{
+	}
+}

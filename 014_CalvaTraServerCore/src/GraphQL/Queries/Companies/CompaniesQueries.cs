@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using HotChocolate;
+using HotChocolate.Data;
+using HotChocolate.Types;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.EntityFrameworkCore;
+using Newtonsoft.Json;
+using CalvaTra.Server.Core.Controllers;
+using CalvaTra.Server.Core.Data;
+using CalvaTra.Server.Core.Data.Models.Companies;
+using CalvaTra.Server.Core.Data.Models.Servers;
+using CalvaTra.Server.Core.GraphQL.Queries.Companies.Models;
+using CalvaTra.Server.Core.Services;
+using CalvaTra.Server.Core.Services.Backups.Models;
+using CalvaTra.Server.Core.Services.Models;
+using CalvaTra.Server.Data.Services;
+using AuthorizeAttribute = HotChocolate.AspNetCore.Authorization.AuthorizeAttribute;
+
+namespace CalvaTra.Server.Core.GraphQL.Queries.Companies
+{
+    [ExtendObjectType(typeof(Queries))]
+    public class CompaniesQueries
+    {
+        [UseProjection, UseFiltering, UseSorting]
+        public async Task<IQueryable<Company>> CompaniesAsync([Service] CompaniesService service, [Service] IHttpContextAccessor contextAccessor, [Service] UserManager<Data.Models.Users.User> userManager)
+        {
+            var user = await userManager.GetUserAsync(contextAccessor.GetUser());
+            return service.GetCompaniesIsAssociateOf(user.Id, contextAccessor.GetUser().Claims);
+        }
+
+        [UseFiltering, UseSorting]
+        [Authorize(Policy = "SystemAdmin")]
+        public IQueryable<Company> CompaniesNotLinked([Service] IDbContextFactory<ApplicationDbContext> factory)
+        {
+            ApplicationDbContext context = factory.CreateDbContext();
+            IQueryable<int> legacyServerNumbers = context.LegacyServers.Select(l => l.Number);
+            return context.Companies.Where(c => legacyServerNumbers.Contains(c.LegacyServerNumber) == false);
+        }
+
+        public async Task<List<CompanyBackup>> CompanyBackups([Service] CompanyBackupsService backupsService, [Service] IHttpContextAccessor accessor, [Service] IAuthorizationService authorizationService, string companyId = null)
+        {
+            if (string.IsNullOrEmpty(companyId) && (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded)
+            {
+                List<CompanyBackup> systemBackups = await backupsService.FindBackupFilesAsync(companyId, true);
+                return systemBackups;
+            }
+
+            if (companyId != null && (accessor.GetUser().HasClaim("CompanyAdmin", companyId) || (await authorizationService.AuthorizeAsync(accessor.GetUser(), new AuthorizedCompanyContext { CompanyId = companyId }, "CompanyAdmin")).Succeeded || (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded))
+            {
+                List<CompanyBackup> backups = await backupsService.FindBackupFilesAsync(companyId, false);
+                return backups;
+            }
+
+            return new List<CompanyBackup>();
+        }
+
+        [Authorize(Policy = "SystemAdmin")]
+        public Task<Company> Company([Service] IDbContextFactory<ApplicationDbContext> factory, string id)
+        {
+            return factory.CreateDbContext().Companies.Where(c => c.Id == id).FirstOrDefaultAsync();
+        }
+
+        [Authorize(Policy = "SystemAdmin")]
+        public Task<Company> CompanyByName([Service] IDbContextFactory<ApplicationDbContext> factory, string name)
+        {
+            return factory.CreateDbContext().Companies.Where(c => c.Name.ToLower() == name.ToLower()).FirstOrDefaultAsync();
+        }
+
+        [Authorize(Policy = "SystemAdmin")]
+        public async Task<CompanyNextNumber> CompanyNextNumber(string legacyServerId, [Service] IDbContextFactory<ApplicationDbContext> factory)
+        {
+            ApplicationDbContext context = factory.CreateDbContext();
+            LegacyServer legacyServer = await context.LegacyServers.FirstOrDefaultAsync(s => s.Id == legacyServerId);
+            return new CompanyNextNumber { Number = (await context.Companies.Where(c => c.LegacyServerNumber == (legacyServer == null ? 0 : legacyServer.Number)).OrderByDescending(c => c.Number).FirstOrDefaultAsync())?.Number + 1 ?? 1 };
+        }
+
+        [Authorize(Policy = "SystemAdmin")]
+        public List<SeedDataOption> GetCompanySeedData([Service] SeedDataService seedDataService)
+        {
+            return seedDataService.GetCompanySeedData();
+        }
+
+        public async Task<string> CompanyBackupNameAsync([Service] CompanyBackupsService backupsService, string backupName, string companyId = null)
+        {
+            string backupsPath = await backupsService.GetBackupsPathAsync(companyId);
+            string basePath = Path.GetFullPath(string.IsNullOrEmpty(backupsPath) ? "." : backupsPath);
+            string backupPath = Path.GetFullPath(Path.Combine(basePath, backupName));
+            string basePrefix = basePath.EndsWith(Path.DirectorySeparatorChar.ToString()) ? basePath : basePath + Path.DirectorySeparatorChar;
+            if (!backupPath.StartsWith(basePrefix, StringComparison.Ordinal))
+            {
+                return null;
+            }
+
+            List<string> metadaLines = File.ReadLines(backupPath).Take(4).ToList();
+            if (metadaLines.First().Contains("<SOLMEREN_METADATA>"))
+            {
+                return JsonConvert.DeserializeObject<CompanyBackupMetadata>(metadaLines[2].Replace("-- ", ""))?.CompanyName;
+            }
+
+            return null;
+        }
+
+        [Authorize(Policy = "SystemAdmin")]
+        public async Task<List<CompanyImportStatus>> CompanyImportOptionsAsync([Service] CompaniesService companiesService)
+        {
+            List<CompanyImportStatus> importStatuses = await companiesService.BulkImportOptionsAsync();
+            return importStatuses;
+        }
+    }
+}
