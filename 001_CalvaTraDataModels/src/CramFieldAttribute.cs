@@ -6,7 +6,7 @@ namespace CalvaTra.DataModels
   /// Maps a property to a numbered field in a Cram table; one number per property.
   /// </summary>
   [AttributeUsage(AttributeTargets.Property, AllowMultiple = false )]
-  class CramFieldAttribute : Attribute 
+  public class CramFieldAttribute : Attribute 
   {
     public CramFieldAttribute(int number)
     {

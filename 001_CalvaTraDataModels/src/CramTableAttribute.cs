@@ -6,9 +6,9 @@ namespace CalvaTra.DataModels
   /// Maps a class to a Cram table id; Detail names the type holding its line records.
   /// </summary>
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-  class CramTableAttribute : Attribute
+  public class CramTableAttribute : Attribute
   {
-    public CramTableAttribute(string tableId)
+    public CramTableAttribute(string tableId = null)
     {
       this.TableId = tableId;
     }

@@ -9,15 +9,16 @@ namespace CalvaTra.Server.Integrations
 	/// </summary>
 	public class IntegrationDescriptor : IIntegrationDescriptor
 	{
-		public IntegrationDescriptor(string id, string name, string description, string icon, Type configType, Type type, bool isDefault = false)
+		public IntegrationDescriptor(string id, string name, string description, string image, Type configurationType, Type implementationType, bool isDefault = false, bool requiresConfiguration = false)
 		{
 			Id = id;
 			Name = name;
 			Description = description;
-			Icon = icon;
-			Type = type;
-			ConfigurationType = configType;
+			Icon = image;
+			Type = implementationType;
+			ConfigurationType = configurationType;
 			IsDefault = isDefault;
+			RequiresConfiguration = requiresConfiguration;
 		}
 
 		public string Id { get; }
@@ -28,6 +29,8 @@ namespace CalvaTra.Server.Integrations
 		public Type Type { get; }
 		
 		public bool IsDefault { get; }
+
+		public bool RequiresConfiguration { get; }
 
 		public static IdParts ParseId(string id)
 		{

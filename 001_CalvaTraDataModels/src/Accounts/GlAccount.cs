@@ -1,4 +1,3 @@
-using CalvaTra.CramCore.Attributes;
 
 namespace CalvaTra.DataModels.Accounts
 {

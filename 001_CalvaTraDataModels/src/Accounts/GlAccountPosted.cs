@@ -1,4 +1,3 @@
-using CalvaTra.CramCore.Attributes;
 using System;
 
 namespace CalvaTra.DataModels.Accounts

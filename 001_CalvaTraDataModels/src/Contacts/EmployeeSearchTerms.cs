@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using CramEntities;
 using Microsoft.EntityFrameworkCore;
 
 namespace CalvaTra.DataModels.Contacts

@@ -1,4 +1,3 @@
-using CramDb;
 using CalvaTra.DataModels.Ledgers;
 
 namespace CalvaTra.DataModels.Contacts

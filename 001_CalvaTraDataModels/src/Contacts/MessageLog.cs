@@ -1,5 +1,4 @@
 using System;
-using CramDb;
 using CalvaTra.DataModels.Jobs;
 using CalvaTra.DataModels.Salespeople;
 

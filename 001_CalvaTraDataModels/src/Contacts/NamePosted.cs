@@ -1,5 +1,4 @@
 using System;
-using CramDb;
 
 namespace CalvaTra.DataModels.Contacts
 {

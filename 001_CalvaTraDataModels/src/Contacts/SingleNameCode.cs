@@ -1,4 +1,3 @@
-using CramDb;
 
 namespace CalvaTra.DataModels.Contacts
 {

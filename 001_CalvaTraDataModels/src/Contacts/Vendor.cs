@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CramDb;
 
 namespace CalvaTra.DataModels.Contacts
 {

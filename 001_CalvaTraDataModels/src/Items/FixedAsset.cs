@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using HotChocolate;
-using HotChocolate.Data.Filters;
 
 namespace CalvaTra.DataModels.Items
 {

@@ -6,7 +6,6 @@ using CalvaTra.DataModels.Invoices;
 using CalvaTra.DataModels.Jobs;
 using CalvaTra.DataModels.Ledgers;
 using CalvaTra.DataModels.WorkOrders;
-using Cram;
 
 namespace CalvaTra.DataModels.Items
 {

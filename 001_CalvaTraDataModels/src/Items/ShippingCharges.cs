@@ -1,5 +1,4 @@
 using System;
-using Cram;
 
 namespace CalvaTra.DataModels.Items
 {

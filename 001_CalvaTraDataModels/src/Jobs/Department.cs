@@ -1,10 +1,8 @@
 using System;
 using HotChocolate;
-using HotChocolate.Data.Filters;
 using CalvaTra.DataModels.Accounts;
 using CalvaTra.DataModels.Contacts;
 using CalvaTra.DataModels.Items;
-using CalvaTra.DataModels.Purchasing;
 using CalvaTra.DataModels.Salespeople;
 
 namespace CalvaTra.DataModels.Jobs

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using HotChocolate;
-using HotChocolate.Data.Filters;
 using CalvaTra.DataModels.Accounts;
 
 namespace CalvaTra.DataModels.Jobs

@@ -1,5 +1,4 @@
 using HotChocolate;
-using HotChocolate.Data.Filters;
 
 namespace CalvaTra.DataModels.Jobs
 {

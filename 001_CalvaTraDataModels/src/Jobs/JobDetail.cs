@@ -1,7 +1,6 @@
 using System;
 using System.Reflection.Metadata;
 using HotChocolate;
-using HotChocolate.Data.Filters;
 using CalvaTra.DataModels.Items;
 
 namespace CalvaTra.DataModels.Jobs

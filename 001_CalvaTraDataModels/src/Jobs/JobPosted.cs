@@ -1,6 +1,5 @@
 using System;
 using HotChocolate;
-using HotChocolate.Data.Filters;
 
 namespace CalvaTra.DataModels.Jobs
 {

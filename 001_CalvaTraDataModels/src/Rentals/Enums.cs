@@ -3,13 +3,16 @@ namespace CalvaTra.DataModels.Rentals
     public enum CustomerAddressType
     {
         Shipping,
-        Billing
+        Billing,
+        Delivery,
+        Jobsite
     }
     public enum NoteTypes
     {
         Pickup,
         Delivery,
-        General
+        General,
+        Other
     }
     public enum RentalMaintenancePriority
     {
@@ -25,7 +28,11 @@ namespace CalvaTra.DataModels.Rentals
         Ready_to_Go,
         Needs_Serviced,
         Out_of_Service,
-        Rented
+        Rented,
+        Available,
+        Warning,
+        Good,
+        Cleaning
     }
     public enum RentalStatus
     {
@@ -38,7 +45,14 @@ namespace CalvaTra.DataModels.Rentals
         Delivered,
         Returned,
         Ready_for_Pickup,
-        Cancelled
+        Cancelled,
+        VoucherQuote,
+        QuoteSent,
+        Reserved,
+        WrittenOut,
+        Active,
+        InProgress,
+        CheckedIn
     }
     public enum RentalType
     {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using CalvaTra.DataModels.Billing;
 using CalvaTra.DataModels.Contacts;
 using CalvaTra.DataModels.Dispatching;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,4 +1,3 @@
-using CalvaTra.DataModels.Billing;
 
 namespace CalvaTra.DataModels.Rentals {
     /// <summary>

@@ -1,4 +1,3 @@
-using CalvaTra.DataModels.Billing;
 using CalvaTra.DataModels.Items;
 
 namespace CalvaTra.DataModels.Rentals {

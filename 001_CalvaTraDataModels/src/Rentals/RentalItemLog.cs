@@ -2,13 +2,6 @@ using System.Collections.Generic;
 using CalvaTra.DataModels.Items;
 using CalvaTra.DataModels.Rentals;
 
-namespace CalvaTra.DataModels.Rentals
-{
-  public enum RentalServiceStatus { Clean, Dirty}
-  public enum RentalMaintenancePriority { Low, Medium, High }
-  public enum RentalType { FromCustomer, ToCustomer }
-}
-
 namespace CalvaTra.DataModels
 {
   /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CalvaTra.DataModels.Billing;
 using CalvaTra.DataModels.Contacts;
 using CalvaTra.DataModels.Tools;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using HotChocolate;
 using Microsoft.EntityFrameworkCore;
-using CalvaTra.DataModels.Billing;
 using CalvaTra.DataModels.Contacts;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

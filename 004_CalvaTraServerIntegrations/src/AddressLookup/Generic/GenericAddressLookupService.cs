@@ -2,6 +2,7 @@ using CalvaTra.Server.Features;
 using CalvaTra.Server.Features.AddressLookup;
 using CalvaTra.DataModels.Addresses.Lookup;
 using CalvaTra.DataModels.Contacts;
+using Address = CalvaTra.DataModels.Addresses.Lookup.Address;
 using System.Linq;
 using System.Threading.Tasks;
 

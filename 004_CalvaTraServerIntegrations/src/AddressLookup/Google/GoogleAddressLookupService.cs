@@ -6,9 +6,9 @@ using System.Net;
 using System.Threading.Tasks;
 using CalvaTra.Server.Features;
 using CalvaTra.Server.Features.AddressLookup;
-using CalvaTra.Server.Features.Views.Models;
 using CalvaTra.DataModels.Addresses.Lookup;
 using CalvaTra.DataModels.Contacts;
+using Address = CalvaTra.DataModels.Addresses.Lookup.Address;
 
 namespace CalvaTra.Server.Integrations.AddressLookup.Google;
 

@@ -97,4 +97,24 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Here
 		public double Lat { get; set; }
 		public double Lng { get; set; }
 	}
+
+	public class HereMapsItem
+	{
+		public string Id { get; set; }
+		public HereMapsAddress Address { get; set; }
+		public HereMapsPosition Position { get; set; }
+	}
+
+	/// <summary>
+	/// Postalcode binds the json "postalCode", since names are matched without regard to case.
+	/// </summary>
+	public class HereMapsAddress
+	{
+		public string Street { get; set; }
+		public string Postalcode { get; set; }
+		public string City { get; set; }
+		public string County { get; set; }
+		public string StateCode { get; set; }
+		public string CountryCode { get; set; }
+	}
 }

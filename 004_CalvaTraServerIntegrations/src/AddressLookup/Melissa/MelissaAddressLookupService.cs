@@ -83,4 +83,20 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Melissa
 			return locationResult;
 		}
 	}
+
+	/// <summary>
+	/// One record of the address check reply; the member names are the json names.
+	/// </summary>
+	public class MelissaSearch
+	{
+		public string AddressHouseNumber { get; set; }
+		public string AddressStreetName { get; set; }
+		public string City { get; set; }
+		public string CountyName { get; set; }
+		public string State { get; set; }
+		public string CountryCode { get; set; }
+		public string Latitude { get; set; }
+		public string Longitude { get; set; }
+		public string MelissaAddressKey { get; set; }
+	}
 }
