@@ -318,7 +318,7 @@ namespace CalvaTra.Server
                         // A missing date is written as NULL.
                         var date = field.Value as DateTime?;
                         if (!date.HasValue) return null;
-                        return new NpgsqlTypes.NpgsqlDate(date.Value);
+                        return DateOnly.FromDateTime(date.Value);
 
                     case VariableType.String:
                         // Empty string ids in the ledger entries table are also stored as NULL.

@@ -87,7 +87,7 @@ namespace CalvaTra.Server.HttpProtocol
         /// </summary>
         /// <param name="token">The token</param>
         /// <returns>A JSON string</returns>
-        public static string GetString(JToken token)
+        public static string GetString(this JToken token)
         {
             var output = new StringWriter();
             var writer = CreateWriter(output);
@@ -104,7 +104,7 @@ namespace CalvaTra.Server.HttpProtocol
         /// </summary>
         /// <param name="token">The token</param>
         /// <returns>Encoded bytes</returns>
-        public static byte[] GetBytes(JToken token)
+        public static byte[] GetBytes(this JToken token)
         {
             var text = GetString(token);
             return Encoding.UTF8.GetBytes(text);

@@ -17,7 +17,7 @@ namespace CalvaTra.ExternalDatabase
     [Export(typeof(IPlugIn))]
     [PlugInCategory("N")]
     [Guid("C87A6640-3B37-47C2-B12C-6ED4be7C1E0B")]
-    public class ConnectionFactory : BaseMethods
+    public class ConnectionFactory : BaseMethods, IPlugIn
     {
         #region variables
 

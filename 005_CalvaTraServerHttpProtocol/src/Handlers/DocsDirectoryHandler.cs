@@ -27,10 +27,11 @@ namespace CalvaTra.Server.HttpProtocol.Handlers
 			var files = new DirectoryInfo(location).EnumerateFileSystemInfos().Select(FileData.Create).ToArray();
 			var parents = new List<DirectoryParent>();
 			var parent = requestedUri;
-			while (parent.LocalPath.TrimEnd('\\') != baseUri.LocalPath.TrimEnd('\\') && baseUri.IsBaseOf(requestedUri))
+			var separator = Path.DirectorySeparatorChar;
+			while (parent.LocalPath.TrimEnd(separator) != baseUri.LocalPath.TrimEnd(separator) && baseUri.IsBaseOf(requestedUri))
 			{
-				var split = parent.LocalPath.Split('\\');
-				parent = new Uri(string.Join("\\", split.Take(split.Count() - 1)), UriKind.Absolute);
+				var split = parent.LocalPath.Split(separator);
+				parent = new Uri(string.Join(separator.ToString(), split.Take(split.Count() - 1)), UriKind.Absolute);
 				var name = split[split.Count() - 2];
 				parents.Add(new DirectoryParent(name, parent.ToString()));
 			}

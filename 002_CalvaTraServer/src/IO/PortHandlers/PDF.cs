@@ -289,6 +289,8 @@ namespace CalvaTra.Server.IO.PortHandlers
 			config.Xoffset = config.Xres / 4;
 
 			//set up
+			if (PdfSharp.Fonts.GlobalFontSettings.FontResolver == null)
+				PdfSharp.Fonts.GlobalFontSettings.FontResolver = new FontResolver();
 			document = new PdfDocument();
 			CreateNewPage();
 		}
@@ -331,8 +333,9 @@ namespace CalvaTra.Server.IO.PortHandlers
 			document.Info.Title = config.DocumentName;
 			document.Save(savePath);
 
-			//Open PDF
-			Process.Start(savePath);
+			//Open PDF (with the desktop's viewer, which only Windows has here)
+			if (OperatingSystem.IsWindows())
+				Process.Start(new ProcessStartInfo(savePath) { UseShellExecute = true });
 
 			//force new doc to be made
 			document = null;

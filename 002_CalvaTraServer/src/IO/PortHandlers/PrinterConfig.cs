@@ -78,7 +78,7 @@ namespace CalvaTra.Server.IO.PortHandlers
 		public string Fontcustom {get; set;}
 		public string Fontfixed {get; set;}
 		public string Fontprop {get; set;}
-		public XFontStyle FontStyle
+		public XFontStyleEx FontStyle
 		{
 			get
 			{
@@ -86,26 +86,26 @@ namespace CalvaTra.Server.IO.PortHandlers
 				// and underline hides strikeout.
 				if (Bold && Italics)
 				{
-					return XFontStyle.BoldItalic;
+					return XFontStyleEx.BoldItalic;
 				}
 				else if (Bold)
 				{
-					return XFontStyle.Bold;
+					return XFontStyleEx.Bold;
 				}
 				else if (Italics)
 				{
-					return XFontStyle.Italic;
+					return XFontStyleEx.Italic;
 				}
 				else if (Underline)
 				{
-					return XFontStyle.Underline;
+					return XFontStyleEx.Underline;
 				}
 				else if (Strike)
 				{
-					return XFontStyle.Strikeout;
+					return XFontStyleEx.Strikeout;
 				}
 
-				return XFontStyle.Regular;
+				return XFontStyleEx.Regular;
 			}
 		}
 		public int Fonttype {get; set;}

@@ -6,7 +6,7 @@ namespace CalvaTra.Server.Implementation.FieldConverters
 	/// <summary>
 	/// Turns item UPC into JSON and vice versa (An array)
 	/// </summary>
-	class ItemUPC : Interfaces.IFieldConverter
+	class ItemUPCConverter : Interfaces.IFieldConverter
 	{
 		const char Separator = '\0'; //ascii null character
 

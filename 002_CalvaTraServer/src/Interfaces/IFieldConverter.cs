@@ -1,0 +1,11 @@
+using NpgsqlTypes;
+
+namespace CalvaTra.Server.Interfaces
+{
+    public interface IFieldConverter
+    {
+        NpgsqlDbType Type { get; }
+        string CramToSQL(string value);
+        string SQLtoCram(string value);
+    }
+}

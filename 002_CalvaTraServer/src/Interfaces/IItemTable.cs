@@ -1,0 +1,9 @@
+namespace CalvaTra.Server.Interfaces
+{
+    /// <summary>
+    /// One line of a table.
+    /// </summary>
+    public interface IItemTable : ITable<ItemField>
+    {
+    }
+}

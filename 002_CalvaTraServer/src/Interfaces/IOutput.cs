@@ -1,0 +1,7 @@
+namespace CalvaTra.Server.Interfaces
+{
+    public interface IOutput
+    {
+        OutputType Type { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace CalvaTra.Server.Interfaces
+{
+    public interface IOutputCommand : IOutput
+    {
+        string Name { get; }
+        object Data { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace CalvaTra.Server.Interfaces
+{
+    public interface IOutputPrintData : IOutput
+    {
+        byte[] Data { get; }
+        IOutputPrintData Concat(IOutputPrintData other);
+    }
+}

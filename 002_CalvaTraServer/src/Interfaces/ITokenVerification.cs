@@ -1,0 +1,7 @@
+namespace CalvaTra.Server.Interfaces
+{
+    public interface ITokenVerification
+    {
+        bool VerifyToken(string token);
+    }
+}

@@ -1,0 +1,8 @@
+namespace CalvaTra.Server.Interfaces
+{
+    public enum SearchDirection
+    {
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,7 @@
+namespace CalvaTra.Server.Interfaces
+{
+    public enum StatusFlag
+    {
+        None = 0
+    }
+}
