@@ -63,16 +63,18 @@ namespace CalvaTra.ExternalDatabase
                 switch(ConInfo.Type)
                 {
                     case "sql":
-                        ConInfo.SqlCon = Task.Factory.StartNew(() => { return OpenSQLConnection(user, ConInfo); }, TaskCreationOptions.LongRunning);
+                        ConInfo.SqlCon = new Task<SqlConnection>(() => { return OpenSQLConnection(user, ConInfo); }, TaskCreationOptions.LongRunning);
                         break;
                     case "mysql":
-                        ConInfo.MySqlCon = Task.Factory.StartNew(() => { return OpenMySQLConnection(user, ConInfo); }, TaskCreationOptions.LongRunning);
+                        ConInfo.MySqlCon = new Task<MySqlConnection>(() => { return OpenMySQLConnection(user, ConInfo); }, TaskCreationOptions.LongRunning);
                         break;
                     default:
                         throw new ArgumentOutOfRangeException(type + " Connection Type is not supported.");
                 }
 
                 ActiveDatabaseConnections.Add(ConInfo);
+                // started once listed and set, so that the transaction begun while opening finds them
+                (ConInfo.Type == "sql" ? (Task)ConInfo.SqlCon : ConInfo.MySqlCon).Start();
             }
             catch (Exception e)
             {
@@ -299,6 +301,7 @@ namespace CalvaTra.ExternalDatabase
 
             if (!string.IsNullOrWhiteSpace(server.TransName))
             {
+                server.SqlCon = Task.FromResult(con); // BeginTransaction reads the connection here; the task opening it has not ended
                 BeginTransaction(user, server.Id, server.TransName);
             }
             return con;
@@ -321,6 +324,7 @@ namespace CalvaTra.ExternalDatabase
 
                 if (!string.IsNullOrWhiteSpace(server.TransName))
                 {
+                    server.MySqlCon = Task.FromResult(con); // BeginTransaction reads the connection here; the task opening it has not ended
                     BeginTransaction(user, server.Id, server.TransName);
                 }
                 return con;

@@ -99,6 +99,45 @@ namespace CalvaTra.Legacy.Tests
         }
 
         [Fact]
+        public void ConnectionOpenedWithATransactionNameRunsItsCommandsInIt()
+        {
+            var connection = Environment.GetEnvironmentVariable("CALVATRA_TEST_MYSQL");
+            if (string.IsNullOrEmpty(connection))
+                return;
+            var settings = new MySqlConnectionStringBuilder(connection);
+            var database = "calvatra_ext_" + Guid.NewGuid().ToString("N").Substring(0, 12);
+            using (var admin = new MySqlConnection(connection))
+            {
+                admin.Open();
+                new MySqlCommand("CREATE DATABASE " + database, admin).ExecuteNonQuery();
+                new MySqlCommand("CREATE TABLE " + database + ".customer (id INT, name VARCHAR(40))", admin).ExecuteNonQuery();
+            }
+
+            try
+            {
+                Call("ClearLastLocalError");
+                Call("OpenConnection", "db", "mysql", settings.Server + ";Port=" + settings.Port, database, settings.UserID, settings.Password, "", "opening");
+                WaitFor(() => (bool)Call("IsConnectionOpen", "db"));
+
+                Run("inserted", "INSERT INTO customer VALUES (1, 'Acme')");
+                Call("RollbackTransaction", "db", "opening");
+                Assert.Equal("", Call("GetLastLocalError"));
+
+                Run("count", "SELECT COUNT(*) FROM customer", "ExecuteScalar");
+                Assert.Equal("0", Call("GetExecuteResult", "count"));
+                Call("CloseConnection", "db");
+            }
+            finally
+            {
+                using (var admin = new MySqlConnection(connection))
+                {
+                    admin.Open();
+                    new MySqlCommand("DROP DATABASE " + database, admin).ExecuteNonQuery();
+                }
+            }
+        }
+
+        [Fact]
         public void UnknownConnectionKindIsKeptAsTheUsersError()
         {
             Call("ClearLastLocalError");

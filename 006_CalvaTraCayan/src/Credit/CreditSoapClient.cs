@@ -12,16 +12,17 @@ namespace CalvaTra.Cayan.Credit {
         public CreditSoapClient() {
         }
 
+        // WCF on .NET has no config-file endpoints: the name is looked up in the appSettings (ServiceEndpoints).
         public CreditSoapClient(string endpointConfigurationName) :
-                base(endpointConfigurationName) {
+                base(ServiceEndpoints.Binding(endpointConfigurationName), ServiceEndpoints.Address(endpointConfigurationName)) {
         }
 
         public CreditSoapClient(string endpointConfigurationName, string remoteAddress) :
-                base(endpointConfigurationName, remoteAddress) {
+                base(ServiceEndpoints.Binding(new EndpointAddress(remoteAddress)), new EndpointAddress(remoteAddress)) {
         }
 
         public CreditSoapClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) :
-                base(endpointConfigurationName, remoteAddress) {
+                base(ServiceEndpoints.Binding(remoteAddress), remoteAddress) {
         }
 
         public CreditSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) :

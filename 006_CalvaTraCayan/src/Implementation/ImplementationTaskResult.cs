@@ -10,7 +10,6 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 
 
-using System.Windows.Forms;
 
 
 using System.Collections.Concurrent;
