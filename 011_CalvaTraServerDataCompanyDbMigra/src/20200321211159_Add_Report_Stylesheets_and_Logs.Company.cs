@@ -27,21 +27,18 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 name: "report_logs",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    created = table.Column<DateTime>(nullable: false),
-                    deleted = table.Column<bool>(nullable: false),
-                    edited = table.Column<DateTime>(nullable: false),
-                    file = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    mime = table.Column<string>(nullable: true),
-                    reportname = table.Column<string>(nullable: true),
-                    datafile = table.Column<string>(nullable: true),
-                    paramsfile = table.Column<string>(nullable: true),
-                    addinfo = table.Column<string>(nullable: true)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    parameters = table.Column<string>(type: "text", nullable: true),
+                    report_id = table.Column<string>(type: "text", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
+                    name = table.Column<string>(type: "text", nullable: true),
+                    notes = table.Column<string>(type: "text", nullable: true),
+                    user_id = table.Column<string>(type: "text", nullable: false)
                 },
                 constraints: table =>
                 {
-                    // The id is a non-null string with no default set here, so every insert must
-                    // supply its own id, and duplicates are rejected by this key.
                     table.PrimaryKey("pk_report_logs", x => x.id);
                 });
 
@@ -50,14 +47,13 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 name: "report_stylesheets",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    created = table.Column<DateTime>(nullable: false),
-                    deleted = table.Column<bool>(nullable: false),
-                    edited = table.Column<DateTime>(nullable: false),
-                    file = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    name = table.Column<string>(nullable: true),
-                    data = table.Column<string>(nullable: true),
-                    localizations = table.Column<byte[]>(nullable: true)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    styles = table.Column<byte[]>(type: "bytea", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
+                    name = table.Column<string>(type: "text", nullable: true),
+                    notes = table.Column<string>(type: "text", nullable: true)
                 },
                 constraints: table =>
                 {

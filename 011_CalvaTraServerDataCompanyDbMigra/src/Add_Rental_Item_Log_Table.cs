@@ -12,41 +12,36 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
         protected override void Up(MigrationBuilder migrationBuilder)
         {
             // The "item" and "rentals" tables must already exist before this runs, or the foreign
-            // keys cannot be created. company_id gets no foreign key or index here.
+            // keys cannot be created.
             migrationBuilder.CreateTable(
                 name: "rental_item_logs",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    created_date = table.Column<DateTime>(nullable: false),
-                    active = table.Column<bool>(nullable: false),
-                    updated_date = table.Column<DateTime>(nullable: false),
-                    is_dirty = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    image_url = table.Column<string>(nullable: true),
-                    rent = table.Column<decimal>(nullable: false),
-                    is_featured = table.Column<bool>(nullable: false),
-                    is_available = table.Column<bool>(nullable: false),
-                    description = table.Column<string>(nullable: true),
-                    max_tenants = table.Column<int>(nullable: true),
-                    security_deposit = table.Column<decimal>(nullable: false),
-                    type = table.Column<string>(nullable: true),
-                    parking_spaces = table.Column<int>(nullable: true),
-                    item_id = table.Column<string>(nullable: true),
-                    rental_id = table.Column<string>(nullable: true),
-                    company_id = table.Column<int>(nullable: true)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    condition = table.Column<string>(type: "text", nullable: true),
+                    hours = table.Column<decimal>(type: "numeric", nullable: false),
+                    is_clean = table.Column<bool>(type: "boolean", nullable: false),
+                    is_tank_full = table.Column<bool>(type: "boolean", nullable: false),
+                    item_id = table.Column<string>(type: "text", nullable: true),
+                    log_type = table.Column<int>(type: "integer", nullable: true),
+                    miles = table.Column<decimal>(type: "numeric", nullable: false),
+                    maintenance_notes = table.Column<string>(type: "text", nullable: true),
+                    maintenance_priority = table.Column<int>(type: "integer", nullable: true),
+                    notes = table.Column<string>(type: "text", nullable: true),
+                    rental_id = table.Column<string>(type: "text", nullable: true),
+                    status = table.Column<int>(type: "integer", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true)
                 },
                 constraints: table =>
                 {
                     table.PrimaryKey("pk_rental_item_logs", x => x.id);
-                    // Restrict means deleting an item that still has log rows fails; those rows
-                    // must be removed or unlinked first. The item and rental links are nullable,
-                    // so a log row may point to neither.
                     table.ForeignKey(
                         name: "fk_rental_item_logs_item_item_id",
                         column: x => x.item_id,
                         principalTable: "item",
-                        principalColumn: "id",
-                        onDelete: ReferentialAction.Restrict);
+                        principalColumn: "id");
                     table.ForeignKey(
                         name: "fk_rental_item_logs_rentals_rental_id",
                         column: x => x.rental_id,

@@ -14,19 +14,33 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // operation and report_is_custom are the only required columns. The report, location
-            // and category references and restrict may all be null.
+            // Only allow_all is required; the user, report and category references may be null.
             migrationBuilder.CreateTable(
                 name: "report_authorization_rules",
                 columns: table => new
                 {
-                    operation = table.Column<string>(type: "text", nullable: false),
+                    id = table.Column<string>(type: "text", nullable: false),
+                    user_name = table.Column<string>(type: "text", nullable: true),
                     report_id = table.Column<string>(type: "text", nullable: true),
-                    location_id = table.Column<string>(type: "text", nullable: true),
-                    restrict = table.Column<bool>(type: "boolean", nullable: true),
+                    report_is_custom = table.Column<bool>(type: "boolean", nullable: true),
                     category_id = table.Column<string>(type: "text", nullable: true),
-                    report_id1 = table.Column<string>(type: "text", nullable: true),
-                    report_is_custom = table.Column<bool>(type: "boolean", nullable: false)
+                    allow_all = table.Column<bool>(type: "boolean", nullable: false),
+                    report_id1 = table.Column<string>(type: "text", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("pk_report_authorization_rules", x => x.id);
+                    table.ForeignKey(
+                        name: "fk_report_authorization_rules_report_categories_category_id",
+                        column: x => x.category_id,
+                        principalTable: "report_categories",
+                        principalColumn: "id");
+                    table.ForeignKey(
+                        name: "fk_report_authorization_rules_reports_report_id1_report_is_cus",
+                        columns: x => new { x.report_id1, x.report_is_custom },
+                        principalTable: "reports",
+                        principalColumns: new[] { "id", "is_custom" },
+                        onDelete: ReferentialAction.Restrict);
                 });
             
             // Both indexes reference the new table, so they must come after CreateTable.

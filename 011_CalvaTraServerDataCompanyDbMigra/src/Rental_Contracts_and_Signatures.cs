@@ -1,3 +1,4 @@
+using System;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
@@ -10,40 +11,34 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
     {
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // No column or foreign key here links a signature to a contract.
+            // The columns are those of RentalContractSignature and RentalContract.
             migrationBuilder.CreateTable(
                 name: "rental_contract_signatures",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    createdat = table.Column<System.DateTime>(nullable: false),
-                    active = table.Column<bool>(nullable: false),
-                    modifiedat = table.Column<System.DateTime>(nullable: false),
-                    signaturedata = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    signername = table.Column<string>(nullable: true),
-                    signeremail = table.Column<string>(nullable: true)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    signature = table.Column<string>(type: "text", nullable: true),
+                    html_layout = table.Column<string>(type: "text", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true)
                 },
                 constraints: table =>
                 {
-                    // The string key has no default, so every insert must supply its own id, as it
-                    // must createdat and modifiedat.
                     table.PrimaryKey("pk_rental_contract_signatures", x => x.id);
                 });
 
-            // vendorid, customerid and contractorid are nullable text with no foreign key, so the
-            // database never checks that they match existing rows.
             migrationBuilder.CreateTable(
                 name: "rental_contracts",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    createdat = table.Column<System.DateTime>(nullable: false),
-                    active = table.Column<bool>(nullable: false),
-                    modifiedat = table.Column<System.DateTime>(nullable: false),
-                    data = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    vendorid = table.Column<string>(nullable: true),
-                    customerid = table.Column<string>(nullable: true),
-                    contractorid = table.Column<string>(nullable: true)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    html_layout = table.Column<string>(type: "text", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
+                    name = table.Column<string>(type: "text", nullable: true),
+                    notes = table.Column<string>(type: "text", nullable: true)
                 },
                 constraints: table =>
                 {

@@ -1,3 +1,4 @@
+using System;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
@@ -14,26 +15,21 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 name: "item_log_images",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    created_date = table.Column<System.DateTime>(nullable: false),
-                    is_deleted = table.Column<bool>(nullable: false),
-                    updated_date = table.Column<System.DateTime>(nullable: false),
-                    image = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    log_id = table.Column<string>(nullable: true),
-                    file_type = table.Column<byte[]>(nullable: true)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    log_id = table.Column<string>(type: "text", nullable: true),
+                    image = table.Column<byte[]>(type: "bytea", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true)
                 },
                 constraints: table =>
                 {
                     table.PrimaryKey("pk_item_log_images", x => x.id);
-                    // Restrict means a rental item log that still has images cannot be deleted;
-                    // its image rows must be removed first. log_id is nullable, so an image row
-                    // may have no log.
                     table.ForeignKey(
                         name: "fk_item_log_images_rental_item_logs_log_id",
                         column: x => x.log_id,
                         principalTable: "rental_item_logs",
-                        principalColumn: "id",
-                        onDelete: ReferentialAction.Restrict);
+                        principalColumn: "id");
                 });
 
             // This runs after the table is created, since the index needs it, and serves lookups

@@ -19,27 +19,22 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 name: "rental_surcharges",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    created = table.Column<DateTime>(nullable: false),
-                    is_deleted = table.Column<bool>(nullable: false),
-                    modified = table.Column<DateTime>(nullable: false),
-                    timestamp = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    item_id = table.Column<string>(nullable: true),
-                    rental_id = table.Column<string>(nullable: true),
-                    rental_price = table.Column<decimal>(nullable: false)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    item_id = table.Column<string>(type: "text", nullable: true),
+                    rental_id = table.Column<string>(type: "text", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
+                    charge = table.Column<decimal>(type: "numeric", nullable: false, defaultValue: 0m)
                 },
                 constraints: table =>
                 {
                     table.PrimaryKey("pk_rental_surcharges", x => x.id);
-                    // Restrict makes deleting an item or rental fail while surcharge rows still
-                    // point at it. Because item_id is nullable, a surcharge can also exist with no
-                    // item.
                     table.ForeignKey(
                         name: "fk_rental_surcharges_item_item_id",
                         column: x => x.item_id,
                         principalTable: "item",
-                        principalColumn: "id",
-                        onDelete: ReferentialAction.Restrict);
+                        principalColumn: "id");
                     table.ForeignKey(
                         name: "fk_rental_surcharges_rentals_rental_id",
                         column: x => x.rental_id,

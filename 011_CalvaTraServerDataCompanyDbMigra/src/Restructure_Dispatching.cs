@@ -3,265 +3,393 @@ using CalvaTra.Server.Data.CompanyDb.Repositories;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Migrations.Operations;
+using Microsoft.EntityFrameworkCore.Migrations.Operations.Builders;
 
 namespace CalvaTra.Server.Data.CompanyDb.Migrations
 {
+    /// <summary>
+    /// Replaces the dispatches of 20210604182054_Dispatches by loads that carry shipments: a shipment links rentals,
+    /// work orders and invoices to a pickup and a delivery address, and its logs give its status.
+    /// </summary>
     [DbContext(typeof(CompanyDbContext))]
     [Migration("20210611174709_Restructure_Dispatching")]
     public partial class Restructure_Dispatching : Migration
     {
-        /// <summary>
-        /// Columns created without nullable: true are NOT NULL, so every log, position and target
-        /// row must carry all its values. The timestamp columns store no offset, so writers must
-        /// agree on one zone.
-        /// </summary>
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // Logging
+            migrationBuilder.DropTable(
+                name: "dispatch_logs");
+
+            migrationBuilder.DropTable(
+                name: "invoice_dispatches");
+
+            migrationBuilder.DropTable(
+                name: "rental_dispatches");
+
+            migrationBuilder.DropTable(
+                name: "work_order_dispatches");
+
+            migrationBuilder.DropTable(
+                name: "dispatches");
+
             migrationBuilder.CreateTable(
-                name: "DispatchLogs",
+                name: "invoice_shipments",
                 columns: table => new
                 {
-                    Id = table.Column<long>(type: "bigint", nullable: false)
-                        .Annotation("Npgsql:ValueGenerationStrategy", Npgsql.EntityFrameworkCore.PostgreSQL.Metadata.NpgsqlValueGenerationStrategy.IdentityByDefaultColumn),
-                    Section = table.Column<string>(type: "CHARACTER VARYING"),
-                    Function = table.Column<string>(type: "CHARACTER VARYING"),
-                    LoggedTime = table.Column<DateTime>(type: "timestamp without time zone"),
-                    Message = table.Column<string>(type: "CHARACTER VARYING"),
-                    AdditionalData = table.Column<string>(type: "CHARACTER VARYING")
+                    invoice_id = table.Column<long>(type: "bigint", nullable: false),
+                    shipment_id = table.Column<string>(type: "text", nullable: false, defaultValue: "")
                 },
                 constraints: table =>
                 {
-                    // IdentityByDefault still lets an insert supply its own Id. The identity
-                    // sequence does not advance past such values.
-                    table.PrimaryKey("PK_DispatchLogs", x => x.Id);
-                });
-
-            // Nullable so the column can be added to a table that already has rows; those rows all
-            // start with no log.
-            migrationBuilder.AddColumn<long>(
-                name: "DispatchLogId",
-                table: "DispatchSessionHistories",
-                type: "bigint",
-                nullable: true);
-
-            migrationBuilder.AddColumn<long>(
-                name: "DispatchLogId",
-                table: "DispatchSessions",
-                type: "bigint",
-                nullable: true);
-
-            // PostgreSQL treats NULLs as distinct in a unique index. Any number of sessions may
-            // have no log, but one log can belong to only one session.
-            migrationBuilder.CreateIndex(
-                name: "IX_DispatchSessions_DispatchLogId",
-                table: "DispatchSessions",
-                column: "DispatchLogId",
-                unique: true);
-
-            // Same rule for histories: a log is tied to at most one history.
-            migrationBuilder.CreateIndex(
-                name: "IX_DispatchSessionHistories_DispatchLogId",
-                table: "DispatchSessionHistories",
-                column: "DispatchLogId",
-                unique: true);
-
-            // Location
-            migrationBuilder.CreateTable(
-                name: "DispatchLocations",
-                columns: table => new
-                {
-                    Id = table.Column<long>(type: "bigint", nullable: false)
-                        .Annotation("Npgsql:ValueGenerationStrategy", Npgsql.EntityFrameworkCore.PostgreSQL.Metadata.NpgsqlValueGenerationStrategy.IdentityByDefaultColumn),
-                    DateCreated = table.Column<DateTime>(type: "timestamp without time zone"),
-                    DateModified = table.Column<DateTime>(type: "timestamp without time zone"),
-                    Latitude = table.Column<double>(type: "DOUBLE PRECISION"),
-                    Longitude = table.Column<double>(type: "DOUBLE PRECISION"),
-                    Speed = table.Column<double>(type: "DOUBLE PRECISION"),
-                    Bearing = table.Column<double>(type: "DOUBLE PRECISION"),
-                    Distance = table.Column<double>(type: "DOUBLE PRECISION"),
-                    DistanceFromPoint = table.Column<double>(type: "DOUBLE PRECISION"),
-                    DispatchLogId = table.Column<long>(type: "bigint", nullable: true)
-                },
-                constraints: table =>
-                {
-                    table.PrimaryKey("PK_DispatchLocations", x => x.Id);
-                    // No onDelete, so NO ACTION applies: a log cannot be deleted while positions
-                    // still refer to it.
-                    table.ForeignKey(
-                        name: "FK_DispatchLocations_DispatchLogs_DispatchLogId",
-                        column: x => x.DispatchLogId,
-                        principalTable: "DispatchLogs",
-                        principalColumn: "Id");
-                });
-
-            // Targets
-            migrationBuilder.CreateTable(
-                name: "DispatchTargets",
-                columns: table => new
-                {
-                    Id = table.Column<long>(type: "bigint", nullable: false)
-                        .Annotation("Npgsql:ValueGenerationStrategy", Npgsql.EntityFrameworkCore.PostgreSQL.Metadata.NpgsqlValueGenerationStrategy.IdentityByDefaultColumn),
-                    DateCreated = table.Column<DateTime>(type: "timestamp without time zone"),
-                    DateModified = table.Column<DateTime>(type: "timestamp without time zone"),
-                    Latitude = table.Column<double>(type: "DOUBLE PRECISION"),
-                    Longitude = table.Column<double>(type: "DOUBLE PRECISION")
-                },
-                constraints: table =>
-                {
-                    table.PrimaryKey("PK_DispatchTargets", x => x.Id);
-                });
-
-            migrationBuilder.CreateIndex(
-                name: "IX_DispatchTargets_DateCreated",
-                table: "DispatchTargets",
-                column: "DateCreated");
-
-            migrationBuilder.CreateTable(
-                name: "DispatchSession_DispatchTarget",
-                columns: table => new
-                {
-                    DispatchSessionsId = table.Column<long>(type: "bigint", nullable: false),
-                    DispatchTargetsId = table.Column<long>(type: "bigint", nullable: false)
-                },
-                constraints: table =>
-                {
-                    // The composite key rejects a duplicate session/target pair and serves lookups
-                    // by session. Lookups by target need the separate index created below.
-                    table.PrimaryKey("PK_DispatchSession_DispatchTarget", x => new { x.DispatchSessionsId, x.DispatchTargetsId });
-                    // Cascade: deleting a session or a target removes only its link rows, not the
-                    // row on the other side.
-                    table.ForeignKey(
-                        name: "FK_DispatchSession_DispatchTarget_DispatchSessions_DispatchSes~",
-                        column: x => x.DispatchSessionsId,
-                        principalTable: "DispatchSessions",
-                        principalColumn: "Id",
-                        onDelete: ReferentialAction.Cascade);
-                    table.ForeignKey(
-                        name: "FK_DispatchSession_DispatchTarget_DispatchTargets_DispatchTarg~",
-                        column: x => x.DispatchTargetsId,
-                        principalTable: "DispatchTargets",
-                        principalColumn: "Id",
-                        onDelete: ReferentialAction.Cascade);
+                    table.PrimaryKey("pk_invoice_shipments", x => new { x.shipment_id, x.invoice_id });
                 });
 
             migrationBuilder.CreateTable(
-                name: "DispatchSessionHistory_TargetHistory",
+                name: "rental_shipments",
                 columns: table => new
                 {
-                    DispatchSessionHistoriesId = table.Column<long>(type: "bigint", nullable: false),
-                    TargetHistoriesId = table.Column<long>(type: "bigint", nullable: false)
+                    rental_id = table.Column<string>(type: "text", nullable: false, defaultValue: ""),
+                    shipment_id = table.Column<string>(type: "text", nullable: false, defaultValue: "")
                 },
                 constraints: table =>
                 {
-                    // Same key and cascade rules as the session link table, here between histories
-                    // and targets.
-                    table.PrimaryKey("PK_DispatchSessionHistory_TargetHistory", x => new { x.DispatchSessionHistoriesId, x.TargetHistoriesId });
-                    // Names ending in ~ are shortened to fit PostgreSQL's 63-character identifier
-                    // limit. Anything that refers to these keys must use the shortened form.
-                    table.ForeignKey(
-                        name: "FK_DispatchSessionHistory_TargetHistory_DispatchSessionHistori~",
-                        column: x => x.DispatchSessionHistoriesId,
-                        principalTable: "DispatchSessionHistories",
-                        principalColumn: "Id",
-                        onDelete: ReferentialAction.Cascade);
-                    table.ForeignKey(
-                        name: "FK_DispatchSessionHistory_TargetHistory_DispatchTargets_Target~",
-                        column: x => x.TargetHistoriesId,
-                        principalTable: "DispatchTargets",
-                        principalColumn: "Id",
-                        onDelete: ReferentialAction.Cascade);
+                    table.PrimaryKey("pk_rental_shipments", x => new { x.shipment_id, x.rental_id });
+                });
+
+            migrationBuilder.CreateTable(
+                name: "work_order_shipments",
+                columns: table => new
+                {
+                    work_order_id = table.Column<long>(type: "bigint", nullable: false),
+                    shipment_id = table.Column<string>(type: "text", nullable: false, defaultValue: "")
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("pk_work_order_shipments", x => new { x.shipment_id, x.work_order_id });
+                });
+
+            migrationBuilder.CreateTable(
+                name: "shipment_logs",
+                columns: table => new
+                {
+                    id = table.Column<string>(type: "text", nullable: false),
+                    shipment_id = table.Column<string>(type: "text", nullable: true),
+                    date = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    status = table.Column<string>(type: "text", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("pk_shipment_logs", x => x.id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "shipments",
+                columns: table => new
+                {
+                    id = table.Column<string>(type: "text", nullable: false),
+                    number = table.Column<int>(type: "integer", nullable: false),
+                    pickup_address_id = table.Column<string>(type: "text", nullable: true),
+                    delivery_address_id = table.Column<string>(type: "text", nullable: true),
+                    tracking = table.Column<string>(type: "text", nullable: true),
+                    type = table.Column<string>(type: "text", nullable: true),
+                    load_id = table.Column<string>(type: "text", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("pk_shipments", x => x.id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "loads",
+                columns: table => new
+                {
+                    id = table.Column<string>(type: "text", nullable: false),
+                    number = table.Column<int>(type: "integer", nullable: false),
+                    truck_id = table.Column<string>(type: "text", nullable: true),
+                    driver_id = table.Column<string>(type: "text", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("pk_loads", x => x.id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "addresses",
+                columns: table => new
+                {
+                    id = table.Column<string>(type: "text", nullable: false),
+                    line1 = table.Column<string>(type: "text", nullable: true),
+                    line2 = table.Column<string>(type: "text", nullable: true),
+                    zip_code_id = table.Column<string>(type: "text", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("pk_addresses", x => x.id);
                 });
 
             migrationBuilder.CreateIndex(
-                name: "IX_DispatchLocations_DateCreated",
-                table: "DispatchLocations",
-                column: "DateCreated");
+                name: "ix_invoice_shipments_invoice_id",
+                table: "invoice_shipments",
+                column: "invoice_id");
 
             migrationBuilder.CreateIndex(
-                name: "IX_DispatchLocations_DispatchLogId",
-                table: "DispatchLocations",
-                column: "DispatchLogId");
-
-            // Indexes the second key column, which the composite key's index does not lead with.
-            migrationBuilder.CreateIndex(
-                name: "IX_DispatchSession_DispatchTarget_DispatchTargetsId",
-                table: "DispatchSession_DispatchTarget",
-                column: "DispatchTargetsId");
+                name: "ix_rental_shipments_rental_id",
+                table: "rental_shipments",
+                column: "rental_id");
 
             migrationBuilder.CreateIndex(
-                name: "IX_DispatchSessionHistory_TargetHistory_TargetHistoriesId",
-                table: "DispatchSessionHistory_TargetHistory",
-                column: "TargetHistoriesId");
+                name: "ix_work_order_shipments_work_order_id",
+                table: "work_order_shipments",
+                column: "work_order_id");
 
-            // Added last because DispatchLogs and the new columns must both exist first. No
-            // onDelete is given, so it is NO ACTION: deleting a log still referenced by a session
-            // history fails.
-            migrationBuilder.AddForeignKey(
-                name: "FK_DispatchSessionHistories_DispatchLogs_DispatchLogId",
-                table: "DispatchSessionHistories",
-                column: "DispatchLogId",
-                principalTable: "DispatchLogs",
-                principalColumn: "Id");
+            migrationBuilder.CreateIndex(
+                name: "ix_shipment_logs_shipment_id",
+                table: "shipment_logs",
+                column: "shipment_id");
+
+            migrationBuilder.CreateIndex(
+                name: "ix_shipments_delivery_address_id",
+                table: "shipments",
+                column: "delivery_address_id");
+
+            migrationBuilder.CreateIndex(
+                name: "ix_shipments_load_id",
+                table: "shipments",
+                column: "load_id");
+
+            migrationBuilder.CreateIndex(
+                name: "ix_shipments_pickup_address_id",
+                table: "shipments",
+                column: "pickup_address_id");
+
+            migrationBuilder.CreateIndex(
+                name: "ix_loads_driver_id",
+                table: "loads",
+                column: "driver_id");
+
+            migrationBuilder.CreateIndex(
+                name: "ix_loads_truck_id",
+                table: "loads",
+                column: "truck_id");
+
+            migrationBuilder.CreateIndex(
+                name: "ix_addresses_zip_code_id",
+                table: "addresses",
+                column: "zip_code_id");
 
             migrationBuilder.AddForeignKey(
-                name: "FK_DispatchSessions_DispatchLogs_DispatchLogId",
-                table: "DispatchSessions",
-                column: "DispatchLogId",
-                principalTable: "DispatchLogs",
-                principalColumn: "Id");
+                name: "fk_invoice_shipments_invoice_invoice_id",
+                table: "invoice_shipments",
+                column: "invoice_id",
+                principalTable: "invoice",
+                principalColumn: "id",
+                onDelete: ReferentialAction.Cascade);
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_invoice_shipments_shipments_shipment_id",
+                table: "invoice_shipments",
+                column: "shipment_id",
+                principalTable: "shipments",
+                principalColumn: "id");
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_rental_shipments_shipments_shipment_id",
+                table: "rental_shipments",
+                column: "shipment_id",
+                principalTable: "shipments",
+                principalColumn: "id");
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_rental_shipments_rentals_rental_id",
+                table: "rental_shipments",
+                column: "rental_id",
+                principalTable: "rentals",
+                principalColumn: "id",
+                onDelete: ReferentialAction.Cascade);
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_work_order_shipments_shipments_shipment_id",
+                table: "work_order_shipments",
+                column: "shipment_id",
+                principalTable: "shipments",
+                principalColumn: "id");
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_work_order_shipments_work_order_work_order_id",
+                table: "work_order_shipments",
+                column: "work_order_id",
+                principalTable: "work_order",
+                principalColumn: "id",
+                onDelete: ReferentialAction.Cascade);
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_shipment_logs_shipments_shipment_id",
+                table: "shipment_logs",
+                column: "shipment_id",
+                principalTable: "shipments",
+                principalColumn: "id",
+                onDelete: ReferentialAction.Restrict);
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_shipments_addresses_delivery_address_id",
+                table: "shipments",
+                column: "delivery_address_id",
+                principalTable: "addresses",
+                principalColumn: "id");
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_shipments_addresses_pickup_address_id",
+                table: "shipments",
+                column: "pickup_address_id",
+                principalTable: "addresses",
+                principalColumn: "id");
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_shipments_loads_load_id",
+                table: "shipments",
+                column: "load_id",
+                principalTable: "loads",
+                principalColumn: "id",
+                onDelete: ReferentialAction.Restrict);
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_loads_drivers_driver_id",
+                table: "loads",
+                column: "driver_id",
+                principalTable: "drivers",
+                principalColumn: "id");
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_loads_vehicle_truck_id",
+                table: "loads",
+                column: "truck_id",
+                principalTable: "vehicle",
+                principalColumn: "id");
+
+            migrationBuilder.AddForeignKey(
+                name: "fk_addresses_zip_code_zip_code_id",
+                table: "addresses",
+                column: "zip_code_id",
+                principalTable: "zip_code",
+                principalColumn: "id");
         }
 
-        /// <summary>
-        /// Down undoes Up in dependency order. Each foreign key or referencing table goes before
-        /// the table it points at, or PostgreSQL refuses the drop. Dropping the tables also deletes
-        /// every log, position, target and link row.
-        /// </summary>
         protected override void Down(MigrationBuilder migrationBuilder)
         {
-            // These two keys point into DispatchLogs from tables that stay, so they must go before
-            // DispatchLogs is dropped.
-            migrationBuilder.DropForeignKey(
-                name: "FK_DispatchSessionHistories_DispatchLogs_DispatchLogId",
-                table: "DispatchSessionHistories");
-
-            migrationBuilder.DropForeignKey(
-                name: "FK_DispatchSessions_DispatchLogs_DispatchLogId",
-                table: "DispatchSessions");
-
-            // DispatchLocations references DispatchLogs, so it is dropped first for the same
-            // reason.
             migrationBuilder.DropTable(
-                name: "DispatchLocations");
+                name: "invoice_shipments");
 
             migrationBuilder.DropTable(
-                name: "DispatchLogs");
-
-            // Both link tables reference DispatchTargets, so they are dropped before it.
-            migrationBuilder.DropTable(
-                name: "DispatchSession_DispatchTarget");
+                name: "rental_shipments");
 
             migrationBuilder.DropTable(
-                name: "DispatchSessionHistory_TargetHistory");
+                name: "work_order_shipments");
 
             migrationBuilder.DropTable(
-                name: "DispatchTargets");
+                name: "shipment_logs");
 
-            migrationBuilder.DropIndex(
-                name: "IX_DispatchSessions_DispatchLogId",
-                table: "DispatchSessions");
+            migrationBuilder.DropTable(
+                name: "shipments");
 
-            migrationBuilder.DropIndex(
-                name: "IX_DispatchSessionHistories_DispatchLogId",
-                table: "DispatchSessionHistories");
+            migrationBuilder.DropTable(
+                name: "loads");
 
-            migrationBuilder.DropColumn(
-                name: "DispatchLogId",
-                table: "DispatchSessionHistories");
+            migrationBuilder.DropTable(
+                name: "addresses");
 
-            migrationBuilder.DropColumn(
-                name: "DispatchLogId",
-                table: "DispatchSessions");
+            migrationBuilder.CreateTable(
+                name: "dispatches",
+                columns: table => new
+                {
+                    id = table.Column<string>(type: "text", nullable: false),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
+                    number = table.Column<int>(type: "integer", nullable: false, defaultValue: 0)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("pk_dispatches", x => x.id);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "dispatch_logs",
+                columns: table => new
+                {
+                    id = table.Column<string>(type: "text", nullable: false),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
+                    dispatch_id = table.Column<string>(type: "text", nullable: true),
+                    date = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    status = table.Column<string>(type: "text", nullable: true)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("pk_dispatch_logs", x => x.id);
+                    table.ForeignKey("fk_dispatch_logs_dispatches_dispatch_id", x => x.dispatch_id, "dispatches", "id", onDelete: ReferentialAction.Cascade);
+                });
+
+            migrationBuilder.CreateTable(
+                name: "invoice_dispatches",
+                columns: table => new
+                {
+                    dispatch_id = table.Column<string>(type: "text", nullable: false),
+                    invoice_id = table.Column<long>(type: "bigint", nullable: false)
+                },
+                constraints: table =>
+                {
+                    table.PrimaryKey("pk_invoice_dispatches", x => new { x.dispatch_id, x.invoice_id });
+                    table.ForeignKey("fk_invoice_dispatches_dispatches_dispatch_id", x => x.dispatch_id, "dispatches", "id", onDelete: ReferentialAction.Cascade);
+                    table.ForeignKey("fk_invoice_dispatches_invoice_invoice_id", x => x.invoice_id, "invoice", "id", onDelete: ReferentialAction.Cascade);
+                });
+
+            var constraints = new TableConstraints();
+
+            migrationBuilder.CreateTable(
+                name: "rental_dispatches",
+                columns: table => new RentalDispatchColumns<OperationBuilder<AddColumnOperation>, OperationBuilder<AddColumnOperation>>
+                {
+                    dispatch_id = table.Column<string>(type: "text", nullable: false),
+                    rental_id = table.Column<string>(type: "text", nullable: false)
+                },
+                constraints: constraints.ConfigureRentalDispatches);
+
+            migrationBuilder.CreateTable(
+                name: "work_order_dispatches",
+                columns: table => new WorkOrderDispatchColumns<OperationBuilder<AddColumnOperation>, OperationBuilder<AddColumnOperation>>
+                {
+                    dispatch_id = table.Column<string>(type: "text", nullable: false),
+                    work_order_id = table.Column<long>(type: "bigint", nullable: false)
+                },
+                constraints: constraints.ConfigureWorkOrderDispatches);
+        }
+
+        /// <summary>The columns of rental_dispatches (their keys are set in <see cref="TableConstraints"/>).</summary>
+        private sealed class RentalDispatchColumns<TDispatchId, TRentalId>
+        {
+            public TDispatchId dispatch_id { get; set; }
+            public TRentalId rental_id { get; set; }
+        }
+
+        /// <summary>The columns of work_order_dispatches.</summary>
+        private sealed class WorkOrderDispatchColumns<TDispatchId, TWorkOrderId>
+        {
+            public TDispatchId dispatch_id { get; set; }
+            public TWorkOrderId work_order_id { get; set; }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
@@ -25,13 +26,12 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 name: "truck_loads",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    creation_timestamp = table.Column<System.DateTime>(nullable: false),
-                    is_sold = table.Column<bool>(nullable: false),
-                    last_modification_timestamp = table.Column<System.DateTime>(nullable: false),
-                    row_version = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    status = table.Column<int>(nullable: false),
-                    status_timestamp = table.Column<System.DateTime>(nullable: false)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    load_number = table.Column<int>(type: "integer", nullable: false),
+                    date = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true)
                 },
                 constraints: table =>
                 {
@@ -43,25 +43,24 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 name: "order_load_maps",
                 columns: table => new
                 {
-                    order_id = table.Column<long>(nullable: false),
-                    truck_load_id = table.Column<string>(nullable: false)
+                    work_order_id = table.Column<long>(type: "bigint", nullable: false),
+                    truck_load_id = table.Column<string>(type: "text", nullable: false)
                 },
                 constraints: table =>
                 {
-                    // With Restrict, deleting a rental order or truck load still listed here fails
-                    // until its map rows are removed.
-                    table.ForeignKey(
-                        name: "fk_order_load_maps_rental_orders_order_id",
-                        column: x => x.order_id,
-                        principalTable: "rental_orders",
-                        principalColumn: "id",
-                        onDelete: ReferentialAction.Restrict);
+                    table.PrimaryKey("pk_order_load_maps", x => new { x.work_order_id, x.truck_load_id });
                     table.ForeignKey(
                         name: "fk_order_load_maps_truck_loads_truck_load_id",
                         column: x => x.truck_load_id,
                         principalTable: "truck_loads",
                         principalColumn: "id",
-                        onDelete: ReferentialAction.Restrict);
+                        onDelete: ReferentialAction.Cascade);
+                    table.ForeignKey(
+                        name: "fk_order_load_maps_work_order_work_order_id",
+                        column: x => x.work_order_id,
+                        principalTable: "work_order",
+                        principalColumn: "id",
+                        onDelete: ReferentialAction.Cascade);
                 });
 
             migrationBuilder.CreateIndex(

@@ -57,14 +57,13 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 columns: table => new
                 {
                     id = table.Column<string>(type: "text", nullable: false),
-                    users = table.Column<string[]>(type: "jsonb", nullable: true),
-                    policies = table.Column<string[]>(type: "jsonb", nullable: true),
-                    date_created = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
-                    is_archived = table.Column<bool>(type: "boolean", nullable: false),
-                    date_modified = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
-                    ts = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
-                    user_id = table.Column<string>(type: "text", nullable: true),
-                    user_full_name = table.Column<string>(type: "text", nullable: true)
+                    policies = table.Column<string>(type: "jsonb", nullable: true),
+                    members = table.Column<string>(type: "jsonb", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
+                    name = table.Column<string>(type: "text", nullable: true),
+                    notes = table.Column<string>(type: "text", nullable: true)
                 },
                 constraints: table =>
                 {

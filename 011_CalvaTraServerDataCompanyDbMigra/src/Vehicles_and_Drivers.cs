@@ -29,13 +29,12 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 name: "drivers",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    create_date = table.Column<DateTime>(nullable: false),
-                    create_user = table.Column<bool>(nullable: false),
-                    edit_date = table.Column<DateTime>(nullable: false),
-                    edit_user = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    is_union = table.Column<string>(nullable: true),
-                    national_carrier = table.Column<string>(nullable: true)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
+                    name = table.Column<string>(type: "text", nullable: true),
+                    notes = table.Column<string>(type: "text", nullable: true)
                 },
                 constraints: table =>
                 {
@@ -46,17 +45,16 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 name: "vehicle",
                 columns: table => new
                 {
-                    id = table.Column<string>(nullable: false),
-                    create_date = table.Column<DateTime>(nullable: false),
-                    create_user = table.Column<bool>(nullable: false),
-                    edit_date = table.Column<DateTime>(nullable: false),
-                    edit_user = table.Column<byte[]>(rowVersion: true, nullable: true),
-                    is_active = table.Column<string>(nullable: true),
-                    license_plate = table.Column<string>(nullable: true),
-                    model = table.Column<string>(nullable: true),
-                    use_interval = table.Column<int>(nullable: false),
-                    vehicle_name = table.Column<string>(nullable: true),
-                    vehicle_type = table.Column<string>(nullable: true)
+                    id = table.Column<string>(type: "text", nullable: false),
+                    vin = table.Column<string>(type: "text", nullable: true),
+                    year = table.Column<int>(type: "integer", nullable: false),
+                    make = table.Column<string>(type: "text", nullable: true),
+                    model = table.Column<string>(type: "text", nullable: true),
+                    added = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false),
+                    row_version = table.Column<byte[]>(type: "bytea", rowVersion: true, nullable: true),
+                    name = table.Column<string>(type: "text", nullable: true),
+                    notes = table.Column<string>(type: "text", nullable: true)
                 },
                 constraints: table =>
                 {
