@@ -1,21 +1,29 @@
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Mvc.Testing;
+using Npgsql;
 using Xunit;
 
 namespace CalvaTra.Tests
 {
-    public class StartTests : IClassFixture<WebApplicationFactory<CalvaTra.Server.Core.Program>>
+    public class StartTests : IClassFixture<CoreApp>
     {
-        private readonly WebApplicationFactory<CalvaTra.Server.Core.Program> factory;
+        private readonly CoreApp app;
 
-        public StartTests(WebApplicationFactory<CalvaTra.Server.Core.Program> factory) => this.factory = factory;
+        public StartTests(CoreApp app) => this.app = app;
 
         [Fact]
-        public async Task ProgramStartsAndAnswers()
+        public async Task StartMigratesAnEmptyApplicationDatabase()
         {
-            var client = factory.CreateClient();
-            var response = await client.GetAsync("/health");
+            Assert.False(await CoreApp.DatabaseExistsAsync(app.DatabaseName));
+
+            var response = await app.CreateClient().GetAsync("/health");
             response.EnsureSuccessStatusCode();
+
+            await using var connection = new NpgsqlConnection(app.ConnectionString);
+            await connection.OpenAsync();
+            await using var command = new NpgsqlCommand("SELECT \"MigrationId\" FROM \"__EFMigrationsHistory\"", connection);
+            Assert.Equal("20200201021214_Initialize_Database", (string)await command.ExecuteScalarAsync());
+            await using var tables = new NpgsqlCommand("SELECT count(*) FROM information_schema.tables WHERE table_name IN ('AspNetUsers', 'Companies', 'LegacyServers', 'ShortLinks')", connection);
+            Assert.Equal(4L, (long)await tables.ExecuteScalarAsync());
         }
     }
 }

@@ -19,6 +19,7 @@ using Microsoft.AspNetCore.Http;
 using CalvaTra.DataModels.Reports;
 using CalvaTra.Server.Core.Data.Models.Users;
 using Microsoft.AspNetCore.Identity;
+using Report = CalvaTra.DataModels.Reports.Report;
 
 namespace CalvaTra.Server.Core.Controllers
 {

@@ -181,7 +181,7 @@ namespace CalvaTra.Server.Core.Services
       return c => true;
     }
 
-    public static readonly string DataExportFolder = @"C:\SOLMEREN Software\Database Export";
+    public string DataExportFolder => configuration.GetValue("Paths:DatabaseExport", @"C:\SOLMEREN Software\Database Export");
 
     public override async Task<Company> UpdateAsync(Company model, bool saveNow = true, bool preserveUpdated = false) => await HandleUpdate(base.UpdateAsync(model, saveNow, preserveUpdated));
 
@@ -450,7 +450,10 @@ namespace CalvaTra.Server.Core.Services
 
         psqlService.ExecutePSQL($"-d {sourceConnection.ToUriString()} -c \"CREATE DATABASE \\\"{connection.Database}\\\";\"");
 
-        var (_, _) = psqlService.ExecutePSQL($@"/C """"{psqlService.PgDump}"" -d {sourceConnection.ToUriString()} | ""{psqlService.PSQL}"" {connection.ToUriString()}""", filename: @"C:\Windows\System32\cmd.exe");
+        // The same pipe through /bin/sh where there is no cmd.exe.
+        var (_, _) = OperatingSystem.IsWindows()
+          ? psqlService.ExecutePSQL($@"/C """"{psqlService.PgDump}"" -d {sourceConnection.ToUriString()} | ""{psqlService.PSQL}"" {connection.ToUriString()}""", exe: @"C:\Windows\System32\cmd.exe")
+          : psqlService.ExecutePSQL($"-c \"'{psqlService.PgDump}' -d '{sourceConnection.ToUriString()}' | '{psqlService.PSQL}' '{connection.ToUriString()}'\"", exe: "/bin/sh");
 
         var newCompany = new Company { Id = companyId.ToString(), Added = DateTime.Now, ConnectionString = connection.ToString(), Name = name.Name, Number = number, LegacyServerNumber = legacyServer?.Number ?? 0 };
 
@@ -534,7 +537,7 @@ namespace CalvaTra.Server.Core.Services
           var userService = scope.ServiceProvider.GetRequiredService<SOLMERENUsersService>();
           var baseDirectory = System.IO.Path.Combine(DataExportFolder, folderName);
 
-          using var dbContext = companyDbFactory.CreateDbContextFromCompanyId(company.Id, allowConcurrency: true);
+          using var dbContext = companyDbFactory.CreateDbContextFromCompanyId(company.Id, longTimeout: true);
 
           var originalFile = System.IO.Path.Combine(baseDirectory, "Data Import.sql");
 

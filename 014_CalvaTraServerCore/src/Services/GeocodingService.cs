@@ -11,6 +11,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using AddressLookupOptions = CalvaTra.DataModels.Addresses.Lookup.AddressLookupOptions;
 using LookupAddress = CalvaTra.DataModels.Addresses.Lookup.Address;
+using Address = CalvaTra.DataModels.Addresses.Address;
+using Location = CalvaTra.DataModels.Contacts.Location;
 
 
 namespace CalvaTra.Server.Core.Services
@@ -283,7 +285,7 @@ namespace CalvaTra.Server.Core.Services
             {
                 // Lookups with no verification provider add no verification to an existing area,
                 // though a newly created area always gets one.
-                if (address.VerificationProvider != AddressLookupOptions.None)
+                if (address.VerificationProvider != AddressLookupOptions.Unset)
                 {
                     existing.Verifications.Add(new Verification { Date = DateTime.Now, Provider = address.VerificationProvider.ToString(), VerificationId = address.VerificationId });
                     await context.SaveChangesAsync();

@@ -164,7 +164,7 @@ namespace CalvaTra.Server.Core.Services
                 // Replaces every occurrence of the database name in the URI, so the maintenance
                 // steps connect to that fixed database instead; the target cannot be dropped while
                 // psql is connected to it.
-                string postgresDbConString = dbConString.Replace(con.Database, "abcserver.core_v16.5");
+                string postgresDbConString = dbConString.Replace(con.Database, this.config.GetValue("Backups:MaintenanceDatabase", "abcserver.core_v16.5"));
 
                 string createFile = Path.Combine(AppContext.BaseDirectory, $"createdb.sql");
 
@@ -203,6 +203,9 @@ namespace CalvaTra.Server.Core.Services
                 createScriptResult = ExecutePSQL($"-d {dbConString} -f \"{filePath}\"", fileName, null, false, true);
                 if (!createScriptResult.Item1)
                     premature(true);
+
+                // The first step ended this application's own pooled connections too.
+                Npgsql.NpgsqlConnection.ClearAllPools();
 
                 // Reload config
                 var scope = host.Services.CreateScope();

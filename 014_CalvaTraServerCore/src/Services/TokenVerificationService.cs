@@ -70,6 +70,22 @@ namespace CalvaTra.Server.Core.Services
 		}
 
 		/// <summary>
+		/// True once for a live token this service made (the Base64 text CreateToken returned).
+		/// </summary>
+		public bool VerifyToken(string token)
+		{
+			if (string.IsNullOrEmpty(token))
+				return false;
+			byte[] data;
+			try {
+				data = Convert.FromBase64String(token);
+			} catch (FormatException) {
+				return false;
+			}
+			return FindAndRemoveToken(data);
+		}
+
+		/// <summary>
 		/// Removes at most one matching live token, making each token usable once; expired entries
 		/// are purged on the same pass.
 		/// </summary>

@@ -137,7 +137,7 @@ namespace CalvaTra.Server.Core.Services
             // Text boxes outside a detail section are not written.
             if(element.ParentElement is DetailSection)
             {
-                ws.Cell(row, column).Value = ((TextBox)element).Value;
+                ws.Cell(row, column).Value = XLCellValue.FromObject(((TextBox)element).Value);
             }
         }
     }

@@ -8,5 +8,8 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Google
 	public class GoogleAddressLookupConfig : IIntegrationConfig
 	{
 		public string ApiKey { get; set; }
+
+		/// <summary>The geocoding endpoint (a setting; the default is Google's own).</summary>
+		public string Url { get; set; } = "https://maps.googleapis.com/maps/api/geocode/json";
 	}
 }

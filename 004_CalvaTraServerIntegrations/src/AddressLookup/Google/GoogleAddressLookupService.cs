@@ -44,7 +44,7 @@ public class GoogleAddressLookupService : IAddressLookupService
         var request =
             (HttpWebRequest)
             WebRequest.Create(
-            $"https://maps.googleapis.com/maps/api/geocode/json?address={Helpers.ResolveAddress(address, parsed)}&key={Configuration.ApiKey}");
+            $"{Configuration.Url}?address={Helpers.ResolveAddress(address, parsed)}&key={Configuration.ApiKey}");
         // GetResponseAsync throws a WebException on a non-success HTTP status, so the checks below
         // only see a body that was actually returned.
         using (var response = (HttpWebResponse)await request.GetResponseAsync())

@@ -17,6 +17,9 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Here
 	public class HereAddressLookupConfig : IIntegrationConfig
 	{
 		public string ApiKey { get; set; }
+
+		/// <summary>The geocoding endpoint (a setting; the default is Here's own).</summary>
+		public string Url { get; set; } = "https://discover.search.hereapi.com/v1/geocode";
 	}
 	
 	public class HereAddressLookupService : IAddressLookupService
@@ -36,7 +39,7 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Here
 		public async Task<CalvaTra.DataModels.Addresses.Lookup.Address> GetLocationAsync(string address = null, CalvaTra.DataModels.Addresses.Address parsed = null)
 		{
 			// The query is built from ResolveAddress; a null result encodes to an empty query.
-			var request = WebRequest.Create("https://discover.search.hereapi.com/v1/geocode?q=" + HttpUtility.UrlEncode(Helpers.ResolveAddress(address, parsed)) + "&apiKey=" + Configuration.ApiKey);
+			var request = WebRequest.Create(Configuration.Url + "?q=" + HttpUtility.UrlEncode(Helpers.ResolveAddress(address, parsed)) + "&apiKey=" + Configuration.ApiKey);
 			
 			using var response = await request.GetResponseAsync();
 			using var stream = response.GetResponseStream();

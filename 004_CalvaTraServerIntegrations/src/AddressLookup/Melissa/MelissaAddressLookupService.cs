@@ -17,6 +17,9 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Melissa
 	public class MelissaAddressLookupConfig : IIntegrationConfig
 	{
 		public string ApiKey { get; set; }
+
+		/// <summary>The address check endpoint (a setting; the default is Melissa's own).</summary>
+		public string Url { get; set; } = "https://www.melissa.com/v2/lookups/addresscheck/address/";
 	}
 	
 	public class MelissaAddressLookupService : IAddressLookupService
@@ -37,7 +40,7 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Melissa
 		{
 			// The key goes into the query string unencoded, while the address is URL-encoded
 			// because it contains spaces and commas.
-			var request = WebRequest.Create("https://www.melissa.com/v2/lookups/addresscheck/address/?freeForm=" + HttpUtility.UrlEncode(Helpers.ResolveAddress(address, parsed)) + "&fmt=json&id=" + Configuration.ApiKey);
+			var request = WebRequest.Create(Configuration.Url + "?freeForm=" + HttpUtility.UrlEncode(Helpers.ResolveAddress(address, parsed)) + "&fmt=json&id=" + Configuration.ApiKey);
 			
 			using var response = await request.GetResponseAsync();
 			using var stream = response.GetResponseStream();

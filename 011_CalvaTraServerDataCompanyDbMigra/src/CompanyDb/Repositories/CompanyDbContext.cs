@@ -315,6 +315,7 @@ namespace CalvaTra.Server.Data.CompanyDb.Repositories
             }
 
             modelBuilder.Entity<Report>().HasKey(r => new { r.Id, r.IsCustom });
+            modelBuilder.Entity<Report>().Property(r => r.PrintChannelId).HasDefaultValue(1);
             modelBuilder.Entity<ReportCategory>().HasKey(l => new { l.CategoryId, l.ReportId, l.ReportIsCustom });
             modelBuilder.Entity<ReportCategory>().HasOne(l => l.Report).WithMany(r => r.CategoryLinks)
                 .HasForeignKey(l => new { l.ReportId, l.ReportIsCustom });

@@ -9,7 +9,9 @@ using System;
 using System.IO;
 using Telerik.Reporting.Cache.File;
 using Telerik.Reporting.Services;
+using CalvaTra.Server.Data.CompanyDb.Repositories.Reports;
 
+[assembly: HostingStartup(typeof(CalvaTra.Server.Core.Areas.Reports.ReportsHostingStartup))]
 namespace CalvaTra.Server.Core.Areas.Reports
 {
     public class ReportsHostingStartup : IHostingStartup
@@ -34,6 +36,18 @@ namespace CalvaTra.Server.Core.Areas.Reports
 
 
                 services.AddScoped<SOLMERENReportResolver>();
+                services.AddScoped<ReportsService>();
+                services.AddScoped<CategoriesService>();
+                services.AddScoped<StylesheetsService>();
+                services.AddScoped<ReportsRepository>();
+                services.AddScoped<ReportLogsRepository>();
+                services.AddScoped<CategoriesRepository>();
+                services.AddScoped<StylesheetsRepository>();
+                services.AddScoped<ReportListItemMapper>();
+                services.AddScoped<CategoryListItemMapper>();
+                services.AddScoped<StylesheetListItemMapper>();
+                services.AddScoped<CompanyListItemMapper>();
+                services.AddScoped<StylesheetEditMapper>();
                 // Scoped so that each request builds a resolver for its own company; type-named
                 // reports are tried first and stored reports are the fallback.
                 services.AddScoped<IReportServiceConfiguration>(s =>

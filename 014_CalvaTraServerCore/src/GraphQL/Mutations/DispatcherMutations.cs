@@ -11,7 +11,7 @@ using CalvaTra.DataModels.Trucking;
 using CalvaTra.DataModels.WorkOrders;
 using CalvaTra.Server.Core.Data.Models.Users;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Types;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.AspNetCore.Identity;
@@ -768,7 +768,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 
         #region "Truck Management"
 
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "Sales.Dispatcher.Add")]
+        [HotChocolate.Authorization.Authorize(Policy = "Sales.Dispatcher.Add")]
         public async Task<Vehicle> DispatchingTruckAdd([HotChocolate.Service] IDbContextFactory<CompanyDbContext> factory)
         {
             var context = factory.CreateDbContext();
@@ -784,7 +784,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
             return newItem;
         }
 
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "Sales.Dispatcher.Delete")]
+        [HotChocolate.Authorization.Authorize(Policy = "Sales.Dispatcher.Delete")]
         public async Task<Result> DispatchingTruckDelete(string id, [HotChocolate.Service] IDbContextFactory<CompanyDbContext> factory)
         {
             var context = factory.CreateDbContext();
@@ -794,7 +794,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
             return Result.Ok();
         }
 
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "Sales.Dispatcher.Update")]
+        [HotChocolate.Authorization.Authorize(Policy = "Sales.Dispatcher.Update")]
         public async Task<Vehicle> DispatchingTruckUpdate(string id, string name, string make, string model, string vIN, int? year, string notes, string color, [HotChocolate.Service] IDbContextFactory<CompanyDbContext> factory)
         {
             var context = factory.CreateDbContext();

@@ -2,7 +2,7 @@ using CalvaTra.DataModels.Contacts;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using Microsoft.EntityFrameworkCore;
 using System.Threading.Tasks;
 

@@ -1,5 +1,5 @@
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Data.CompanyDb.Repositories;

@@ -1,16 +1,16 @@
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Types;
 using CalvaTra.Server.Core.Data.Models.Servers;
 using CalvaTra.Server.Core.Services.LegacyServers;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Path = System.IO.Path;
 using System.Linq;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core.GraphQL.Mutations.LegacyServers.Inputs;
 using CalvaTra.Server.Core.GraphQL.Queries.LegacyServers.Models;
-using CalvaTra.Server.Core.GraphQL.Inputs;
 using CalvaTra.Server.Core.GraphQL.Mutations.Models;
 
 namespace CalvaTra.Server.Core.GraphQL.Mutations

@@ -1,6 +1,6 @@
 using CalvaTra.Server.Data.Services;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using System.Threading.Tasks;
 
 namespace CalvaTra.Server.Core.GraphQL.Mutations

@@ -2,7 +2,7 @@ using CalvaTra.Server.Core.GraphQL.Mutations.Users.Inputs;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Core.Services.Models;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

@@ -2,7 +2,7 @@ using CalvaTra.Server.Core.GraphQL.Mutations.FormTemplates.Inputs;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using System;
 using System.Threading.Tasks;
 using CalvaTra.DataModels.FormTemplates;

@@ -10,15 +10,11 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
     /// <summary>
     /// Shipments that share one address, with one pin-detail entry per shipment for the map.
     /// </summary>
-    public class AddressGrouping
+    public class AddressGrouping : PointOfInterest
     {
         /// <summary>
         /// The address is keyed by street text together with the zip code.
         /// </summary>
         public (string Address, ZipCode Zip) Address { get; set; }
-        public double Longitude {  get; set; }
-        public double Latitude { get; set; }
-        public List<ITransactionShipment> TransactionShipments { get; set; } = new List<ITransactionShipment>();
-        public List<PinDetailsDTO> PinDetails { get; set; } = new List<PinDetailsDTO>();
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using HotChocolate;
 using HotChocolate.Data;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Types;
 using Microsoft.EntityFrameworkCore;
 using CalvaTra.DataModels.Dispatching;
@@ -14,7 +14,6 @@ using CalvaTra.Server.Core.GraphQL.Queries.Dispatching.Models;
 using CalvaTra.Server.Core.GraphQL.Queries.Dispatching.Models.Statistics;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using CalvaTra.Server.Data.Repositories;
-using CalvaTra.Server.Extensions;
 
 namespace CalvaTra.Server.Core.GraphQL.Queries
 {

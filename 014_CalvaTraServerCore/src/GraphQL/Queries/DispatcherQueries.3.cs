@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 
 namespace CalvaTra.Server.Core.GraphQL.Queries
 {
-    [ExtendObjectType(typeof(Queries))]
     public partial class DispatcherQueries
     {
         /// <summary>

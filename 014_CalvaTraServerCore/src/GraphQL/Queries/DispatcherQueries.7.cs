@@ -17,8 +17,7 @@ using CalvaTra.Server.Data.CompanyDb.Repositories;
 
 namespace CalvaTra.Server.Core.GraphQL.Queries
 {
-    [ExtendObjectType(typeof(Queries))]
-    public class DispatcherQueries
+    public partial class DispatcherQueries
     {
         /// <summary>
         /// Pull Dispatcher Map Results
@@ -50,27 +49,46 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             return result;
         }
 
+        /// <summary>
+        /// The pin rules that apply to the caller (those with no UserId, which are company wide, and the
+        /// caller's own), with their colour and icon, keyed by the group they are for ("invoices",
+        /// "work_orders", "rentals"). Rules with no group are left out.
+        /// </summary>
+        async Task<Dictionary<string, List<DispatcherPinConfiguration>>> GetDispatcherPinConfigurations(IDbContextFactory<CompanyDbContext> factory, string mode, UserManager<User> userManager, ClaimsPrincipal claimsPrincipal)
+        {
+            var user = await userManager.GetUserAsync(claimsPrincipal);
+            string userId = user?.Id;
+            return (await factory.CreateDbContext().DispatcherPinConfigurations.AsNoTracking()
+                    .Where(c => string.IsNullOrEmpty(c.UserId) || c.UserId == userId)
+                    .Include(c => c.Color)
+                    .Include(c => c.Icon)
+                    .ToListAsync())
+                .Where(c => c.Type != null)
+                .GroupBy(c => c.Type)
+                .ToDictionary(g => g.Key, g => g.ToList());
+        }
+
         async Task GetInvoices(IDbContextFactory<CompanyDbContext> factory, string mode, DateTime startDate, DateTime endDate, Dictionary<string, List<DispatcherPinConfiguration>> configs, List<PointOfInterest> addresses)
         {
-            var invoices = await factory.CreateDbContext().Invoices.AsNoTracking()
+            var invoices = await factory.CreateDbContext().Invoice.AsNoTracking()
                 .Include(i => i.Dates)
                 .Include(s => s.Shipments).ThenInclude(s => s.Shipment)
-                .Include(i => i.ShippingCustomer).ThenInclude(c => c.ZipCode)
-                .Include(i => i.ShippingCustomer).ThenInclude(c => c.Locations)
+                .Include(i => i.ShipToName).ThenInclude(c => c.ZipCode)
+                .Include(i => i.ShipToName).ThenInclude(c => c.Locations)
                 .Include(i => i.Customer).ThenInclude(c => c.ZipCode)
                 .Include(i => i.Customer).ThenInclude(c => c.Locations)
-                .Where(i => i.Dates.Where(d => (mode == "both" || d.Type == DateTimeTypeEnum.Shipping)).Any(d => (d.StartDate.Date >= startDate.Date && d.StartDate.Date <= endDate.Date) || (d.EndDate.Date <= endDate.Date && d.EndDate.Date >= startDate.Date) || (d.StartDate.Date <= startDate.Date && d.EndDate.Date >= endDate.Date))).ToListAsync();
+                .Where(i => i.Dates.Where(d => (mode == "both" || d.Type == "Delivery")).Any(d => (d.StartDate.Date >= startDate.Date && d.StartDate.Date <= endDate.Date) || (d.EndDate.Date <= endDate.Date && d.EndDate.Date >= startDate.Date) || (d.StartDate.Date <= startDate.Date && d.EndDate.Date >= endDate.Date))).ToListAsync();
 
             foreach (var invoice in invoices)
             {
 
                 // Same customer rule as for work orders: a missing location gives a pin at 0,0.
-                var l = invoice.ShippingCustomer?.Locations == null ? invoice.Customer.Locations.FirstOrDefault() : invoice.ShippingCustomer.Locations.FirstOrDefault();
+                var l = invoice.ShipToName?.Locations == null ? invoice.Customer.Locations.FirstOrDefault() : invoice.ShipToName.Locations.FirstOrDefault();
                 addresses.Add(new AddressGrouping()
                 {
                     Longitude = l?.Coordinates.Y ?? 0,
                     Latitude = l?.Coordinates.X ?? 0,
-                    Address = invoice.ShippingCustomer?.ZipCode == null ? (invoice.Customer?.StreetAddress, invoice.Customer?.ZipCode) : (invoice.ShippingCustomer.StreetAddress, invoice.ShippingCustomer.ZipCode),
+                    Address = invoice.ShipToName?.ZipCode == null ? (invoice.Customer?.StreetAddress, invoice.Customer?.ZipCode) : (invoice.ShipToName.StreetAddress, invoice.ShipToName.ZipCode),
 
                     TransactionShipments = new(invoice.Shipments),
                     PinDetails = invoice.Shipments.Select(s => Extensions.GetInvoicePinDetails(invoice, s.Shipment, configs["invoices"].ToList())).ToList()
@@ -80,14 +98,14 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
 
         async Task GetWorkOrders(IDbContextFactory<CompanyDbContext> factory, string mode, DateTime startDate, DateTime endDate, Dictionary<string, List<DispatcherPinConfiguration>> configs, List<PointOfInterest> addresses, Random random)
         {
-            var workOrders = await factory.CreateDbContext().WorkOrders.AsNoTracking()
+            var workOrders = await factory.CreateDbContext().WorkOrder.AsNoTracking()
                 .Include(i => i.Dates)
                 .Include(s => s.Shipments).ThenInclude(s => s.Shipment)
-                .Include(i => i.ShippingCustomer).ThenInclude(c => c.ZipCode)
-                .Include(i => i.ShippingCustomer).ThenInclude(c => c.Locations)
+                .Include(i => i.ShipToName).ThenInclude(c => c.ZipCode)
+                .Include(i => i.ShipToName).ThenInclude(c => c.Locations)
                 .Include(i => i.Customer).ThenInclude(c => c.ZipCode)
                 .Include(i => i.Customer).ThenInclude(c => c.Locations)
-                .Where(i => i.Dates.Where(d => (mode == "both" || d.Type == DateTimeTypeEnum.Shipping)).Any(d => (d.StartDate.Date >= startDate.Date && d.StartDate.Date <= endDate.Date) || (d.EndDate.Date <= endDate.Date && d.EndDate.Date >= startDate.Date) || (d.StartDate.Date <= startDate.Date && d.EndDate.Date >= endDate.Date))).ToListAsync();
+                .Where(i => i.Dates.Where(d => (mode == "both" || d.Type == "Delivery")).Any(d => (d.StartDate.Date >= startDate.Date && d.StartDate.Date <= endDate.Date) || (d.EndDate.Date <= endDate.Date && d.EndDate.Date >= startDate.Date) || (d.StartDate.Date <= startDate.Date && d.EndDate.Date >= endDate.Date))).ToListAsync();
 
             foreach (var w in workOrders)
             {
@@ -105,15 +123,15 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                         }
                     };
                 }
-                // The shipping customer's locations are used whenever the list is loaded, even if
+                // The ship-to name's locations are used whenever the list is loaded, even if
                 // empty, in which case l is null and the pin falls back to 0,0. Only when
-                // ShippingCustomer is null does it use Customer, which must then be present.
-                var l = w.ShippingCustomer?.Locations == null ? w.Customer.Locations.FirstOrDefault() : w.ShippingCustomer.Locations.FirstOrDefault();
+                // ShipToName is null does it use Customer, which must then be present.
+                var l = w.ShipToName?.Locations == null ? w.Customer.Locations.FirstOrDefault() : w.ShipToName.Locations.FirstOrDefault();
                 addresses.Add(new AddressGrouping()
                 {
                     Longitude = l?.Coordinates.Y ?? 0,
                     Latitude = l?.Coordinates.X ?? 0,
-                    Address = w.ShippingCustomer?.ZipCode == null ? (w.Customer?.StreetAddress, w.Customer?.ZipCode) : (w.ShippingCustomer.StreetAddress, w.ShippingCustomer.ZipCode),
+                    Address = w.ShipToName?.ZipCode == null ? (w.Customer?.StreetAddress, w.Customer?.ZipCode) : (w.ShipToName.StreetAddress, w.ShipToName.ZipCode),
 
                     TransactionShipments = new(w.Shipments),
                     PinDetails = w.Shipments.Select(s => Extensions.GetWorkOrderPinDetails(w, s.Shipment, configs["work_orders"].ToList())).ToList()
@@ -130,7 +148,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                 .Include(r => r.ShippingCustomer).ThenInclude(c => c.Locations)
                 .Include(r => r.Customer).ThenInclude(c => c.ZipCode)
                 .Include(r => r.Customer).ThenInclude(c => c.Locations)
-                .Where(r => r.Dates.Where(d => (mode == "both" || d.Type == DateTimeTypeEnum.Shipping)).Any(d => (d.StartDate.Date >= startDate.Date && d.StartDate.Date <= endDate.Date) || (d.EndDate.Date <= endDate.Date && d.EndDate.Date >= startDate.Date) || (d.StartDate.Date <= startDate.Date && d.EndDate.Date >= endDate.Date))).ToListAsync();
+                .Where(r => r.Dates.Where(d => (mode == "both" || d.Type == "Delivery")).Any(d => (d.StartDate.Date >= startDate.Date && d.StartDate.Date <= endDate.Date) || (d.EndDate.Date <= endDate.Date && d.EndDate.Date >= startDate.Date) || (d.StartDate.Date <= startDate.Date && d.EndDate.Date >= endDate.Date))).ToListAsync();
 
             foreach (var r in rentals)
             {

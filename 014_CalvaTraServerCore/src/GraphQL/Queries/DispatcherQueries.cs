@@ -1,11 +1,10 @@
-using CalvaTra.Server.Core.GraphQL.Queries.Administration.Models;
 using CalvaTra.Server.Core.GraphQL.Queries.Dispatching.Models.Statistics;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Data.AdminDb.Repositories;
 using CalvaTra.Server.Data.CompanyDb.Models;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Data;
 using HotChocolate.Resolvers;
 using HotChocolate.Types;
@@ -15,8 +14,6 @@ using OpenIddict.Abstractions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CalvaTra.Server.Core.GraphQL.Queries.Common.Models;
-using CalvaTra.Server.Core.GraphQL.Queries.Settings.Models;
 
 namespace CalvaTra.Server.Core.GraphQL.Queries
 {
@@ -25,9 +22,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
     /// GraphQL type.
     /// </summary>
     [ExtendObjectType(typeof(Queries))]
-    [ExtendObjectType(typeof(Queries))]
-    [ExtendObjectType(typeof(Queries))]
-    public class DispatcherQueries
+    public partial class DispatcherQueries
     {
         [UseFiltering]
         [UseSorting]

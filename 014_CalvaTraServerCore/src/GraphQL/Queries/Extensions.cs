@@ -25,7 +25,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
 {
     public static class Extensions
     {
-        public static int GetCount(this IEnumerable<Rental> dispatches, string[] statuses)
+        public static int GetCount(this IEnumerable<Rental> dispatches, params string[] statuses)
         {
             // Only the first shipment's load status is counted. A rental with no shipments, or
             // whose first shipment has no load or status, is compared as an empty string, so it is

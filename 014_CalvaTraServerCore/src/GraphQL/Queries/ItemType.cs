@@ -1,5 +1,5 @@
 using CalvaTra.DataModels.Items;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Types;
 
 namespace CalvaTra.Server.Core.GraphQL.Queries

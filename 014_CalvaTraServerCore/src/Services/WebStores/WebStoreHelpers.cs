@@ -11,7 +11,7 @@ namespace CalvaTra.Server.Core.Services.WebStores
         /// Returns null when there is no WebStoreId claim. A claim that is not a valid Guid yields
         /// Guid.Empty rather than null.
         /// </summary>
-        public static Guid? GetWebStoreId(IHttpContextAccessor accessor)
+        public static Guid? GetWebStoreId(this IHttpContextAccessor accessor)
         {
             var webStoreId = accessor.GetUser().Claims.FirstOrDefault(c => c.Type == "WebStoreId")?.Value;
 

@@ -5,6 +5,7 @@ using CalvaTra.DataModels.Contacts;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using Hangfire;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.EntityFrameworkCore;
@@ -79,10 +80,10 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
                 {
                     foreach (var customer in group)
                     {
-                        // Hangfire serializes the method call, so the customer entity and the host
-                        // argument are stored with the job and deserialized when it runs, not
-                        // passed as live objects.
-                        BackgroundJob.Schedule(() => ProcessTaskAsync(customer.Customer, null, null, null, host, Request.GetCompanyId()), TimeSpan.FromSeconds(delayInSeconds));
+                        // Hangfire serializes the method call, so the customer entity is stored with
+                        // the job and deserialized when it runs, not passed as a live object; the host
+                        // cannot be serialized and is passed as null (ProcessTaskAsync uses its own).
+                        BackgroundJob.Schedule(() => ProcessTaskAsync(customer.Customer, null, null, null, null, Request.GetCompanyId()), TimeSpan.FromSeconds(delayInSeconds));
                     }
                 }
             }
@@ -104,7 +105,7 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
                 {
                     foreach (var name in group)
                     {
-                        BackgroundJob.Schedule(() => ProcessTaskAsync(null, name.Name, null, null, host, Request.GetCompanyId()), TimeSpan.FromSeconds(delayInSeconds));
+                        BackgroundJob.Schedule(() => ProcessTaskAsync(null, name.Name, null, null, null, Request.GetCompanyId()), TimeSpan.FromSeconds(delayInSeconds));
                     }
                 }
             }
@@ -124,7 +125,7 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
                 {
                     foreach (var vendor in group)
                     {
-                        BackgroundJob.Schedule(() => ProcessTaskAsync(null, null, vendor.Vendor, null, host, Request.GetCompanyId()), TimeSpan.FromSeconds(delayInSeconds));
+                        BackgroundJob.Schedule(() => ProcessTaskAsync(null, null, vendor.Vendor, null, null, Request.GetCompanyId()), TimeSpan.FromSeconds(delayInSeconds));
                     }
                 }
             }
@@ -144,7 +145,7 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
             {
                 foreach (var employee in group)
                 {
-                    BackgroundJob.Schedule(() => ProcessTaskAsync(null, null, null, employee.Employee, host, Request.GetCompanyId()), TimeSpan.FromSeconds(delayInSeconds));
+                    BackgroundJob.Schedule(() => ProcessTaskAsync(null, null, null, employee.Employee, null, Request.GetCompanyId()), TimeSpan.FromSeconds(delayInSeconds));
                 }
             }
 
@@ -174,6 +175,15 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
         /// </summary>
         public async Task ProcessTaskAsync(Customer customer, Name name, Vendor vendor, Employee employee, IHost host, string companyId)
         {
+            // The host cannot travel as a job argument (the jobs pass null): the one this job's page was built with is
+            // used, and the job's company goes where GetCompanyId() reads it, so the scopes below open its database.
+            host ??= this.host;
+            var accessor = host.Services.GetService<IHttpContextAccessor>();
+            if (accessor != null && accessor.HttpContext == null)
+            {
+                accessor.HttpContext = new DefaultHttpContext { RequestServices = host.Services };
+                accessor.HttpContext.Items["CompanyId"] = companyId;
+            }
             IServiceScope serviceScope = host.Services.CreateScope();
             
             GeocodingService geoCoding = serviceScope.ServiceProvider.GetRequiredService<GeocodingService>();

@@ -10,7 +10,12 @@ using CalvaTra.Server.Data.CompanyDb.Repositories;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.EntityFrameworkCore;
-using System.Drawing;
+using SkiaSharp;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace CalvaTra.Server.Core.Areas.Rentals.Controllers;
 
@@ -347,23 +352,17 @@ public class AgreementsController : Controller
 
     public static void Resize(MemoryStream imageFile, out MemoryStream outputFile, double scaleFactor)
     {
-        using (System.Drawing.Image image = System.Drawing.Image.FromStream(imageFile))
+        // System.Drawing does not run on Linux: the image is decoded, scaled and encoded as JPEG with SkiaSharp.
+        using (SKBitmap image = SKBitmap.Decode(imageFile))
         {
             outputFile = new MemoryStream();
             var newWidth = (int)(image.Width * scaleFactor);
             var newHeight = (int)(image.Height * scaleFactor);
-            using (var thumbnailBitmap = new Bitmap(newWidth, newHeight))
+            using (var thumbnailBitmap = image.Resize(new SKImageInfo(newWidth, newHeight), new SKSamplingOptions(SKCubicResampler.Mitchell)))
+            using (var thumbnail = SKImage.FromBitmap(thumbnailBitmap))
+            using (var data = thumbnail.Encode(SKEncodedImageFormat.Jpeg, 90))
             {
-                using (var thumbnailGraph = Graphics.FromImage(thumbnailBitmap))
-                {
-                    thumbnailGraph.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-                    thumbnailGraph.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-                    thumbnailGraph.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
-
-                    var imageRectangle = new Rectangle(0, 0, newWidth, newHeight);
-                    thumbnailGraph.DrawImage(image, imageRectangle);
-                    thumbnailBitmap.Save(outputFile, System.Drawing.Imaging.ImageFormat.Jpeg);
-                }
+                data.SaveTo(outputFile);
             }
         }
     }

@@ -7,16 +7,11 @@ using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
-using CalvaTra.Server.Data.Shared.Repositories;
 using CalvaTra.Server.Core.Areas.Rentals.Services;
 using CalvaTra.DataModels.Contacts;
 using CalvaTra.DataModels.Rentals;
 using CalvaTra.Server.Core.Areas.Rentals.Models;
 using CalvaTra.Server.Core.Services;
-using CalvaTra.Technical.Logging;
-using CalvaTra.Server.Core.Shared.Models.Contacts;
-using CalvaTra.WhatsApp;
-using Wkhtmltopdf.NetCore;
 
 namespace CalvaTra.Server.Core.Areas.Rentals.Controllers {
     public class ResponseMessage {

@@ -8,17 +8,8 @@ using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.EntityFrameworkCore;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using CalvaTra.DataModels.Rentals;
-using CalvaTra.Server.Data.Shared.Repositories;
-using CalvaTra.Server.Core.Shared.Models;
-using Parlot;
 using Microsoft.Extensions.Logging;
-using CalvaTra.Server.Core.Shared.Models.Rentals;
-using CalvaTra.WhatsApp;
 using CalvaTra.DataModels.Contacts;
-using CalvaTra.DataModels.Authentication;
-using CalvaTra.DataModels.Globals;
-using CalvaTra.DataModels.References;
-using CalvaTra.DataModels.User;
 using CalvaTra.DataModels.Items;
 using Microsoft.AspNetCore.Mvc.Rendering;
 

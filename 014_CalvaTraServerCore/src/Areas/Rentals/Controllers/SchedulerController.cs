@@ -8,11 +8,8 @@ using CalvaTra.DataModels.Rentals;
 using CalvaTra.DataModels.Contacts;
 using CalvaTra.Server.Core.Areas.Rentals.Models;
 using CalvaTra.Server.Core.Areas.Rentals.Services;
-using CalvaTra.Server.Core.Models;
-using CalvaTra.Server.Core.Models.Email;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
-using CalvaTra.Server.Data.Enums;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
@@ -61,56 +58,39 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Controllers
                 var kendoCategories = new List<KendoCategory>();
 
                 var rentals = await rentalsRepository.Get(true)
-                    .Include(r => r.Items)
+                    .Include(r => r.Details).ThenInclude(d => d.Item)
+                    .Include(r => r.Customer)
                     .ToListAsync();
 
                 rentals.ForEach(
                     rental =>
                     {
-                        var itemIds = rental.Items.Select(d => d.ItemId);
-
-                        var items = context.Item
-                            .Where(i => itemIds.Contains(i.Id))
-                            .ToList();
-
-                        rental.Items.ForEach(detail =>
-                        {
-                            detail.ItemDescription = detail.ItemDescription ?? items.Where(i => i.Id == detail.ItemId)
-                                .Select(i => i.Description)
-                                .FirstOrDefault();
-                        });
-
-                        var details = rental.Items.Where(d => d.TaxMode != "X");
-                        var delivery = rental.Items
-                            .Where(d => d.ItemId.StartsWith("DE") && d.ItemDescription != null && d.ItemDescription.Contains("Delivery"));
+                        // The lines are the rental's Details, each with its Item (description, stock code).
+                        var details = rental.Details.Where(d => d.TaxMode != "X");
+                        var delivery = rental.Details
+                            .Where(d => d.ItemId.StartsWith("DE") && d.Item?.Description != null && d.Item.Description.Contains("Delivery"));
 
                         var deliveryCost = delivery.Select(ii => ii.ExtendedPrice).Sum();
                         var total = details.Select(ii => ii.ExtendedPrice).Sum();
-                        var itemNames = rental.Items.Where(d => d.TaxMode != "X" && !string.IsNullOrEmpty(d.StockCode))
-                            .Select(d => d.ItemDescription);
+                        var itemNames = rental.Details.Where(d => d.TaxMode != "X" && !string.IsNullOrEmpty(d.Item?.StockCode))
+                            .Select(d => d.Item.Description);
                         var tooltipItems = string.Join("<br/>", itemNames);
 
                         var kendoTask = new KendoTask
                         {
                             Id = rental.Id,
                             RentalId = rental.Id,
-                            RentalNo = rental.RentalNumber.ToString("0000") ?? "0000",
-                            Title = string.Format($"{rental.Name} {decimal.Divide(rental.Total, 100):C}"),
-                            PickupDate = rental.PickupDateTime ?? rental.PickupDate,
-                            DeliveryDate = rental.DeliveryDateTime ?? rental.DeliveryDate,
+                            RentalNo = rental.Number.ToString("0000") ?? "0000",
+                            Title = string.Format($"{rental.Customer?.Name} {decimal.Divide(rental.Total, 100):C}"),
+                            PickupDate = rental.PickupDate,
+                            DeliveryDate = rental.DeliveryDate,
                             Items = tooltipItems,
                             Total = string.Format($"{total:C}"),
                             TotalDecimal = total,
                             DeliveryCost = string.Format($"{deliveryCost:C}"),
                             Status = rental.Status,
-                            DeliveryStatusId = rental.DeliveryStatus?.Id,
-                            DeliveryStatus = rental.DeliveryStatus?.Name,
-                            DeliveryType = rental.DeliveryType?.Name,
-                            DeliveryTypeId = rental.DeliveryType?.Id,
-                            PickupDriverId = rental.PickupDriver != null ? rental.PickupDriver.Fullname : "",
-                            DeliveryDriverId = rental.DeliveryDriver != null ? rental.DeliveryDriver.Fullname : "#na#",
-                            PickupDriverName = rental.PickupDriver != null ? rental.PickupDriver.Fullname : "",
-                            DeliveryDriverName = rental.DeliveryDriver != null ? rental.DeliveryDriver.Fullname : "#na#",
+                            // A rental has no dispatch status, type or drivers: those fields stay empty.
+                            CustomerId = rental.CustomerId,
                             FirstRental = context.Rentals.Where(r => r.CustomerId == rental.CustomerId)
                                 .OrderBy(r => r.PickupDate)
                                 .FirstOrDefault()?.Id == rental.Id

@@ -3,7 +3,6 @@ using CalvaTra.DataModels.Invoices;
 using CalvaTra.DataModels.Items;
 using CalvaTra.DataModels.Rentals;
 using CalvaTra.Server.Core.Areas.Rentals.Models;
-using CalvaTra.Server.Core.Areas.SMS.Models;
 using CalvaTra.Server.Core.Areas.SMS.Services;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
@@ -570,7 +569,7 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Services
 
             await repository.SaveChangesAsync();
 
-            return rental.Status;
+            return rental.Status.Value;
         }
 
         public async Task<RentalDTO> UpdateAsync(RentalDTO rental, bool detach = false)

@@ -143,7 +143,7 @@ namespace CalvaTra.Server.Core.Areas.Reports.Services
             if (sourceReportSource is InstanceReportSource)
             {
                 var instanceReportSource = (InstanceReportSource)sourceReportSource;
-                SetConnectionString(instanceReportSource.ReportDocument);
+                SetConnectionString((ReportItemBase)instanceReportSource.ReportDocument);
                 return instanceReportSource;
 
 

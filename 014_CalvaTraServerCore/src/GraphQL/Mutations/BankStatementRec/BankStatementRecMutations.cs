@@ -8,9 +8,10 @@ using CalvaTra.Server.Core.GraphQL.Queries.BankStatementRec;
 using CalvaTra.Server.Core.GraphQL.Queries.BankStatementRec.Models;
 using CalvaTra.Server.Core.Services.StatementReconciliation;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Types;
 using Microsoft.EntityFrameworkCore;
+using LedgerTransaction = CalvaTra.Server.Core.GraphQL.Queries.BankStatementRec.Models.LedgerTransaction;
 
 namespace CalvaTra.Server.Core.GraphQL.Mutations.BankStatementRec
 {
@@ -22,12 +23,12 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.BankStatementRec
         /// </summary>
         [Authorize(Policy = "BankStatementReconciliationAdd")]
         public async Task<Queries.BankStatementRec.Models.BankStatement> BankStatementAdd(BankStatementInput input,
-                                                        [Service] IDbContextFactory<Data.CompanyDb.Repositories.CompanyDbContext> contextFactory,
+                                                        [Service] IDbContextFactory<global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext> contextFactory,
                                                         [Service] Queries.BankStatementRec.BankStatementRec queries)
         {
             // Each mutation creates its own context from the factory, so separate resolvers never
             // share change tracking.
-            Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
+            global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
             DataModels.Ledgers.BankStatement statement = new DataModels.Ledgers.BankStatement()
             {
                 Credits = input.Credits,
@@ -60,10 +61,10 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.BankStatementRec
 
         [Authorize(Policy = "BankStatementReconciliationUpdate")]
         public async Task<LedgerTransaction> BankStatementSetTransactionReturned(BankStatementSetTransactionReturnedInput input,
-                                                                                    [Service] IDbContextFactory<Data.CompanyDb.Repositories.CompanyDbContext> contextFactory,
+                                                                                    [Service] IDbContextFactory<global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext> contextFactory,
                                                                                     [Service] BankStatementReconciliationService reconciliationService)
         {
-            Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
+            global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
 
             LedgerBankTransaction transaction = await context.LedgerBankTransactions.Where(t => t.Ledger == input.Ledger && t.LedgerType == input.LedgerType && t.Id == input.Id).FirstOrDefaultAsync();
             transaction.BankStatementId = input.BankStatementId;
@@ -83,10 +84,10 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.BankStatementRec
 
         [Authorize(Policy = "BankStatementReconciliationUpdate")]
         public async Task<LedgerTransaction> BankStatementSetTransactionInternal(BankStatementSetTransactionInternalInput input,
-                                                                                    [Service] IDbContextFactory<Data.CompanyDb.Repositories.CompanyDbContext> contextFactory,
+                                                                                    [Service] IDbContextFactory<global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext> contextFactory,
                                                                                     [Service] BankStatementReconciliationService reconciliationService)
         {
-            Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
+            global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
 
             LedgerBankTransaction transaction = await context.LedgerBankTransactions.Where(t => t.Ledger == input.Ledger && t.LedgerType == input.LedgerType && t.Id == input.Id).FirstOrDefaultAsync();
             transaction.BankStatementId = input.BankStatementId;
@@ -100,9 +101,9 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.BankStatementRec
 
         [Authorize(Policy = "BankStatementReconciliationDelete")]
         public async Task<int> BankStatementDelete(long bankStatementId,
-                                                    [Service] IDbContextFactory<Data.CompanyDb.Repositories.CompanyDbContext> contextFactory)
+                                                    [Service] IDbContextFactory<global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext> contextFactory)
         {
-            Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
+            global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
 
             DataModels.Ledgers.BankStatement statement = await context.BankStatements.Include(t => t.Transactions).Where(t => t.Id == bankStatementId).FirstOrDefaultAsync();
             // Transactions flagged internal are reset before the statement is removed, so they
@@ -117,10 +118,10 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.BankStatementRec
 
         [Authorize(Policy = "BankStatementReconciliationUpdate")]
         public async Task<Queries.BankStatementRec.Models.BankStatement> BankStatementUpdate(BankStatementUpdateInput input,
-                                                                [Service] IDbContextFactory<Data.CompanyDb.Repositories.CompanyDbContext> contextFactory,
+                                                                [Service] IDbContextFactory<global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext> contextFactory,
                                                                 [Service] Queries.BankStatementRec.BankStatementRec queries)
         {
-            Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
+            global::CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext context = contextFactory.CreateDbContext();
 
             // FirstAsync throws when the Id does not exist. Updates also skip the
             // balance-continuity check that BankStatementAdd applies.

@@ -3,7 +3,7 @@ using CalvaTra.Server.Core.GraphQL.Queries.Reports.Models;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.DataModels.Reports;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Types;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;

@@ -3,16 +3,12 @@ using System.Threading.Tasks;
 using CalvaTra.DataModels.SalesOrders;
 using CalvaTra.Server.Core.GraphQL.Exceptions;
 using CalvaTra.Server.Core.GraphQL.Mutations.SalesOrders.Inputs;
-using CalvaTra.Server.Core.GraphQL.Queries.SalesOrders;
-using CalvaTra.Server.Core.GraphQL.Queries.SalesOrders.Payloads;
-using CalvaTra.Server.Core.GraphQL.Queries.SalesOrders.Payloads.Validators;
-using CalvaTra.Server.Core.GraphQL.Queries.SalesOrders.Type;
 using CalvaTra.Server.Core.Services.SalesOrders;
 using CalvaTra.Server.Core.GraphQL.Mutations.SalesOrders.Mappers;
 using CalvaTra.Server.Core.Services.WebStores;
 using Microsoft.AspNetCore.Http;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Types;
 using HotChocolate.Validation;
 

@@ -4,15 +4,7 @@ using System.Threading.Tasks;
 using CalvaTra.DataModels.Users;
 using CalvaTra.Server.Core.Authorization;
 using CalvaTra.Server.Core.GraphQL.Exceptions;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Payloads;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Type;
-using CalvaTra.Server.Core.GraphQL.Queries.UsersGroups.Payloads;
-using CalvaTra.Server.Core.GraphQL.Queries.UsersGroups.Type;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Payloads.Models;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Type;
 using CalvaTra.Server.Core.GraphQL.Mutations.Users.Inputs;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Payloads;
-using CalvaTra.Server.Core.GraphQL.Queries.UsersGroups.Type;
 using CalvaTra.Server.Core.Services.Models;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
@@ -21,9 +13,8 @@ using HotChocolate;
 using HotChocolate.Data;
 using HotChocolate.Types;
 using Microsoft.AspNetCore.Http;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using CalvaTra.Server.Core.GraphQL.Mutations.Users.Models;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Payloads;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.EntityFrameworkCore;
 using CalvaTra.Server.Core.Data.Models.Users;
@@ -42,7 +33,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
         /// <param name="name">The group name.</param>
         /// <param name="notes">The group notes.</param>
         /// <returns>Returns the newly created group model.</returns>
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "CompanyAdmin")]
+        [HotChocolate.Authorization.Authorize(Policy = "CompanyAdmin")]
         public async Task<UserGroup> UserGroupAdd(string name, string notes, [Service] UserGroupsRepository repository)
         {
             var newGroup = new UserGroup
@@ -59,7 +50,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
         /// </summary>
         /// <param name="id">The id of the group to remove.</param>
         /// <returns>Returns a successful result.</returns>
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "CompanyAdmin")]
+        [HotChocolate.Authorization.Authorize(Policy = "CompanyAdmin")]
         public async Task<Result> UserGroupRemove(string id, [Service] UserGroupsRepository repository)
         {
             await repository.DeleteAsync(id);
@@ -72,7 +63,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
         /// <param name="id">The id of the group to update.</param>
         /// <param name="userGroup">The group values, members and authorizations to apply.</param>
         /// <returns>Returns the updated group model.</returns>
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "CompanyAdmin")]
+        [HotChocolate.Authorization.Authorize(Policy = "CompanyAdmin")]
         public async Task<UserGroup> UserGroupUpdate(string id, UserGroupInput userGroup,
             [Service] UserGroupsRepository repository,
             [Service] ReportAuthorizationService reportAuthorizationService,

@@ -4,13 +4,9 @@ using CalvaTra.Server.Core.Areas.Identity.Services;
 using CalvaTra.Server.Core.Areas.Users.Services;
 using CalvaTra.Server.Core.Data;
 using CalvaTra.Server.Core.Data.Models.Users;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Payloads;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Payloads.Models;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Payloads.Models.Validators;
-using CalvaTra.Server.Core.GraphQL.Queries.Users.Type;
 using CalvaTra.Server.Core.Services;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Types;
 using HotChocolate.Validation;
 using Microsoft.AspNetCore.Authorization;
@@ -27,7 +23,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
     [ExtendObjectType(typeof(Mutations))]
     public class UsersMutations
     {
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "CompanyAdmin")]
+        [HotChocolate.Authorization.Authorize(Policy = "CompanyAdmin")]
         /// <summary>
         /// Executes the changes to the user.
         /// This can be done as either a site admin, or a company admin.
@@ -62,7 +58,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             return user;
         }
 
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "AdminOrAssociate")]
+        [HotChocolate.Authorization.Authorize(Policy = "AdminOrAssociate")]
         public async Task<Result> UserEmailConfirm(string userId, string email,
             [Service] IHttpContextAccessor accessor,
             [Service] UserManager<User> userManager,
@@ -96,7 +92,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             return Result.Ok();
         }
 
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "SystemAdmin")]
+        [HotChocolate.Authorization.Authorize(Policy = "SystemAdmin")]
         public async Task<Result> UserPasswordReset(string id, string password,
             [Service] UserManager<User> userManager,
             [Service] IHttpContextAccessor accessor,
@@ -120,7 +116,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             return Result.Ok();
         }
 
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "SystemAdmin")]
+        [HotChocolate.Authorization.Authorize(Policy = "SystemAdmin")]
         public async Task<Result> UserDelete(string userId,
             [Service] SOLMERENUsersService solmerenUsersService,
             [Service] UserManager<User> userManager)
@@ -130,7 +126,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             return Result.Ok();
         }
 
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "SystemAdmin")]
+        [HotChocolate.Authorization.Authorize(Policy = "SystemAdmin")]
         public async Task<Result> UserLockoutReset(string userId, [Service] UserManager<User> userManager)
         {
             var user = await userManager.FindByIdAsync(userId);
@@ -141,7 +137,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             return Result.Ok();
         }
 
-        [HotChocolate.AspNetCore.Authorization.Authorize(Policy = "SystemAdmin")]
+        [HotChocolate.Authorization.Authorize(Policy = "SystemAdmin")]
         public async Task<UserSystemAdmin> UserSetSystemAdmin(string userId, bool systemAdmin, [Service] IDbContextFactory<ApplicationDbContext> factory)
         {
             var context = factory.CreateDbContext();

@@ -10,7 +10,7 @@ using CalvaTra.Server.Data.CompanyDb.Repositories;
 using CalvaTra.Server.Data.GraphQL.DTOs;
 using CalvaTra.Server.Data.Repositories.Accounts;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Data;
 using HotChocolate.Types;
 using Microsoft.EntityFrameworkCore;
@@ -189,7 +189,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries.BankStatementRec
         }
 
         [Authorize(Policy = "BankStatementReconciliationRead")]
-        public async Task<BankStatementReportURLs> BankStatementReconciliationReportURLs(
+        public async Task<Queries.BankStatementReportURLs> BankStatementReconciliationReportURLs(
             [Service] ReportsService service,
             long glAccountId,
             long bankStatementId
@@ -198,7 +198,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries.BankStatementRec
             // Both links are built from the one report found under this id and differ only in the
             // output format argument.
             var report = await service.GetByCramIdAsync("4-50");
-            return new BankStatementReportURLs
+            return new Queries.BankStatementReportURLs
             {
                 pdf = ReportQueryHelpers.FormatReportURL(report, $"glAccountId={glAccountId}&bankStatementId={bankStatementId}", "pdf"),
                 screen = ReportQueryHelpers.FormatReportURL(report, $"glAccountId={glAccountId}&bankStatementId={bankStatementId}", "screen")

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Path = System.IO.Path;
 using System.Linq;
 using System.Threading.Tasks;
 using HotChocolate;
@@ -20,7 +21,7 @@ using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Core.Services.Backups.Models;
 using CalvaTra.Server.Core.Services.Models;
 using CalvaTra.Server.Data.Services;
-using AuthorizeAttribute = HotChocolate.AspNetCore.Authorization.AuthorizeAttribute;
+using AuthorizeAttribute = HotChocolate.Authorization.AuthorizeAttribute;
 
 namespace CalvaTra.Server.Core.GraphQL.Queries.Companies
 {

@@ -6,7 +6,7 @@ using CalvaTra.DataModels.Accounts;
 using CalvaTra.DataModels.Invoices;
 using CalvaTra.Server.Core.Services;
 using HotChocolate;
-using HotChocolate.AspNetCore.Authorization;
+using HotChocolate.Authorization;
 using HotChocolate.Data;
 using HotChocolate.Types;
 using Microsoft.EntityFrameworkCore;

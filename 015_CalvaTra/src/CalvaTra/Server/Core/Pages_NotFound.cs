@@ -1,3 +1,4 @@
+[assembly: Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(CalvaTra.Server.Core.Pages_NotFound), @"mvc.1.0.razor-page", @"/Pages/NotFound.cshtml")]
 namespace CalvaTra.Server.Core
 {
     #line hidden

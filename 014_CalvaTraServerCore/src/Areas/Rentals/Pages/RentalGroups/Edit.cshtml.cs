@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
-using CalvaTra.Server.Data.CompanyDb.Repositories.Rentals;
-using CalvaTra.Server.Data.CompanyDb.Scaffolding;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.EntityFrameworkCore;

@@ -1,6 +1,4 @@
 using CalvaTra.Server.Data.CompanyDb.Repositories;
-using CalvaTra.Server.Data.CompanyDb.Repositories.Rentals;
-using CalvaTra.Server.Data.CompanyDb.Scaffolding;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.EntityFrameworkCore;

@@ -12,7 +12,8 @@ namespace CalvaTra.Server.Core.Areas.Reports.Pages.Manage
 		{
 			if (Request.HasCompanyId())
 			{
-				return new LocalRedirectResult("/companies/reports");
+				// This page is /companies/reports itself: it goes on to the reports grid page of the company.
+				return new LocalRedirectResult("/companies/reports/reports?id=" + Request.GetCompanyId());
 			}
 			else
 			{

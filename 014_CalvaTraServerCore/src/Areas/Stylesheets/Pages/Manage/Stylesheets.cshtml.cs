@@ -13,7 +13,6 @@ using CalvaTra.Server.Data.CompanyDb.Repositories;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Microsoft.AspNetCore.Authorization;
-using CalvaTra.Server.Core.Areas.Stylesheets.Services;
 using CalvaTra.Server.Core.Areas.Companies.Pages.ManageCompany;
 using Microsoft.AspNetCore.Mvc;
 using CalvaTra.Server.Core.Areas.Companies.Models;

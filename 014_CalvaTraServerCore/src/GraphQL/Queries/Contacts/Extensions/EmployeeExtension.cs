@@ -1,4 +1,5 @@
 using CalvaTra.DataModels.Contacts;
+using Location = CalvaTra.DataModels.Contacts.Location;
 using HotChocolate;
 using HotChocolate.Resolvers;
 using HotChocolate.Types;

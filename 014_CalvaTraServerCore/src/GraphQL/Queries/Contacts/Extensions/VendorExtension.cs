@@ -1,4 +1,5 @@
 using CalvaTra.DataModels.Contacts;
+using Location = CalvaTra.DataModels.Contacts.Location;
 using HotChocolate;
 using HotChocolate.Resolvers;
 using HotChocolate.Types;
@@ -25,7 +26,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries.Contacts.Extensions {
       /// <param name="context"></param>
       /// <param name="factory"></param>
       /// <returns></returns>
-      public Task GetLocations(
+      public Task<Location[]> GetLocations(
         [Parent] Vendor vendor,
         IResolverContext context,
         [Service] CompanyDbFactory factory) {

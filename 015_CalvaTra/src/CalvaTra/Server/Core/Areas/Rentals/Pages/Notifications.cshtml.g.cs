@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Rentals.Pages.Areas_Rentals_Pages_Notifications), @"mvc.1.0.razor-page", @"/Areas/Rentals/Pages/Notifications.cshtml")]
 
 namespace CalvaTra.Server.Core.Areas.Rentals.Pages
 {
@@ -18,17 +19,14 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Pages
     #line default
     #line hidden
     #line 2 "/Users/developer/Code/server-packages/CalvaTra.Server.Core.Views/CalvaTra.Server.Core.Views/Areas/Rentals/Pages/_ViewImports.cshtml"
-    using CalvaTra.Server.Core.Entities;
 
     #line default
     #line hidden
     #line 4 "/Users/developer/Code/server-packages/CalvaTra.Server.Core.Views/CalvaTra.Server.Core.Views/Areas/Rentals/Pages/_ViewImports.cshtml"
-    using CalvaTra.Server.Core.Rentals.Models;
 
     #line default
     #line hidden
     #line 5 "/Users/developer/Code/server-packages/CalvaTra.Server.Core.Views/CalvaTra.Server.Core.Views/Areas/Rentals/Pages/_ViewImports.cshtml"
-    using CalvaTra.Server.Core.Dashboards.Models;
 
     #line default
     #line hidden

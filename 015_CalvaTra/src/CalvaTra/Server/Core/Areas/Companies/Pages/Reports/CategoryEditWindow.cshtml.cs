@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Companies.Pages.Reports.Areas_Companies_Pages_Reports_CategoryEditWindow), @"mvc.1.0.view", @"/Areas/Companies/Pages/Reports/CategoryEditWindow.cshtml")]
 
 namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports {
     #line hidden

@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Companies.Pages.Reports.Areas_Companies_Pages_Reports_Index), @"mvc.1.0.razor-page", @"/Areas/Companies/Pages/Reports/Index.cshtml")]
 
 namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports {
     #line hidden

@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Companies.Pages.Reports.Areas_Companies_Pages_Reports_ReportEditWindow), @"mvc.1.0.view", @"/Areas/Companies/Pages/Reports/ReportEditWindow.cshtml")]
 
 namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports
 {
@@ -20,7 +21,6 @@ namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports
     #line default
     #line hidden
     #line 2 "/Areas/Companies/Pages/Reports/ReportEditWindow.cshtml"
-    using CalvaTra.Server.Core.Areas.Companies.Controllers;
 
     #line default
     #line hidden
@@ -30,7 +30,6 @@ namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports
     #line default
     #line hidden
     #line 3 "/Areas/Companies/Pages/Reports/ReportEditWindow.cshtml"
-    using CalvaTra.Server.Core.Areas.Companies.Pages.Manage;
 
     #line default
     #line hidden
@@ -40,7 +39,6 @@ namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports
     #line default
     #line hidden
     #line 2 "/Areas/Companies/Pages/_ViewImports.cshtml"
-    using CalvaTra.Server.Core.Models.Api;
 
     #line default
     #line hidden
@@ -50,7 +48,6 @@ namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports
     #line default
     #line hidden
     #line 4 "/Areas/Companies/Pages/_ViewImports.cshtml"
-    using CalvaTra.Server.Core.Areas.Companies.Models.Api;
 
     #line default
     #line hidden

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Companies.Pages.Reports.Areas_Companies_Pages_Reports_ReportUpload), @"mvc.1.0.view", @"/Areas/Companies/Pages/Reports/ReportUpload.cshtml")]
 #pragma checksum "/Areas/Companies/Pages/Reports/ReportUpload.cshtml" "{ff1816ec-aa5e-4d10-87f7-6f4963833460}" "3d4e00872e03ae6ebba88feba2da74443c70280f"
 namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports
 {

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Companies.Pages.Reports.Areas_Companies_Pages_Reports_StylesheetDeleteWindow), @"mvc.1.0.view", @"/Areas/Companies/Pages/Reports/StylesheetDeleteWindow.cshtml")]
 #pragma checksum "/Areas/Companies/Pages/Reports/StylesheetDeleteWindow.cshtml" "{ff1816ec-aa5e-4d10-87f7-6f4963833460}" "88270ff9ed5ab655e2efecb55c293108227c32de"
 namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports
 {

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Companies.Pages.Reports.Areas_Companies_Pages_Reports_StylesheetEditWindow), @"mvc.1.0.view", @"/Areas/Companies/Pages/Reports/StylesheetEditWindow.cshtml")]
 #pragma checksum "/Areas/Companies/Pages/Reports/StylesheetEditWindow.cshtml" "{ff1816ec-aa5e-4d10-87f7-6f4963833460}" "fc9aa55f327bcc297276d1a61bd2878cdb42af78"
 namespace CalvaTra.Server.Core.Areas.Companies.Pages.Reports
 {

@@ -1,3 +1,4 @@
+[assembly: Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItem(typeof(CalvaTra.Server.Core.Areas.Companies.Pages.Shared.Areas_Companies_Pages_Shared__ManageCompanyNav), @"mvc.1.0.view", @"/Areas/Companies/Pages/Shared/_ManageCompanyNav.cshtml")]
 #pragma warning disable 1591
 
 namespace CalvaTra.Server.Core.Areas.Companies.Pages.Shared

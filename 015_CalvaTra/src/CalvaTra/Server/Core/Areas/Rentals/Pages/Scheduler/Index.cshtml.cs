@@ -1,7 +1,5 @@
 #pragma checksum "/Areas/Rentals/Pages/Scheduler/Index.cshtml" "{ff1816ec-aa5e-4d10-87f7-6f4963833460}" "f94e010833cbfbd8e5e13df9c4a697cf0398939a"
 [assembly:global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Rentals.Pages.Scheduler.Areas_Rentals_Pages_Scheduler_Index), @"mvc.1.0.razor-page", @"/Areas/Rentals/Pages/Scheduler/Index.cshtml")]
-[assembly:global::Microsoft.AspNetCore.Razor.Hosting.RazorSourceChecksumAttribute(@"SHA1", @"f94e010833cbfbd8e5e13df9c4a697cf0398939a", @"/Areas/Rentals/Pages/Scheduler/Index.cshtml")]
-[assembly:global::Microsoft.AspNetCore.Razor.Hosting.RazorSourceChecksumAttribute(@"SHA1", @"73918b97c60cfc03e8d5dd2c38cee6df7b35605d", @"/Areas/Rentals/Pages/_ViewImports.cshtml")]
 namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Scheduler
 {
     #line hidden

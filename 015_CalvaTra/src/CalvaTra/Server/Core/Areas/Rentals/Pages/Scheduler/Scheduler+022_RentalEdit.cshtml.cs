@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Rentals.Pages.Scheduler.Areas_Rentals_Pages_Scheduler_RentalEdit), @"mvc.1.0.razor-page", @"/Areas/Rentals/Pages/Scheduler/RentalEdit.cshtml")]
 
 namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Scheduler
 {

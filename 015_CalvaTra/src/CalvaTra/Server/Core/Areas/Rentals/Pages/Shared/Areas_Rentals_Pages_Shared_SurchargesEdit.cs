@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Rentals.Pages.Shared.Areas_Rentals_Pages_Shared_SurchargesEdit), @"mvc.1.0.view", @"/Areas/Rentals/Pages/Shared/SurchargesEdit.cshtml")]
 
 namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Shared
 {

@@ -1,3 +1,4 @@
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Areas.Rentals.Pages.Tasks.Areas_Rentals_Pages_Tasks_Trucking), @"mvc.1.0.razor-page", @"/Areas/Rentals/Pages/Tasks/Trucking.cshtml")]
 namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Tasks {
     public class Areas_Rentals_Pages_Tasks_Trucking : Microsoft.AspNetCore.Mvc.RazorPages.Page {
         private static readonly Microsoft.AspNetCore.Razor.TagHelpers.TagHelperAttribute __tagHelperAttribute_0 = new Microsoft.AspNetCore.Razor.TagHelpers.TagHelperAttribute("name", "Shared/RentalItemLogEdit", Microsoft.AspNetCore.Razor.TagHelpers.HtmlAttributeValueStyle.DoubleQuotes);

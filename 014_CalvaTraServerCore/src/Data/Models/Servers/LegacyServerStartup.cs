@@ -1,0 +1,9 @@
+namespace CalvaTra.Server.Core.Data.Models.Servers
+{
+    public enum LegacyServerStartup
+    {
+        Manual,
+        Automatic,
+        Disabled
+    }
+}

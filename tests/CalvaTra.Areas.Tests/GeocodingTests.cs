@@ -1,0 +1,82 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using CalvaTra.DataModels.Contacts;
+using Microsoft.EntityFrameworkCore;
+using Xunit;
+
+namespace CalvaTra.Areas.Tests
+{
+    public class GeocodingTests : IClassFixture<AreasApp>, IAsyncLifetime
+    {
+        private readonly AreasApp app;
+
+        public GeocodingTests(AreasApp app) => this.app = app;
+
+        public async Task InitializeAsync()
+        {
+            using var db = app.CompanyDb();
+            if (await db.Customer.AnyAsync(c => c.Id == "GEO1"))
+                return;
+            db.ZipCode.Add(new ZipCode { Id = "62701", City = "Springfield", State = "IL" });
+            db.Customer.Add(new Customer { Id = "GEO1", Name = "Mapped Customer", StreetAddress = "12 Main St", ZipCodeId = "62701" });
+            db.Customer.Add(new Customer { Id = "GEO2", Name = "Unknown Street", StreetAddress = "99 Nowhere Rd", ZipCodeId = "62701" });
+            await db.SaveChangesAsync();
+            await app.GiveOutsideAsync("keys", new { provider = "google", key = "google-key" });
+            await app.GiveOutsideAsync("addresses", new
+            {
+                houseNumber = "12", street = "Main St", city = "Springfield", county = "Sangamon County", state = "IL",
+                zip = "62701", country = "US", latitude = 39.8017, longitude = -89.6436
+            });
+        }
+
+        public Task DisposeAsync() => Task.CompletedTask;
+
+        private async Task<HttpResponseMessage> GeocodeCustomerAsync(string customerId)
+        {
+            var client = app.CompanyClient();
+            var token = await AreasApp.AntiforgeryTokenAsync(client, "/contacts/geocoding");
+            return await client.PostAsync("/contacts/geocoding?handler=Customer", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["CustomerId"] = customerId,
+                ["__RequestVerificationToken"] = token
+            }));
+        }
+
+        [Fact]
+        public async Task PageCountsTheContacts()
+        {
+            var page = await app.CompanyClient().GetStringAsync("/contacts/geocoding");
+
+            using var db = app.CompanyDb();
+            Assert.Contains($"{await db.Customer.CountAsync():#,###0}", page);
+            Assert.Contains("Geocode Contacts", page);
+        }
+
+        [Fact]
+        public async Task GeocodingACustomerStoresItsLocationFromTheProvider()
+        {
+            var response = await GeocodeCustomerAsync("GEO1");
+
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            using var db = app.CompanyDb();
+            var location = await db.Locations.Include(l => l.PostalCode).SingleAsync(l => l.CustomerId == "GEO1");
+            // The code stores latitude as X and longitude as Y.
+            Assert.Equal((39.8017, -89.6436), (location.Coordinates.X, location.Coordinates.Y));
+            Assert.Equal(("12", "Main St"), (location.HouseNumber, location.Street));
+            Assert.Equal(("62701", "Springfield", "Sangamon County", "IL"), (location.PostalCode.Code, location.PostalCode.City, location.PostalCode.Area, location.PostalCode.State));
+        }
+
+        [Fact]
+        public async Task AnAddressTheProviderDoesNotKnowFailsWithoutALocation()
+        {
+            var response = await GeocodeCustomerAsync("GEO2");
+
+            Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+
+            using var db = app.CompanyDb();
+            Assert.False(await db.Locations.AnyAsync(l => l.CustomerId == "GEO2"));
+        }
+    }
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Security.Claims;
+using System.Threading.Tasks;
+using CalvaTra.DataModels.Reports;
+using CalvaTra.DataModels.Users;
+using CalvaTra.Server.Core.Authorization;
+using CalvaTra.Server.Core.Data.Models.AuthedRequests;
+using CalvaTra.Server.Core.Data.Models.Users;
+using CalvaTra.Server.Core.Requirements;
+using CalvaTra.Server.Core.Services;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace CalvaTra.Tests
+{
+    public class PolicyApp : CoreApp
+    {
+        private Task<string> companyA, companyB;
+        public Task<string> CompanyA => companyA ??= AddCompanyAsync(1);
+        public Task<string> CompanyB => companyB ??= AddCompanyAsync(2);
+    }
+
+    public class PolicyTests : IClassFixture<PolicyApp>
+    {
+        private readonly PolicyApp app;
+
+        public PolicyTests(PolicyApp app) => this.app = app;
+
+        private async Task<(User, ClaimsPrincipal)> UserAsync(params Claim[] claims)
+        {
+            using var scope = app.Services.CreateScope();
+            var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
+            var user = new User { UserName = "user" + Guid.NewGuid().ToString("N").Substring(0, 8) };
+            Assert.True((await users.CreateAsync(user)).Succeeded);
+            foreach (var claim in claims)
+                await users.AddClaimAsync(user, claim);
+            var principal = await scope.ServiceProvider.GetRequiredService<IUserClaimsPrincipalFactory<User>>().CreateAsync(user);
+            return (user, principal);
+        }
+
+        private async Task InCompanyAsync(string companyId, Func<CalvaTra.Server.Data.CompanyDb.Repositories.CompanyDbContext, Task> change)
+        {
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(companyId);
+            await change(db);
+            await db.SaveChangesAsync();
+            app.Services.GetRequiredService<UserAuthorizationPoliciesCache>().InvalidateCache();
+        }
+
+        private Task<bool> AuthorizeAsync(ClaimsPrincipal user, string policy, string companyId, object resource = null)
+        {
+            return RunAsync(companyId, auth => auth.AuthorizeAsync(user, resource, policy));
+        }
+
+        private Task<bool> AuthorizeAsync(ClaimsPrincipal user, IAuthorizationRequirement requirement, string companyId)
+        {
+            return RunAsync(companyId, auth => auth.AuthorizeAsync(user, null, new[] { requirement }));
+        }
+
+        private async Task<bool> RunAsync(string companyId, Func<IAuthorizationService, Task<AuthorizationResult>> authorize)
+        {
+            using var scope = app.Services.CreateScope();
+            var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
+            if (companyId != null)
+                context.Request.Headers["CompanyId"] = companyId;
+            app.Services.GetRequiredService<IHttpContextAccessor>().HttpContext = context;
+            return (await authorize(scope.ServiceProvider.GetRequiredService<IAuthorizationService>())).Succeeded;
+        }
+
+        [Fact]
+        public async Task SystemAdminPolicyNeedsTheClaimExactlyTrue()
+        {
+            var (_, admin) = await UserAsync(new Claim("SystemAdmin", "true"));
+            var (_, almost) = await UserAsync(new Claim("SystemAdmin", "True"));
+
+            Assert.True(await AuthorizeAsync(admin, "SystemAdmin", null));
+            Assert.False(await AuthorizeAsync(almost, "SystemAdmin", null));
+        }
+
+        [Fact]
+        public async Task AccessPolicyGrantsSystemAdminsWhateverTheCaseAndTheCompany()
+        {
+            var (_, admin) = await UserAsync(new Claim("SystemAdmin", "TRUE"));
+            var (_, nobody) = await UserAsync();
+
+            Assert.True(await AuthorizeAsync(admin, "CustomersRead", null));
+            Assert.False(await AuthorizeAsync(nobody, "CustomersRead", await app.CompanyA));
+        }
+
+        [Fact]
+        public async Task AccessPolicyGrantsAPolicyHeldInTheRequestsCompanyOnly()
+        {
+            var companyA = await app.CompanyA;
+            var companyB = await app.CompanyB;
+            var (user, principal) = await UserAsync();
+            await InCompanyAsync(companyA, db => db.AddAsync(new UserAuthorization { Id = Guid.NewGuid().ToString(), UserId = user.Id, Policies = new[] { "CustomersRead" }, Added = DateTime.Now }).AsTask());
+
+            Assert.True(await AuthorizeAsync(principal, "CustomersRead", companyA));
+            Assert.False(await AuthorizeAsync(principal, "InvoicesRead", companyA));
+            Assert.False(await AuthorizeAsync(principal, "CustomersRead", companyB));
+            Assert.False(await AuthorizeAsync(principal, "CustomersRead", null));
+        }
+
+        [Fact]
+        public async Task AccessPolicyGrantsEveryPolicyToACompanyAdminThroughAGroup()
+        {
+            var companyA = await app.CompanyA;
+            var (user, principal) = await UserAsync();
+            await InCompanyAsync(companyA, db => db.AddAsync(new UserGroup { Id = Guid.NewGuid().ToString(), Name = "Admins", Members = new[] { user.Id }, Policies = new[] { "CompanyAdmin" }, Added = DateTime.Now }).AsTask());
+
+            Assert.True(await AuthorizeAsync(principal, "Sales.Dispatcher.Delete", companyA));
+            Assert.True(await AuthorizeAsync(principal, "CompanyAdmin", companyA));
+        }
+
+        [Fact]
+        public async Task AdminOrAssociateGrantsAssociatesOfTheRequestsCompany()
+        {
+            var companyA = await app.CompanyA;
+            var companyB = await app.CompanyB;
+            var (user, principal) = await UserAsync();
+            await InCompanyAsync(companyA, db => db.AddAsync(new UserAuthorization { Id = Guid.NewGuid().ToString(), UserId = user.Id, Policies = new[] { "CompanyAssociate" }, Added = DateTime.Now }).AsTask());
+            var token = new ClaimsPrincipal(new ClaimsIdentity(new[] { new Claim("Associate", companyB) }, "Bearer"));
+
+            Assert.True(await AuthorizeAsync(principal, "AdminOrAssociate", companyA));
+            Assert.False(await AuthorizeAsync(principal, "AdminOrAssociate", companyB));
+            Assert.True(await AuthorizeAsync(token, "AdminOrAssociate", companyB));
+            Assert.False(await AuthorizeAsync(token, "AdminOrAssociate", companyA));
+        }
+
+        [Fact]
+        public async Task ReportsGrantsCompanyAdminsAndUsersWithAReportRule()
+        {
+            var companyA = await app.CompanyA;
+            var (admin, adminPrincipal) = await UserAsync();
+            var (reader, readerPrincipal) = await UserAsync();
+            var (other, otherPrincipal) = await UserAsync();
+            await InCompanyAsync(companyA, async db =>
+            {
+                await db.AddAsync(new UserAuthorization { Id = Guid.NewGuid().ToString(), UserId = admin.Id, Policies = new[] { "CompanyAdmin" }, Added = DateTime.Now });
+                await db.AddAsync(new ReportAuthorizationRule { Id = Guid.NewGuid().ToString(), UserId = reader.Id, AllowAll = true, Added = DateTime.Now });
+            });
+
+            Assert.True(await AuthorizeAsync(adminPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
+            Assert.True(await AuthorizeAsync(readerPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
+            Assert.False(await AuthorizeAsync(otherPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
+        }
+
+        private async Task<ClaimsPrincipal> LegacyUserAsync(string companyId, Action<UserCredential> rights)
+        {
+            var (user, principal) = await UserAsync();
+            var credential = new UserCredential { Id = user.UserName.ToUpper() };
+            rights(credential);
+            await InCompanyAsync(companyId, db => db.AddAsync(credential).AsTask());
+            return principal;
+        }
+
+        [Fact]
+        public async Task AddAndUpdateRecordNeedTheScreenInScreenSave()
+        {
+            var companyA = await app.CompanyA;
+            var clerk = await LegacyUserAsync(companyA, c => c.ScreenSave = "AB");
+            var (_, admin) = await UserAsync(new Claim("SystemAdmin", "true"));
+
+            Assert.True(await AuthorizeAsync(clerk, new AddRecordReq('A'), companyA));
+            Assert.False(await AuthorizeAsync(clerk, new AddRecordReq('C'), companyA));
+            Assert.True(await AuthorizeAsync(clerk, new UpdateRecordReq('B'), companyA));
+            Assert.False(await AuthorizeAsync(clerk, new UpdateRecordReq('C'), companyA));
+            Assert.True(await AuthorizeAsync(admin, new AddRecordReq('C'), companyA));
+        }
+
+        [Fact]
+        public async Task DeleteRecordNeedsTheScreenInScreenDeleteOrExtended()
+        {
+            var companyA = await app.CompanyA;
+            var clerk = await LegacyUserAsync(companyA, c => { c.ScreenDelete = "A"; c.ExtendedScreenDelete = "Z"; });
+
+            Assert.True(await AuthorizeAsync(clerk, new DeleteRecordReq('A'), companyA));
+            Assert.True(await AuthorizeAsync(clerk, new DeleteRecordReq('Z'), companyA));
+            Assert.False(await AuthorizeAsync(clerk, new DeleteRecordReq('C'), companyA));
+        }
+
+        [Fact]
+        public async Task ReadRecordLevelsAllowYesAndReadOnly()
+        {
+            var companyA = await app.CompanyA;
+            var clerk = await LegacyUserAsync(companyA, c => { c.ScreenAccess = "A"; c.AccessLevel1 = "R"; c.AccessLevel2 = "N"; });
+
+            Assert.True(await AuthorizeAsync(clerk, new ReadRecordReq('A'), companyA));
+            Assert.False(await AuthorizeAsync(clerk, new ReadRecordReq('C'), companyA));
+            Assert.True(await AuthorizeAsync(clerk, new ReadRecordL1Req('A'), companyA));
+            Assert.False(await AuthorizeAsync(clerk, new ReadRecordL2Req('A'), companyA));
+        }
+
+        [Fact]
+        public async Task UpdateRecordLevelsAllowOnlyYes()
+        {
+            var companyA = await app.CompanyA;
+            var clerk = await LegacyUserAsync(companyA, c => { c.ScreenSave = "A"; c.AccessLevel1 = "R"; c.AccessLevel2 = "Y"; });
+
+            Assert.False(await AuthorizeAsync(clerk, new UpdateRecordL1Req('A'), companyA));
+            Assert.True(await AuthorizeAsync(clerk, new UpdateRecordL2Req('A'), companyA));
+            Assert.False(await AuthorizeAsync(clerk, new UpdateRecordL2Req('C'), companyA));
+        }
+    }
+}
