@@ -17,6 +17,17 @@ using CalvaTra.Server.Core.Requirements;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Server.Core.Services.LegacyServers;
 using CalvaTra.Server.Core.Services.Licensing;
+using CalvaTra.Server.Core.Services.SalesOrders;
+using CalvaTra.Server.Core.Services.StatementReconciliation;
+using CalvaTra.Server.Data.Repositories;
+using CalvaTra.Server.Data.Repositories.Users;
+using CalvaTra.Server.Data.Services;
+using CalvaTra.Server.Features.Mapping;
+using GQL = CalvaTra.Server.Core.GraphQL;
+using Hangfire;
+using Hangfire.PostgreSql;
+using NLog;
+using NLog.Web;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using CalvaTra.Server.Data.CompanyDb.Repositories.Reports;
 using CalvaTra.Server.Data.Repositories.Reports;
@@ -58,6 +69,11 @@ namespace CalvaTra.Server.Core
             builder.Configuration.AddDbConfiguration();
 
             var services = builder.Services;
+
+            // Logging through NLog (nlog.config); its InternalHandler target passes the services' events on
+            // to the GraphQL subscriptions and the notifications hub.
+            LogManager.Setup().SetupExtensions(e => e.RegisterTarget<NLogInternalHandlerTarget>("InternalHandler"));
+            builder.Host.UseNLog();
 
             // Data
             // The context has two one-argument constructors, so the scoped context is made by the
@@ -113,6 +129,7 @@ namespace CalvaTra.Server.Core
 
             // Services
             services.AddSingleton<ServerManagerService>();
+            services.AddHostedService<LegacyServersHostedService>();
             services.AddSingleton<TokenVerificationService>();
             services.AddSingleton<AuthedRedirectsService>();
             services.AddSingleton<PsqlService>();
@@ -151,8 +168,93 @@ namespace CalvaTra.Server.Core
             services.AddRazorPages();
             services.AddSignalR();
             services.AddMemoryCache();
-            // The legacy servers' status events go out through the GraphQL subscriptions' sender.
-            services.AddGraphQLServer().AddInMemorySubscriptions();
+            // Background jobs (the Geocoding page's batch) in the application database
+            services.AddHangfire((provider, configuration) => configuration.UsePostgreSqlStorage(options =>
+                options.UseNpgsqlConnection(provider.GetRequiredService<IConfiguration>().GetConnectionString("DefaultConnection"))));
+            services.AddHangfireServer();
+            // GraphQL (/graphql) and the services its resolvers take
+            services.AddScoped<MigrationsService>();
+            services.AddScoped<GroupAuthorizationService>();
+            services.AddScoped<JwtService>();
+            services.AddScoped<UserGroupsRepository>();
+            services.AddScoped<DriversRepository>();
+            services.AddScoped<VehiclesRepository>();
+            services.AddScoped<BankStatementReconciliationService>();
+            services.AddScoped<SalesOrderService>();
+            services.AddScoped<SalesOrderLineItemViewMapper>();
+            services.AddScoped<GQL.Mutations.SalesOrders.Mappers.SalesOrderInputMapper>();
+            services.AddScoped<GQL.Queries.BankStatementRec.BankStatementRec>();
+            services.AddScoped<EmailService>();
+            services.Configure<PlaidOptions>(builder.Configuration.GetSection("Plaid"));
+            services.AddHttpClient<PlaidService>();
+            // The map integration named by "Map:Provider" (an integration id of 004, e.g. "google", with its
+            // settings in the same section); without one, the default integration (no map).
+            services.AddScoped<IMapService>(provider =>
+            {
+                var settings = provider.GetRequiredService<IConfiguration>().GetSection("Map");
+                var integrations = typeof(CalvaTra.Server.Integrations.IntegrationDescriptor).Assembly.GetTypes()
+                    .Where(t => typeof(IMapService).IsAssignableFrom(t) && !t.IsInterface)
+                    .Select(t => (CalvaTra.Server.Features.IIntegrationDescriptor)t.GetProperty("IntegrationDescriptor").GetValue(null))
+                    .ToList();
+                var integration = integrations.FirstOrDefault(i => i.Id == settings["Provider"]) ?? integrations.First(i => i.IsDefault);
+                return typeof(CalvaTra.Server.Features.IIntegrationConfig).IsAssignableFrom(integration.ConfigurationType)
+                    ? (IMapService)ActivatorUtilities.CreateInstance(provider, integration.Type, settings.Get(integration.ConfigurationType))
+                    : (IMapService)ActivatorUtilities.CreateInstance(provider, integration.Type);
+            });
+            services.AddGraphQLServer()
+                .AddQueryType<GQL.Queries.Queries>()
+                .AddMutationType<GQL.Mutations.Mutations>()
+                .AddSubscriptionType<GQL.Subscriptions.Subscriptions>()
+                .AddTypeExtension<GQL.Queries.DispatcherQueries>()
+                .AddTypeExtension<GQL.Queries.Invoices.InvoiceQueries>()
+                .AddTypeExtension<GQL.Queries.BankStatementRec.BankStatementRec>()
+                .AddTypeExtension<GQL.Queries.Companies.CompaniesQueries>()
+                .AddTypeExtension<GQL.Queries.Companies.CompanyExtensions>()
+                .AddTypeExtension<GQL.Queries.Contacts.Extensions.CustomerExtension>()
+                .AddTypeExtension<GQL.Queries.Contacts.Extensions.CustomerInvoiceExtension>()
+                .AddTypeExtension<GQL.Queries.Contacts.Extensions.EmployeeExtension>()
+                .AddTypeExtension<GQL.Queries.Contacts.Extensions.LocationExtension>()
+                .AddTypeExtension<GQL.Queries.Contacts.Extensions.NameExtension>()
+                .AddTypeExtension<GQL.Queries.Contacts.Extensions.VendorExtension>()
+                .AddTypeExtension<GQL.Queries.Dispatching.Extensions.LoadExtension>()
+                .AddTypeExtension<GQL.Queries.Dispatching.Extensions.ShipmentsExtension>()
+                .AddTypeExtension<GQL.Queries.Dispatching.Extensions.SalesTransactionShipmentExtension>()
+                .AddTypeExtension<GQL.Queries.Dispatching.Extensions.WorkOrderShipmentExtension>()
+                .AddTypeExtension<GQL.Mutations.DispatcherMutations>()
+                .AddTypeExtension<GQL.Mutations.BankStatementRec.BankStatementRecMutations>()
+                .AddTypeExtension<GQL.Mutations.Companies.CompanyMutations>()
+                .AddTypeExtension<GQL.Mutations.Companies.CompanyReportMutations>()
+                .AddTypeExtension<GQL.Mutations.SalesOrders.SalesOrderMutations>()
+                .AddTypeExtension<GQL.Mutations.Systems.NLogMutations>()
+                .AddTypeExtension<GQL.Mutations.Systems.SystemBackupsMutations>()
+                .AddTypeExtension<GQL.Mutations.Users.UserGroupsMutations>()
+                .AddTypeExtension<GQL.Mutations.Users.UsersMutations>()
+                .AddTypeExtension<GQL.Mutations.WorkOrders.WorkOrderMutations>()
+                .AddType<GQL.Queries.ItemType>()
+                .AddType<GQL.Queries.BankStatementRec.Descriptors.StatementType>()
+                .AddType<GQL.Types.PointType>()
+                .AddType<HotChocolate.Types.UploadType>()
+                .AddType<CalvaTra.DataModels.Dispatching.InvoiceShipment>()
+                .AddType<CalvaTra.DataModels.Dispatching.WorkOrderShipment>()
+                .AddType<CalvaTra.DataModels.Dispatching.RentalShipment>()
+                .AddDataLoader<GQL.Queries.Contacts.Dataloaders.CustomerByIdDataloader>()
+                .AddDataLoader<GQL.Queries.Contacts.Dataloaders.CustomerTypeByIdDataloader>()
+                .AddDataLoader<GQL.Queries.Contacts.Dataloaders.EmployeeByIdDataloader>()
+                .AddDataLoader<GQL.Queries.Contacts.Dataloaders.NameByIdDataloader>()
+                .AddDataLoader<GQL.Queries.Contacts.Dataloaders.SalespersonByIdDataloader>()
+                .AddDataLoader<GQL.Queries.Contacts.Dataloaders.VendorByIdDataloader>()
+                .AddDataLoader<GQL.Queries.Contacts.Dataloaders.ZipCodeByIdDataloader>()
+                .AddDataLoader<GQL.Queries.Items.Dataloaders.ItemByIdDataloader>()
+                .AddDataLoader<GQL.Queries.DataLoaders.GetShipmentByIdDataLoader>()
+                .AddDataLoader<GQL.Queries.Sales.WorkOrders.Dataloaders.WorkOrderByIdDataloader>()
+                .AddFiltering()
+                .AddSorting()
+                .AddProjections()
+                .AddAuthorizationCore()
+                .AddAuthorizationHandler<GQL.AspNetCoreAuthorizationHandler>()
+                // The legacy servers' status events (and the services' progress) go out through the
+                // subscriptions' sender.
+                .AddInMemorySubscriptions();
 
             var app = builder.Build();
 
@@ -168,6 +270,8 @@ namespace CalvaTra.Server.Core
             app.MapHub<NotificationsHub>("/api/hubs/data");
             app.MapHub<CalvaTra.Server.Core.Areas.SMS.Hubs.SMSHub>("/api/hubs/sms/hub");
             app.MapGet("/health", () => "OK");
+            app.UseWebSockets();
+            app.MapGraphQL("/graphql");
             return app;
         }
 

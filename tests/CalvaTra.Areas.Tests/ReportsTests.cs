@@ -136,5 +136,25 @@ namespace CalvaTra.Areas.Tests
             var log = await Microsoft.EntityFrameworkCore.EntityFrameworkQueryableExtensions.FirstAsync(db.Set<CalvaTra.DataModels.Reports.Log>(), l => l.ReportId == "3-200 Customer List.trdx");
             Assert.Equal(("3-200", "reports-admin@example.com"), (log.CramId, log.Username));
         }
+
+        [Fact]
+        public async Task SpreadsheetDownloadWritesTheDetailRows()
+        {
+            var client = await AdminAsync();
+            await EnsureCategoryAsync(client, "3", "Sales");
+            var id = await UploadCustomerListAsync(client);
+            using (var db = app.CompanyDb())
+            {
+                db.Customer.Add(new CalvaTra.DataModels.Contacts.Customer { Id = "XL1", Name = "Spreadsheet Customer" });
+                await db.SaveChangesAsync();
+            }
+
+            var response = await client.GetAsync($"/api/reports/download/{System.Uri.EscapeDataString(id)}.xlsxd");
+
+            Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
+            using var workbook = new ClosedXML.Excel.XLWorkbook(await response.Content.ReadAsStreamAsync());
+            var names = workbook.Worksheets.First().CellsUsed().Select(c => c.GetString()).ToList();
+            Assert.Contains("Spreadsheet Customer", names);
+        }
     }
 }

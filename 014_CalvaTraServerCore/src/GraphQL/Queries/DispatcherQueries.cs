@@ -1,7 +1,5 @@
 using CalvaTra.Server.Core.GraphQL.Queries.Dispatching.Models.Statistics;
 using CalvaTra.Server.Core.Services;
-using CalvaTra.Server.Data.AdminDb.Repositories;
-using CalvaTra.Server.Data.CompanyDb.Models;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using HotChocolate;
 using HotChocolate.Authorization;

@@ -317,10 +317,7 @@ public class ServerService
 
 	public void Stop()
 	{
-		if (!RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
-		{
-			return;
-		}
+		// Off Windows the named semaphore cannot be opened, so the process is killed below.
 		ServerState oldState;
 		Process proc;
 		string oldSemaphoreName;

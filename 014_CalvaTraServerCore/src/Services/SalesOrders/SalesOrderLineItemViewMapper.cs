@@ -1,8 +1,3 @@
-using CalvaTra.DataModels.ARs;
-using CalvaTra.DataModels.InventoryControls;
-using CalvaTra.DataModels.Shared;
-using CalvaTra.Server.Core.Data.Models.Shared;
-using CalvaTra.Server.Core.Data.Models.StockManagement;
 using CalvaTra.DataModels.SalesOrders;
 
 namespace CalvaTra.Server.Core.Services.SalesOrders

@@ -59,7 +59,7 @@
             if (options.pageable) {
                 that.pagerElement = $('<div class="k-pager"></div>').appendTo(that.element);
             }
-            that._events();
+            that._wire();
             that.setDataSource(options.dataSource || {}, options.autoBind === false);
         },
         options: { name: "Grid", columns: [], toolbar: null, editable: false, selectable: false, pageable: false, height: null, autoBind: true },
@@ -116,7 +116,7 @@
             return found;
         },
 
-        _events: function () {
+        _wire: function () {
             var that = this;
             that.element.on("click", ".k-grid-add", function (e) { e.preventDefault(); that.addRow(); });
             that.element.on("click", "tbody tr", function (e) {

@@ -1,4 +1,3 @@
-using CalvaTra.Server.Core.Areas.Administration.Controllers;
 using CalvaTra.Server.Core.Controllers;
 using CalvaTra.Server.Core.Data;
 using CalvaTra.Server.Core.Data.Models.Companies;
@@ -6,6 +5,7 @@ using CalvaTra.Server.Core.GraphQL.Models;
 using CalvaTra.Server.Core.GraphQL.Mutations.Companies.Models;
 using CalvaTra.Server.Core.GraphQL.Queries.Companies.Models;
 using CalvaTra.Server.Core.Services;
+using CalvaTra.Server.Core.Services.Backups.Models;
 using CalvaTra.Server.Data;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using HotChocolate;
@@ -225,7 +225,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Companies
                 {
                     // Wraps the Postgres error with the failing statement so the log shows which
                     // command failed; the original stays as the inner exception.
-                    var ex = new Exception(String.Format("Statement: {0} \nThrew error: {1}", e.Statement, e.Message), e);
+                    var ex = new Exception(String.Format("Statement: {0} \nThrew error: {1}", e.BatchCommand?.CommandText, e.Message), e);
 
                     logger.LogError(ex, "An error occured while deleting the database.");
                     throw ex;

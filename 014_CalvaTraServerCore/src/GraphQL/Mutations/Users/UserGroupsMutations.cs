@@ -83,6 +83,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             await reportAuthorizationService.UpdateReportAuthorizationAsync(
                 userGroup.Authorizations.Where(p => p.Type == PolicyType.Report).ToList(),
                 accessor.HttpContext.Request.GetCompanyId(),
+                sysAdmin: false,
                 groupId: id
             );
 

@@ -125,7 +125,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries.BankStatementRec
            // the id can match.
            return reconciliationService.GetLedgerBankTransactions()
                .Where(t => t.BankStatementId == statementId || 
-                   ((t.BankStatementId is null) && (t.BankGlAccountId == bankGlAccountId) && (t.IsInternal == false)))
+                   ((t.BankStatementId == null) && (t.BankGlAccountId == bankGlAccountId) && (t.IsInternal == false)))
                .Where(t => t.Debit > 0 || t.Credit > 0);
         }
 

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Security.Claims;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using CalvaTra.Server.Core.Data.Models.Users;
+using CalvaTra.Tests;
+using Microsoft.AspNetCore.Identity;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace CalvaTra.GraphQL.Tests
+{
+    /// <summary>
+    /// The real program with a company (its database made from the company model) and a system
+    /// administrator; requests go to /graphql.
+    /// </summary>
+    public class GraphQLApp : CoreApp
+    {
+        private Task<string> company;
+
+        public Task<string> Company => company ??= AddCompanyAsync(1);
+
+        public async Task<User> AddUserAsync(string name, params Claim[] claims)
+        {
+            using var scope = Services.CreateScope();
+            var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
+            var user = new User { UserName = name, Email = name };
+            Assert.True((await users.CreateAsync(user, "Secret-Pass1")).Succeeded);
+            foreach (var claim in claims)
+                await users.AddClaimAsync(user, claim);
+            return user;
+        }
+
+        /// <summary>
+        /// A client signed in through the signin mutation (its cookie), sending the company in the
+        /// CompanyId header.
+        /// </summary>
+        public async Task<HttpClient> SignedInClientAsync(string name, string companyId = null)
+        {
+            var client = CreateCookieClient();
+            var result = await PostAsync(client, "mutation($u: String!, $p: String!) { signin(username: $u, password: $p) { success jwt } }",
+                new { u = name, p = "Secret-Pass1" });
+            Assert.True((bool)result["data"]["signin"]["success"], result.ToJsonString());
+            if (companyId != null)
+                client.DefaultRequestHeaders.Add("CompanyId", companyId);
+            return client;
+        }
+
+        public async Task<HttpClient> AdminClientAsync(string companyId = null)
+        {
+            var name = $"admin{System.Guid.NewGuid():N}@example.com";
+            await AddUserAsync(name, new Claim("SystemAdmin", "true"));
+            return await SignedInClientAsync(name, companyId);
+        }
+
+        public static async Task<JsonNode> PostAsync(HttpClient client, string query, object variables = null)
+        {
+            var response = await client.PostAsJsonAsync("/graphql", new { query, variables });
+            return JsonNode.Parse(await response.Content.ReadAsStringAsync());
+        }
+
+        public static string Errors(JsonNode result) =>
+            string.Join(" | ", (result["errors"] as JsonArray ?? new JsonArray()).Select(e => e["message"] + " " + e["extensions"]?["code"]));
+    }
+}
