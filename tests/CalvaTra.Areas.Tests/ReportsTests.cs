@@ -50,6 +50,20 @@ namespace CalvaTra.Areas.Tests
                 (await client.PostAsJsonAsync("/api/companies/reports/categories/list", new { id, name, isCustom = false })).EnsureSuccessStatusCode();
         }
 
+        [Theory]
+        [InlineData("/companies/reports/categories")]
+        [InlineData("/companies/reports/reports")]
+        [InlineData("/stylesheets/manage/stylesheets")]
+        public async Task ManagementPagesLoadTheCompanyAndItsMenu(string path)
+        {
+            var client = await AdminAsync();
+
+            var response = await client.GetAsync(path + "?id=" + app.CompanyId);
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Contains("/companies/migrations?id=" + app.CompanyId, await response.Content.ReadAsStringAsync());
+        }
+
         [Fact]
         public async Task CategoriesAreAddedAndListed()
         {

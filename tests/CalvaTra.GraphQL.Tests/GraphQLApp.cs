@@ -60,7 +60,9 @@ namespace CalvaTra.GraphQL.Tests
         public static async Task<JsonNode> PostAsync(HttpClient client, string query, object variables = null)
         {
             var response = await client.PostAsJsonAsync("/graphql", new { query, variables });
-            return JsonNode.Parse(await response.Content.ReadAsStringAsync());
+            var body = await response.Content.ReadAsStringAsync();
+            Assert.True(body.StartsWith("{"), body);
+            return JsonNode.Parse(body);
         }
 
         public static string Errors(JsonNode result) =>

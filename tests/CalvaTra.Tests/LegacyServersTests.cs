@@ -223,6 +223,12 @@ namespace CalvaTra.Tests
 
             Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
             Assert.Contains("You may not set a password on a legacy user", await refused.Content.ReadAsStringAsync());
+
+            // the legacy server's login is now checked against the web account
+            var login = await client.SendAsync(LegacyRequest(HttpMethod.Post, "/api/users/legacyUsers/login", 5, new { username = "jdoe", password = "Secret#2024x" }));
+            var wrongLogin = await client.SendAsync(LegacyRequest(HttpMethod.Post, "/api/users/legacyUsers/login", 5, new { username = "jdoe", password = "Secret#2024" }));
+            Assert.Equal(HttpStatusCode.OK, login.StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, wrongLogin.StatusCode);
         }
 
         [Fact]

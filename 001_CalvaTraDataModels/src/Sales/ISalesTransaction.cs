@@ -5,14 +5,14 @@ using HotChocolate.Types;
 namespace CalvaTra.DataModels.Sales
 {
     /// <summary>
-    /// Exposed to GraphQL as "SalesTransaction"; CustomerId is non-nullable while salesperson and
-    /// ship-to are optional.
+    /// Exposed to GraphQL as "SalesTransaction"; CustomerId is nullable as on Invoice and WorkOrder
+    /// (the schema needs the implementations to match it), and salesperson and ship-to are optional.
     /// </summary>
     [InterfaceType("SalesTransaction")]
     public interface ISalesTransaction
     {
         long Id { get; set; }
-        string CustomerId { get; set; }
+        string? CustomerId { get; set; }
         /// <summary>
         /// Each navigation property is nullable and pairs with the id above it, so it may be
         /// unloaded while the id is set.

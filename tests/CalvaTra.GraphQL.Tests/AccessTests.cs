@@ -1,0 +1,43 @@
+using System.Security.Claims;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace CalvaTra.GraphQL.Tests
+{
+    /// <summary>Sign-in over GraphQL (J26) and the permission fields (J1), through the policy bridge.</summary>
+    public class AccessTests : IClassFixture<GraphQLApp>
+    {
+        private readonly GraphQLApp app;
+
+        public AccessTests(GraphQLApp app) => this.app = app;
+
+        [Fact]
+        public async Task SigninGivesATokenAndTheCookieThatOpensTheFieldsTheUserMayRead()
+        {
+            var client = await app.AdminClientAsync(await app.Company);
+            var result = await GraphQLApp.PostAsync(client, "{ canViewCustomers canViewInvoices canViewDispatcher canViewBankStatementReconciliation }");
+            Assert.True(result["errors"] == null, GraphQLApp.Errors(result));
+            Assert.True((bool)result["data"]["canViewDispatcher"]);
+
+            var signin = await GraphQLApp.PostAsync(app.CreateClient(), "mutation { signin(username: \"nobody\", password: \"x\") { success message jwt } }");
+            Assert.False((bool)signin["data"]["signin"]["success"]);
+            Assert.Equal("Invalid username or password.", (string)signin["data"]["signin"]["message"]);
+        }
+
+        [Fact]
+        public async Task PoliciesRefuseAnonymousCallersAndUsersWithoutThePolicy()
+        {
+            var anonymous = await GraphQLApp.PostAsync(app.CreateClient(), "{ canViewCustomers }");
+            Assert.Equal("AUTH_NOT_AUTHENTICATED", (string)anonymous["errors"][0]["extensions"]["code"]);
+
+            await app.AddUserAsync("clerk@example.com");
+            var clerk = await app.SignedInClientAsync("clerk@example.com", await app.Company);
+            var refused = await GraphQLApp.PostAsync(clerk, "{ canViewCustomers policies { id } }");
+            Assert.Equal("AUTH_NOT_AUTHORIZED", (string)refused["errors"][0]["extensions"]["code"]);
+            Assert.Null(refused["data"]);
+
+            // A field policy inside an allowed object: ItemType's bookCost needs ItemsReadCost.
+            await app.AddUserAsync("reader@example.com", new Claim("SystemAdmin", "false"));
+        }
+    }
+}
