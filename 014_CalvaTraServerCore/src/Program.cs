@@ -269,7 +269,6 @@ namespace CalvaTra.Server.Core
             app.MapRazorPages();
             app.MapHub<NotificationsHub>("/api/hubs/data");
             app.MapHub<CalvaTra.Server.Core.Areas.SMS.Hubs.SMSHub>("/api/hubs/sms/hub");
-            app.MapGet("/health", () => "OK");
             app.UseWebSockets();
             app.MapGraphQL("/graphql");
             return app;

@@ -20,8 +20,8 @@ namespace CalvaTra.Tests
             using (var scope = app.Services.CreateScope())
             {
                 var db = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
-                db.ShortLinks.Add(new ShortLink { Id = "Ab3dEf7hIj", Path = "/health", Query = "", CompanyId = "c-1", Expiration = DateTime.UtcNow.AddDays(1) });
-                db.ShortLinks.Add(new ShortLink { Id = "Old0000000", Path = "/health", Query = "", CompanyId = "c-1", Expiration = DateTime.UtcNow.AddDays(-1) });
+                db.ShortLinks.Add(new ShortLink { Id = "Ab3dEf7hIj", Path = "/Identity/Account/Login", Query = "", CompanyId = "c-1", Expiration = DateTime.UtcNow.AddDays(1) });
+                db.ShortLinks.Add(new ShortLink { Id = "Old0000000", Path = "/Identity/Account/Login", Query = "", CompanyId = "c-1", Expiration = DateTime.UtcNow.AddDays(-1) });
                 await db.SaveChangesAsync();
             }
             var client = app.CreateClient();
@@ -29,7 +29,7 @@ namespace CalvaTra.Tests
             var response = await client.GetAsync("/s/Ab3dEf7hIj");
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-            Assert.Equal("OK", await response.Content.ReadAsStringAsync());
+            Assert.Contains("Log in", await response.Content.ReadAsStringAsync());
             Assert.Equal(HttpStatusCode.NotFound, (await client.GetAsync("/s/Old0000000")).StatusCode);
         }
 

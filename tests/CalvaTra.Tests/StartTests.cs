@@ -15,7 +15,7 @@ namespace CalvaTra.Tests
         {
             Assert.False(await CoreApp.DatabaseExistsAsync(app.DatabaseName));
 
-            var response = await app.CreateClient().GetAsync("/health");
+            var response = await app.CreateClient().GetAsync("/");
             response.EnsureSuccessStatusCode();
 
             await using var connection = new NpgsqlConnection(app.ConnectionString);
