@@ -3792,7 +3792,9 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                     tax_status = table.Column<string>(type: "text", nullable: true),
                     field51 = table.Column<string>(type: "text", nullable: true),
                     field52 = table.Column<string>(type: "text", nullable: true),
-                    customer_type_id = table.Column<string>(type: "text", nullable: true)
+                    customer_type_id = table.Column<string>(type: "text", nullable: true),
+                    ship_to_name_id = table.Column<string>(type: "text", nullable: true),
+                    updated = table.Column<DateTime>(type: "timestamp without time zone", nullable: false, defaultValueSql: "now()")
                 },
                 constraints: table =>
                 {

@@ -45,6 +45,22 @@ namespace CalvaTra.Areas.Tests
         }
 
         [Fact]
+        public async Task BatchQueuesTheCustomersThatLackALocation()
+        {
+            var client = app.CompanyClient();
+            var token = await AreasApp.AntiforgeryTokenAsync(client, "/contacts/geocoding");
+            var scheduled = Hangfire.JobStorage.Current.GetMonitoringApi().ScheduledCount();
+
+            var response = await client.PostAsync("/contacts/geocoding", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["Customers"] = "true", ["Names"] = "false", ["Vendors"] = "false", ["__RequestVerificationToken"] = token
+            }));
+
+            Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+            Assert.True(Hangfire.JobStorage.Current.GetMonitoringApi().ScheduledCount() > scheduled);
+        }
+
+        [Fact]
         public async Task PageCountsTheContacts()
         {
             var page = await app.CompanyClient().GetStringAsync("/contacts/geocoding");

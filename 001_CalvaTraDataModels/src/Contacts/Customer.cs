@@ -70,10 +70,9 @@ namespace CalvaTra.DataModels.Contacts
 
         public string CustomerTypeId { get; set; }
 
-        // Read by the rentals scheduler (ship-to of a new rental) and the geocoding page (staleness); the customer
-        // table has neither column, so they are not mapped.
-        [System.ComponentModel.DataAnnotations.Schema.NotMapped] public string ShipToNameId { get; set; }
-        [System.ComponentModel.DataAnnotations.Schema.NotMapped] public System.DateTime Updated { get; set; }
+        // Read by the rentals scheduler (ship-to of a new rental) and the geocoding page (staleness).
+        public string ShipToNameId { get; set; }
+        public System.DateTime Updated { get; set; }
 
         public CustomerType CustomerType { get; set; }
 
