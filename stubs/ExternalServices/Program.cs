@@ -36,6 +36,7 @@ namespace CalvaTra.Stubs.ExternalServices
             AddressLookupRoutes.MapMelissa(app.MapGroup("/melissa"), store);
             TwilioRoutes.Map(app.MapGroup("/twilio"), store);
             CayanRoutes.Map(app.MapGroup("/cayan"));
+            PlaidRoutes.Map(app.MapGroup("/plaid"));
             return app;
         }
     }

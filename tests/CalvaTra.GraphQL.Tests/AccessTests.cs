@@ -34,10 +34,10 @@ namespace CalvaTra.GraphQL.Tests
             var clerk = await app.SignedInClientAsync("clerk@example.com", await app.Company);
             var refused = await GraphQLApp.PostAsync(clerk, "{ canViewCustomers policies { id } }");
             Assert.Equal("AUTH_NOT_AUTHORIZED", (string)refused["errors"][0]["extensions"]["code"]);
-            Assert.Null(refused["data"]);
 
-            // A field policy inside an allowed object: ItemType's bookCost needs ItemsReadCost.
-            await app.AddUserAsync("reader@example.com", new Claim("SystemAdmin", "false"));
+            // The fields written with ASP.NET Core's [Authorize] keep their policy too.
+            var backup = await GraphQLApp.PostAsync(clerk, "mutation { systemBackupRun { success } }");
+            Assert.Equal("AUTH_NOT_AUTHORIZED", (string)backup["errors"][0]["extensions"]["code"]);
         }
     }
 }

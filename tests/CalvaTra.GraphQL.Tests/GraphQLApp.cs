@@ -22,6 +22,13 @@ namespace CalvaTra.GraphQL.Tests
     {
         private Task<string> company;
 
+        protected override void ConfigureWebHost(Microsoft.AspNetCore.Hosting.IWebHostBuilder builder)
+        {
+            base.ConfigureWebHost(builder);
+            // Errors carry the exception, so a failing test shows it.
+            builder.ConfigureServices(services => services.AddGraphQL().ModifyRequestOptions(o => o.IncludeExceptionDetails = true));
+        }
+
         public Task<string> Company => company ??= AddCompanyAsync(1);
 
         public async Task<User> AddUserAsync(string name, params Claim[] claims)
@@ -66,6 +73,6 @@ namespace CalvaTra.GraphQL.Tests
         }
 
         public static string Errors(JsonNode result) =>
-            string.Join(" | ", (result["errors"] as JsonArray ?? new JsonArray()).Select(e => e["message"] + " " + e["extensions"]?["code"]));
+            string.Join(" | ", (result["errors"] as JsonArray ?? new JsonArray()).Select(e => e["message"] + " " + e["extensions"]?.ToJsonString()));
     }
 }

@@ -13,7 +13,7 @@ namespace CalvaTra.Server.Core.GraphQL
     /// <summary>
     /// Checks HotChocolate's [Authorize] (and .Authorize("policy")) against the ASP.NET Core policies, as the
     /// package HotChocolate.AspNetCore.Authorization did for HotChocolate 11/12: an unauthenticated caller is
-    /// refused before any policy runs; roles are checked with IsInRole; a policy is evaluated by
+    /// refused unless the field's policy lets anyone in; roles are checked with IsInRole; a policy is evaluated by
     /// IAuthorizationService with the resolver context as resource.
     /// </summary>
     public class AspNetCoreAuthorizationHandler : HotChocolate.Authorization.IAuthorizationHandler
@@ -38,13 +38,15 @@ namespace CalvaTra.Server.Core.GraphQL
 
         private static async ValueTask<AuthorizeResult> AuthorizeAsync(IDictionary<string, object> contextData, System.IServiceProvider services, object resource, AuthorizeDirective directive)
         {
-            if (!contextData.TryGetValue(nameof(ClaimsPrincipal), out object value) || value is not ClaimsPrincipal principal
-                || !principal.Identities.Any(i => i.IsAuthenticated))
+            ClaimsPrincipal principal = contextData.TryGetValue(nameof(ClaimsPrincipal), out object value) ? value as ClaimsPrincipal : null;
+            bool authenticated = principal != null && principal.Identities.Any(i => i.IsAuthenticated);
+            // An unauthenticated caller gets only what a policy lets anyone have (such as "AllowAnonymous").
+            if (!authenticated && string.IsNullOrWhiteSpace(directive.Policy))
             {
                 return AuthorizeResult.NotAuthenticated;
             }
 
-            if (directive.Roles is { Count: > 0 } && !directive.Roles.Any(principal.IsInRole))
+            if (authenticated && directive.Roles is { Count: > 0 } && !directive.Roles.Any(principal.IsInRole))
             {
                 return AuthorizeResult.NotAllowed;
             }
@@ -62,8 +64,8 @@ namespace CalvaTra.Server.Core.GraphQL
             }
 
             IAuthorizationService authorizationService = services.GetRequiredService<IAuthorizationService>();
-            AuthorizationResult result = await authorizationService.AuthorizeAsync(principal, resource, policy);
-            return result.Succeeded ? AuthorizeResult.Allowed : AuthorizeResult.NotAllowed;
+            AuthorizationResult result = await authorizationService.AuthorizeAsync(principal ?? new ClaimsPrincipal(new ClaimsIdentity()), resource, policy);
+            return result.Succeeded ? AuthorizeResult.Allowed : authenticated ? AuthorizeResult.NotAllowed : AuthorizeResult.NotAuthenticated;
         }
     }
 }

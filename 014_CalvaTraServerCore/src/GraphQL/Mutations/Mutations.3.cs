@@ -1,5 +1,6 @@
 using HotChocolate;
 using Microsoft.AspNetCore.Authorization;
+using AuthorizeAttribute = HotChocolate.Authorization.AuthorizeAttribute;
 using Microsoft.AspNetCore.Identity;
 using CalvaTra.Server.Core.Data.Models.Users;
 using Microsoft.Extensions.Logging;

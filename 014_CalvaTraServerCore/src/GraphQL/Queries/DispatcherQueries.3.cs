@@ -8,6 +8,7 @@ using CalvaTra.Server.Data.Entities;
 using HotChocolate;
 using HotChocolate.Types;
 using Microsoft.AspNetCore.Authorization;
+using AuthorizeAttribute = HotChocolate.Authorization.AuthorizeAttribute;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;

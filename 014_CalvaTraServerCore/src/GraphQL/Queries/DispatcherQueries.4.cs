@@ -11,6 +11,7 @@ using SOLMERENModel = CalvaTra.DataModels.Dispatching;
 namespace CalvaTra.Server.Core.GraphQL.Queries
 {
     using Microsoft.AspNetCore.Authorization;
+    using AuthorizeAttribute = HotChocolate.Authorization.AuthorizeAttribute;
     using CalvaTra.Server.Core.GraphQL.Queries.Dispatching.Models;
 
     public partial class DispatcherQueries

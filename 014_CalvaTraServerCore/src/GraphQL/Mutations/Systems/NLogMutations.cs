@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using HotChocolate;
 using HotChocolate.Types;
 using Microsoft.AspNetCore.Authorization;
+using AuthorizeAttribute = HotChocolate.Authorization.AuthorizeAttribute;
 using NLog;
 
 namespace CalvaTra.Server.Core.GraphQL.Mutations.Systems

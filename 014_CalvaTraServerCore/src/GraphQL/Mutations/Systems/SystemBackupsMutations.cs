@@ -4,6 +4,7 @@ using CalvaTra.Server.Core.Services.Backups.Models;
 using HotChocolate;
 using HotChocolate.Types;
 using Microsoft.AspNetCore.Authorization;
+using AuthorizeAttribute = HotChocolate.Authorization.AuthorizeAttribute;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 

@@ -6,6 +6,7 @@ using CalvaTra.Server.Core.Services;
 using HotChocolate;
 using HotChocolate.Types;
 using Microsoft.AspNetCore.Authorization;
+using AuthorizeAttribute = HotChocolate.Authorization.AuthorizeAttribute;
 
 namespace CalvaTra.Server.Core.GraphQL.Mutations.WorkOrders
 {

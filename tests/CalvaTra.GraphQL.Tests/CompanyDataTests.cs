@@ -1,0 +1,162 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using CalvaTra.DataModels.Contacts;
+using CalvaTra.DataModels.Items;
+using CalvaTra.Server.Core.Services;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace CalvaTra.GraphQL.Tests
+{
+    /// <summary>
+    /// The company-database jobs on a company made from the company model, as a system administrator
+    /// sending the company in its request.
+    /// </summary>
+    public class CompanyDataTests : IClassFixture<GraphQLApp>
+    {
+        private readonly GraphQLApp app;
+
+        public CompanyDataTests(GraphQLApp app) => this.app = app;
+
+        private async Task<JsonNode> AdminAsync(string query, object variables = null)
+        {
+            var result = await GraphQLApp.PostAsync(await app.AdminClientAsync(await app.Company), query, variables);
+            Assert.True(result["errors"] == null && result["data"] != null, result.ToJsonString());
+            return result["data"];
+        }
+
+        private async Task AddAsync(params object[] rows)
+        {
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(await app.Company);
+            db.AddRange(rows);
+            await db.SaveChangesAsync();
+        }
+
+        [Fact]
+        public async Task CustomersAreFilteredSortedPagedAndLookedUp()
+        {
+            await AddAsync(new Customer { Id = "C1", Name = "Able" },
+                new Customer { Id = "C2", Name = "Acme" },
+                new Customer { Id = "C3", Name = "Baker" });
+
+            var data = await AdminAsync(@"{
+                customers(where: { or: [{ name: { startsWith: ""A"" } }, { id: { eq: ""C3"" } }], name: { neq: ""Baker"" } }, order: [{ name: DESC }], first: 1) { nodes { id } pageInfo { hasNextPage } }
+                customer(id: ""C3"") { name }
+                customerCount }");
+
+            Assert.Equal("C2", (string)data["customers"]["nodes"][0]["id"]);
+            Assert.True((bool)data["customers"]["pageInfo"]["hasNextPage"]);
+            Assert.Equal("Baker", (string)data["customer"]["name"]);
+            Assert.Equal(3, (int)data["customerCount"]);
+        }
+
+        [Fact]
+        public async Task ReadsOfEachKindAnswerOnACompany()
+        {
+            // Contacts, statistics, items, invoices, rentals, print channels, form templates, dispatching,
+            // bank statements, setup, licence keys and the map key (J3-J7, J9-J11, J13-J16, J19, J21, J30, J31).
+            var data = await AdminAsync(@"{
+                customerTypeCounts { label value }
+                employees { nodes { id } } names { nodes { id } } vendors { nodes { id } } zipCodes { nodes { id } }
+                items(order: [{ id: ASC }]) { nodes { id } }
+                invoices(where: { id: { gt: 0 } }) { nodes { id } totalCount }
+                invoicesDailyStatistics(date: ""2024-01-02T00:00:00Z"") { invoices invoicesSum }
+                rentals { id } printChannels { id } formTemplates { id }
+                dispatchingLoadsStatuses(startDate: ""2024-01-01T00:00:00Z"", endDate: ""2024-12-31T00:00:00Z"") { loaded }
+                dispatchingDrivers { id } dispatchingPinConfigurations { id }
+                bankStatements { id } companyInfo { name } licenseKeys { id } mapApiKey }");
+
+            Assert.Equal(0, (int)data["invoices"]["totalCount"]);
+            Assert.Null(data["invoicesDailyStatistics"]);
+            Assert.Null((string)data["mapApiKey"]);
+        }
+
+        [Fact]
+        public async Task FieldPolicyRefusesOnlyTheItemCostToAUserWithoutIt()
+        {
+            await AddAsync(new Item { Id = "I1", Description = "Pipe" });
+            var user = await app.AddUserAsync("itemreader@example.com");
+            await AddAsync(new CalvaTra.DataModels.Users.UserAuthorization { Id = Guid.NewGuid().ToString(), UserId = user.Id, Policies = new[] { "ItemsRead" }, Added = DateTime.Now });
+            var client = await app.SignedInClientAsync("itemreader@example.com", await app.Company);
+
+            var result = await GraphQLApp.PostAsync(client, @"{ item(id: ""I1"") { id bookCost } }");
+            var allowed = await GraphQLApp.PostAsync(client, @"{ item(id: ""I1"") { id description } }");
+
+            Assert.Equal("AUTH_NOT_AUTHORIZED", (string)result["errors"][0]["extensions"]["code"]);
+            Assert.Equal("bookCost", (string)result["errors"][0]["path"][1]);
+            Assert.Equal("Pipe", (string)allowed["data"]["item"]["description"]);
+        }
+
+        [Fact]
+        public async Task FormTemplatesAreAddedAndListed()
+        {
+            var data = await AdminAsync(@"mutation { formTemplateAdd(input: { name: ""Delivery"", schema: [], validTables: [INVOICES] }) { id name validTables } }");
+            Assert.Equal("Delivery", (string)data["formTemplateAdd"]["name"]);
+
+            var list = await AdminAsync(@"{ formTemplates(validTables: [INVOICES]) { name } }");
+            Assert.Contains(list["formTemplates"].AsArray(), t => (string)t["name"] == "Delivery");
+        }
+
+        [Fact]
+        public async Task DispatcherDriversAndLoadsAreChanged()
+        {
+            var driver = await AdminAsync("mutation { dispatchingDriverAdd { id } }");
+            var id = (string)driver["dispatchingDriverAdd"]["id"];
+            var drivers = await AdminAsync("{ dispatchingDrivers { id } }");
+            Assert.Contains(drivers["dispatchingDrivers"].AsArray(), d => (string)d["id"] == id);
+        }
+
+        [Fact]
+        public async Task BankStatementMustStartAtThePreviousEndBalance()
+        {
+            await AddAsync(new CalvaTra.DataModels.Accounts.GlAccount { Id = 1010, Name = "Checking" });
+            const string add = "mutation($s: Decimal!, $e: Decimal!, $d: DateTime!) { bankStatementAdd(input: { glAccountId: 1010, date: $d, startBalance: $s, endBalance: $e, debits: 0, credits: 0 }) { id glAccount { name } } }";
+            var client = await app.AdminClientAsync(await app.Company);
+
+            var first = await GraphQLApp.PostAsync(client, add, new { s = 100m, e = 150m, d = "2024-01-31T00:00:00Z" });
+            Assert.True(first["errors"] == null, GraphQLApp.Errors(first));
+            Assert.Equal("Checking", (string)first["data"]["bankStatementAdd"]["glAccount"]["name"]);
+
+            var wrong = await GraphQLApp.PostAsync(client, add, new { s = 140m, e = 160m, d = "2024-02-29T00:00:00Z" });
+            Assert.NotNull(wrong["errors"]);
+            var right = await GraphQLApp.PostAsync(client, add, new { s = 150m, e = 160m, d = "2024-02-29T00:00:00Z" });
+            Assert.True(right["errors"] == null, GraphQLApp.Errors(right));
+        }
+
+        [Fact]
+        public async Task SalesOrdersAreAddedNumberedUpdatedAndDeleted()
+        {
+            var added = await AdminAsync(@"mutation { salesOrderAdd(input: { date: ""2024-03-01T00:00:00Z"", remark: ""first"", isDraft: true,
+                lineItems: [{ description: ""Pipe"", ordered: 2, price: 5, amount: 10 }, { description: ""Cap"", ordered: 1, price: 2.5, amount: 2.5 }] }) { id num orderTotal lineItems { lineNum } } }");
+            var order = added["salesOrderAdd"];
+            Assert.Equal(12.5m, (decimal)order["orderTotal"]);
+            Assert.Equal(2, (int)order["lineItems"][1]["lineNum"]);
+
+            var updated = await AdminAsync(@"mutation($id: UUID!) { salesOrderUpdate(input: { id: $id, date: ""2024-03-01T00:00:00Z"", remark: ""second"", isDraft: false, lineItems: [{ description: ""Pipe"", amount: 4 }] }) { num remark orderTotal } }",
+                new { id = (string)order["id"] });
+            Assert.Equal((long)order["num"], (long)updated["salesOrderUpdate"]["num"]);
+            Assert.Equal(4m, (decimal)updated["salesOrderUpdate"]["orderTotal"]);
+
+            var deleted = await AdminAsync("mutation($id: UUID!) { salesOrderDelete(id: $id) }", new { id = (string)order["id"] });
+            Assert.True((bool)deleted["salesOrderDelete"]);
+        }
+
+        [Fact]
+        public async Task UserGroupGrantsAreReadBack()
+        {
+            var group = await AdminAsync(@"mutation { userGroupAdd(name: ""Drivers"", notes: """") { id } }");
+            var id = (string)group["userGroupAdd"]["id"];
+            using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(await app.Company))
+            {
+                (await db.UserGroups.FindAsync(id)).Policies = new[] { "CustomersRead" };
+                await db.SaveChangesAsync();
+            }
+
+            var policies = await AdminAsync("query($id: String) { groupPolicies(groupId: $id) { policyId enabled } }", new { id });
+            Assert.Equal("CustomersRead", (string)Assert.Single(policies["groupPolicies"].AsArray())["policyId"]);
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CalvaTra.Server.Core.GraphQL.Mutations.Companies.Models;
+using CalvaTra.Server.Core.Services;
+using CalvaTra.Tests;
+using HotChocolate.Subscriptions;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Npgsql;
+using Xunit;
+
+namespace CalvaTra.GraphQL.Tests
+{
+    /// <summary>
+    /// Companies through GraphQL: add (migrated and seeded, its progress pushed to the subscription topic
+    /// through the NLog target), list, migration stepping and delete with the database (J20, J22, J23, J34).
+    /// </summary>
+    public class CompanyLifecycleTests : IClassFixture<GraphQLApp>
+    {
+        private readonly GraphQLApp app;
+
+        public CompanyLifecycleTests(GraphQLApp app) => this.app = app;
+
+        private async Task<List<string>> AppliedAsync(string companyId)
+        {
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(companyId);
+            return (await db.Database.GetAppliedMigrationsAsync()).OrderBy(m => m).ToList();
+        }
+
+        [Fact]
+        public async Task CompanyIsAddedSteppedThroughItsMigrationsAndDeletedWithItsDatabase()
+        {
+            var client = await app.AdminClientAsync();
+            var server = new NpgsqlConnectionStringBuilder(CoreApp.ServerConnection);
+            var database = app.DatabaseName + "_gql";
+            await using var statuses = await app.Services.GetRequiredService<ITopicEventReceiver>().SubscribeAsync<List<CompanyAddStatus>>("CompanyAddStatuses");
+
+            var added = await GraphQLApp.PostAsync(client, @"mutation($c: PostgresConnectionInfoInput) {
+                companyAdd(names: { name: ""Graph Company"", shortName: ""GRAPH"", initials: ""GC"" }, seedData: [], connection: $c, number: 7) { companyId eventId } }",
+                new { c = new { server = server.Host, port = server.Port, database, userId = server.Username, password = server.Password } });
+            Assert.True(added["errors"] == null, GraphQLApp.Errors(added));
+            var id = (string)added["data"]["companyAdd"]["companyId"];
+
+            using (var timeout = new CancellationTokenSource(TimeSpan.FromMinutes(5)))
+            {
+                await foreach (var status in statuses.ReadEventsAsync().WithCancellation(timeout.Token))
+                    if (status.Any(s => s.CompanyId == id && s.EventId == "company_add_finished"))
+                        break;
+            }
+            var companies = await GraphQLApp.PostAsync(client, @"{ companies(where: { number: { eq: 7 } }) { id name } }");
+            Assert.True(companies["errors"] == null, GraphQLApp.Errors(companies));
+            var applied = await AppliedAsync(id);
+
+            // One step down, then back up to the last migration.
+            const string apply = "mutation($id: String, $m: String) { companyMigrationApply(companyId: $id, migration: $m) { status } }";
+            var down = await GraphQLApp.PostAsync(client, apply, new { id, m = applied[^2] });
+            Assert.Equal("APPLYING", (string)down["data"]["companyMigrationApply"]["status"]);
+            Assert.Equal(applied.Count - 1, (await CoreApp.WaitForAsync(() => AppliedAsync(id), a => a.Count == applied.Count - 1)).Count);
+            var pending = await GraphQLApp.PostAsync(client, "query($id: String) { company(id: $id) { migrations(where: { status: { eq: PENDING } }) { name } } }", new { id });
+            Assert.Equal(applied[^1], (string)Assert.Single(pending["data"]["company"]["migrations"].AsArray())["name"]);
+            await GraphQLApp.PostAsync(client, apply, new { id, m = applied[^1] });
+            Assert.Equal(applied, await CoreApp.WaitForAsync(() => AppliedAsync(id), a => a.Count == applied.Count));
+
+            var deleted = await GraphQLApp.PostAsync(client, "mutation($id: String) { companyDelete(id: $id, deleteDatabase: true) { companyId } }", new { id });
+            Assert.True(deleted["errors"] == null, GraphQLApp.Errors(deleted));
+            Assert.False(await CoreApp.DatabaseExistsAsync(database));
+            var left = await GraphQLApp.PostAsync(client, @"{ companies(where: { number: { eq: 7 } }) { id } }");
+            Assert.Empty(left["data"]["companies"].AsArray());
+        }
+    }
+}
