@@ -1,4 +1,5 @@
 #pragma warning disable 1591
+[assembly: global::Microsoft.AspNetCore.Razor.Hosting.RazorCompiledItemAttribute(typeof(CalvaTra.Server.Core.Shared.Pages_Shared__ReportToolbar), @"mvc.1.0.view", @"/Pages/Shared/_ReportToolbar.cshtml")]
 
 namespace CalvaTra.Server.Core.Shared
 {
@@ -70,12 +71,10 @@ using CalvaTra.Server.Core;
 #line default
 #line hidden
 #line 14 "/Areas/Server/Views/Pages/_ViewImports.cshtml"
-using CalvaTra.Server.Core.ViewModels;
 
 #line default
 #line hidden
 #line 15 "/Areas/Server/Views/Pages/_ViewImports.cshtml"
-using CalvaTra.Server.Core.RazorTagHelpers;
 
 #line default
 #line hidden
@@ -85,7 +84,6 @@ using CalvaTra.Server.Core.Controllers;
 #line default
 #line hidden
 #line 17 "/Areas/Server/Views/Pages/_ViewImports.cshtml"
-using CalvaTra.Server.Core.Models.ServerViewModels;
 
 #line default
 #line hidden
