@@ -190,6 +190,32 @@ namespace CalvaTra.Areas.Tests
         }
 
         [Fact]
+        public async Task DeliveryCompletedWithTheNumberTheLogWindowSendsIsListedForPickup()
+        {
+            var client = app.CompanyClient();
+            var id = await DropItemAsync(client, new DateTime(2026, 12, 7));
+            (await client.PostAsync($"/api/rentals/agreements/{id}/changename?customerId=JOB1", null)).EnsureSuccessStatusCode();
+
+            // The item-log window completes a delivery with state 3 (and a pickup with 4).
+            (await client.GetAsync($"/api/rentals/scheduler/{id}/setrentalstate/3")).EnsureSuccessStatusCode();
+
+            Assert.Equal(RentalStatus.Active, (await RentalAsync(id)).Status);
+            var pickups = JsonDocument.Parse(await client.GetStringAsync("/api/rentals/tasks/pickups")).RootElement;
+            Assert.Contains(pickups.EnumerateArray(), e => e.GetProperty("rentalId").GetString() == id);
+        }
+
+        [Fact]
+        public async Task GeneralNotesAreSaved()
+        {
+            var client = app.CompanyClient();
+            var id = await DropItemAsync(client, new DateTime(2027, 1, 4));
+
+            (await client.PostAsJsonAsync($"/api/rentals/agreements/{id}/notes", new { Type = "general", Notes = "Gate code 1234" })).EnsureSuccessStatusCode();
+
+            Assert.Equal("Gate code 1234", (await RentalAsync(id)).Notes);
+        }
+
+        [Fact]
         public async Task CustomerSignsTheContractFromTheLink()
         {
             var id = await DropItemAsync(app.CompanyClient(), new DateTime(2026, 11, 2));

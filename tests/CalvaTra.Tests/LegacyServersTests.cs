@@ -258,5 +258,57 @@ namespace CalvaTra.Tests
 
             Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
         }
+
+        [Fact]
+        public async Task LegacyServerBeatsReadsItsConnectionsGetsSignedLinksGeocodesAndReadsARental()
+        {
+            var companyId = await CompanyOnLegacyServerAsync(11);
+            var client = app.CreateClient();
+            using (var scope = app.Services.CreateScope())
+                Assert.True((await scope.ServiceProvider.GetRequiredService<UserManager<User>>().CreateAsync(new User { UserName = "linkuser" })).Succeeded);
+            using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(companyId))
+            {
+                db.AddRange(new CalvaTra.DataModels.Contacts.ZipCode { Id = "10001", City = "NEW YORK", State = "NY" },
+                    new CalvaTra.DataModels.Contacts.Vendor { Id = "V1", Name = "Supplier", StreetAddress = "12 Main Street", ZipCodeId = "10001" },
+                    new CalvaTra.DataModels.Contacts.Customer { Id = "C1", Name = "Renter" },
+                    new CalvaTra.DataModels.Rentals.Rental { Id = "R-42", Number = 42, CustomerId = "C1" });
+                await db.SaveChangesAsync();
+            }
+            async Task<bool> RoleExistsAsync()
+            {
+                await using var connection = new Npgsql.NpgsqlConnection(CoreApp.ServerConnection + ";Database=postgres");
+                await connection.OpenAsync();
+                return (long)await new Npgsql.NpgsqlCommand("SELECT count(*) FROM pg_roles WHERE rolname = 'user129' AND rolsuper", connection).ExecuteScalarAsync() == 1;
+            }
+            var roleBefore = await RoleExistsAsync();
+
+            Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(LegacyRequest(HttpMethod.Post, "/api/configuration/heartbeat", 11))).StatusCode);
+            var connections = JObject.Parse(await (await client.SendAsync(LegacyRequest(HttpMethod.Get, "/api/configuration/connectionStrings?fmtVersion=16.18", 11))).Content.ReadAsStringAsync());
+            Assert.Contains(connections["companies"] ?? connections["Companies"], c => (string)(c["id"] ?? c["Id"]) == companyId);
+            Assert.True(await RoleExistsAsync());
+            if (!roleBefore)
+                await using (var connection = new Npgsql.NpgsqlConnection(CoreApp.ServerConnection + ";Database=postgres"))
+                {
+                    await connection.OpenAsync();
+                    await new Npgsql.NpgsqlCommand("DROP ROLE IF EXISTS user0; DROP ROLE IF EXISTS user129", connection).ExecuteNonQueryAsync();
+                }
+
+            var link = JObject.Parse(await (await client.SendAsync(LegacyRequest(HttpMethod.Post, "/api/authedredirects", 11, new { username = "linkuser", url = "/client/user", api = false }))).Content.ReadAsStringAsync());
+            var browser = app.CreateCookieClient();
+            var opened = await browser.GetAsync(new Uri((string)(link["url"] ?? link["Url"])).PathAndQuery);
+            Assert.Equal("/client/user", opened.Headers.Location.ToString());
+            Assert.Equal("linkuser", (string)JObject.Parse(await browser.GetStringAsync("/client/user"))["userName"]);
+            Assert.Equal(HttpStatusCode.NotFound, (await browser.GetAsync(new Uri((string)(link["url"] ?? link["Url"])).PathAndQuery)).StatusCode);
+
+            Assert.Equal(HttpStatusCode.OK, (await client.SendAsync(LegacyRequest(HttpMethod.Post, "/api/geocoding/code/vendors/V1", 11))).StatusCode);
+            using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(companyId))
+            {
+                var location = await db.Locations.AsNoTracking().SingleAsync(l => l.VendorId == "V1");
+                Assert.Equal(("12", "Main Street"), (location.HouseNumber, location.Street));
+            }
+
+            var rental = JObject.Parse(await (await client.SendAsync(LegacyRequest(HttpMethod.Get, "/api/rentals/invoicing/fromNumber/42", 11))).Content.ReadAsStringAsync());
+            Assert.Equal("R-42", (string)(rental["id"] ?? rental["Id"]));
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Security.Claims;
 using System.Threading.Tasks;
 using CalvaTra.DataModels.Reports;
@@ -145,6 +146,30 @@ namespace CalvaTra.Tests
             Assert.True(await AuthorizeAsync(adminPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
             Assert.True(await AuthorizeAsync(readerPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
             Assert.False(await AuthorizeAsync(otherPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
+        }
+
+        [Fact]
+        public async Task AReportGrantedToTheUserIsListedAndOnTheDashboard()
+        {
+            var companyA = await app.CompanyA;
+            var (reader, readerPrincipal) = await UserAsync();
+            var reportId = "G-" + Guid.NewGuid().ToString("N");
+            await InCompanyAsync(companyA, async db =>
+            {
+                await db.AddAsync(new Report { Id = reportId, Name = "Granted", CramId = "3-77", PrintChannel = new PrintChannel { Name = "Default Printer" }, Added = DateTime.Now });
+                await db.AddAsync(new ReportAuthorizationRule { Id = Guid.NewGuid().ToString(), UserId = reader.Id, ReportId = reportId, Added = DateTime.Now });
+            });
+            using var scope = app.Services.CreateScope();
+            var http = new DefaultHttpContext { RequestServices = scope.ServiceProvider, User = readerPrincipal };
+            http.Request.Headers["CompanyId"] = companyA;
+            app.Services.GetRequiredService<IHttpContextAccessor>().HttpContext = http;
+
+            var listed = (await scope.ServiceProvider.GetRequiredService<CalvaTra.Server.Core.Areas.Reports.Services.LegacyReportAuthorizationService>().AuthorizedReportsAsync(readerPrincipal)).Select(r => r.Id).ToList();
+            var dashboard = ActivatorUtilities.CreateInstance<CalvaTra.Server.Core.Areas.Companies.Controllers.DashboardController>(scope.ServiceProvider);
+            dashboard.ControllerContext = new Microsoft.AspNetCore.Mvc.ControllerContext { HttpContext = http };
+
+            Assert.Contains(reportId, listed);
+            Assert.Contains(await dashboard.GetReportsAsync(), b => b.Id == reportId);
         }
 
         private async Task<ClaimsPrincipal> LegacyUserAsync(string companyId, Action<UserCredential> rights)

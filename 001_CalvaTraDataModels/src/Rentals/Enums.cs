@@ -12,7 +12,8 @@ namespace CalvaTra.DataModels.Rentals
         Pickup,
         Delivery,
         General,
-        Other
+        // The agreement's "other" notes are the general notes (RentalsService saves them as General).
+        Other = General
     }
     public enum RentalMaintenancePriority
     {
@@ -40,19 +41,17 @@ namespace CalvaTra.DataModels.Rentals
         /// Not_Set is first, so it is the zero default for an unassigned rental status.
         /// </summary>
         Not_Set,
-        Confirmed,
+        // The rental pages send and filter these by number: 1 reserved (to deliver), 3 active (delivered),
+        // 4 checked in (picked up), 5 written out, 6 cancelled.
+        Reserved,
         Booked,
-        Delivered,
-        Returned,
-        Ready_for_Pickup,
+        Active,
+        CheckedIn,
+        WrittenOut,
         Cancelled,
         VoucherQuote,
         QuoteSent,
-        Reserved,
-        WrittenOut,
-        Active,
-        InProgress,
-        CheckedIn
+        InProgress
     }
     public enum RentalType
     {

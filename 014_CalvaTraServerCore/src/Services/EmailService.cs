@@ -52,7 +52,7 @@ namespace CalvaTra.Server.Core.Services
             
             using (var client = new SmtpClient())
             {
-                client.Connect(EmailAccount.OutgoingPassword.Split(":").First(), int.Parse(EmailAccount.OutgoingPassword.Split(":").Last()), EmailAccount.OutgoingSSL);
+                client.Connect(EmailAccount.OutgoingServer.Split(":").First(), int.Parse(EmailAccount.OutgoingServer.Split(":").Last()), EmailAccount.OutgoingSSL);
                 client.Authenticate(EmailAccount.OutgoingUsername, EmailAccount.OutgoingPassword);
                 client.Send(emailMessage);
                 client.Disconnect(true);

@@ -37,7 +37,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             var random = new Random();
 
             // Pin settings are loaded once and shared by all three groups. Each group reads its
-            // own key, so a key that is missing only fails when that group is asked for.
+            // own key (an empty list when the group has no rule).
             var configs = await GetDispatcherPinConfigurations(factory, mode, userManager, claimsPrincipal);
 
             // Groups are added in a fixed order, invoices, then work orders, then rentals, and the
@@ -58,7 +58,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
         {
             var user = await userManager.GetUserAsync(claimsPrincipal);
             string userId = user?.Id;
-            return (await factory.CreateDbContext().DispatcherPinConfigurations.AsNoTracking()
+            var configs = (await factory.CreateDbContext().DispatcherPinConfigurations.AsNoTracking()
                     .Where(c => string.IsNullOrEmpty(c.UserId) || c.UserId == userId)
                     .Include(c => c.Color)
                     .Include(c => c.Icon)
@@ -66,6 +66,10 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                 .Where(c => c.Type != null)
                 .GroupBy(c => c.Type)
                 .ToDictionary(g => g.Key, g => g.ToList());
+            // A group with no rule gets an empty list (plain pins), as the pin details expect.
+            foreach (var type in new[] { "invoices", "work_orders", "rentals" })
+                configs.TryAdd(type, new List<DispatcherPinConfiguration>());
+            return configs;
         }
 
         async Task GetInvoices(IDbContextFactory<CompanyDbContext> factory, string mode, DateTime startDate, DateTime endDate, Dictionary<string, List<DispatcherPinConfiguration>> configs, List<PointOfInterest> addresses)

@@ -44,14 +44,14 @@ namespace CalvaTra.Server.Core.Areas.Companies.Controllers
       foreach (var report in reports)
       {
         // Each report is checked separately against the "Reports" policy using the user name and
-        // the report's CramId.
+        // the report's Id (the key the rules and ReportsHandler use).
         var authResult =
           await authorizationService.
                   AuthorizeAsync(User,
                                  new ReportAuth
                                  {
                                    Username = User.Identity.Name,
-                                   ReportId = report.CramId
+                                   ReportId = report.Id
                                  }, "Reports");
         // Reports that fail authorization are dropped, so the user only gets buttons they may
         // open.

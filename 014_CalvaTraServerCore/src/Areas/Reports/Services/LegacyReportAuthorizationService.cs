@@ -87,9 +87,9 @@ namespace CalvaTra.Server.Core.Areas.Reports.Services
         public async Task<IQueryable<Report>> AuthorizedReportsAsync(ClaimsPrincipal user)
         {
             var context = dbFactory.CreateDbContext();
-            // Rules are looked up by the identity name, compared case-insensitively, rather than
-            // by the user id used in the other methods.
-            var rules = await context.ReportAuthorizationRules.Where(r => r.UserId.ToLower() == user.Identity.Name.ToLower()).ToListAsync();
+            // Rules are looked up by the user id, as the other methods store and read them.
+            var userId = userManager.GetUserId(user);
+            var rules = await context.ReportAuthorizationRules.Where(r => r.UserId == userId).ToListAsync();
             var isAdmin = rules.Any(a => a.AllowAll);
             if (!isAdmin)
             {
@@ -149,13 +149,14 @@ namespace CalvaTra.Server.Core.Areas.Reports.Services
                 );
 
             // Reports granted by id are appended whole, with all their links. A report granted
-            // both ways appears in both parts.
-            return reports.Concat(
+            // both ways appears in both parts. The two parts are joined in memory: the database
+            // cannot concatenate after the projection above.
+            return reports.AsEnumerable().Concat(
                 auths
                     .Where(
                         r => allowedReports.Contains(r.Id)
                     )
-            );
+            ).AsQueryable();
         }
 
         public async Task<IQueryable<Category>> AuthorizedReportCategoriesAsync(ClaimsPrincipal user)

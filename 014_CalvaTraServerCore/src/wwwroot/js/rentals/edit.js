@@ -9,11 +9,10 @@ var detailsGrid = null;
 var notesTimers = {};
 
 var rentalStatuses = [
-    { text: "Not Set", value: 0 }, { text: "Confirmed", value: 1 }, { text: "Booked", value: 2 },
-    { text: "Delivered", value: 3 }, { text: "Returned", value: 4 }, { text: "Ready for Pickup", value: 5 },
+    { text: "Not Set", value: 0 }, { text: "Reserved", value: 1 }, { text: "Booked", value: 2 },
+    { text: "Active", value: 3 }, { text: "Checked In", value: 4 }, { text: "Written Out", value: 5 },
     { text: "Cancelled", value: 6 }, { text: "Voucher / Quote", value: 7 }, { text: "Quote Sent", value: 8 },
-    { text: "Reserved", value: 9 }, { text: "Written Out", value: 10 }, { text: "Active", value: 11 },
-    { text: "In Progress", value: 12 }, { text: "Checked In", value: 13 }
+    { text: "In Progress", value: 9 }
 ];
 
 function agreementsUrl(path) { return "/api/rentals/agreements/" + rentalId + (path || ""); }
