@@ -44,5 +44,15 @@ namespace CalvaTra.GraphQL.Tests
 
             Assert.Single(data["dispatcherMapResult"].AsArray());
         }
+
+        [Fact]
+        public async Task ACompanyWideRuleHasNoUserAndAnOwnRuleHasTheUsers()
+        {
+            var companyWide = await AdminAsync("mutation { dispatchingPinConfigurationAdd(companyWide: true) { userId } }");
+            var own = await AdminAsync("mutation { dispatchingPinConfigurationAdd(companyWide: false) { userId } }");
+
+            Assert.Null(companyWide["dispatchingPinConfigurationAdd"]["userId"]);
+            Assert.NotNull(own["dispatchingPinConfigurationAdd"]["userId"]);
+        }
     }
 }

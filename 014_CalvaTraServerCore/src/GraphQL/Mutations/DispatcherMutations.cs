@@ -433,8 +433,8 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 
             var item = new DispatcherPinIcon { Id = Guid.NewGuid().ToString(), Added = DateTime.Now, Updated = DateTime.Now, Name = "", Notes = "", Priority = priority == null ? 1 : (priority.Priority + 1) };
 
-            // The user id is only stamped when companyWide is true.
-            if (companyWide)
+            // A user's own item carries the user's id; a company-wide one has none.
+            if (!companyWide)
             {
                 item.UserId = (await userManager.GetUserAsync(claimsPrincipal)).Id;
             }
@@ -544,7 +544,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 
             var item = new DispatcherPinColor { Id = Guid.NewGuid().ToString(), Added = DateTime.Now, Updated = DateTime.Now, Name = "", Notes = "", Priority = priority == null ? 1 : (priority.Priority + 1) };
 
-            if (companyWide)
+            if (!companyWide)
             {
                 item.UserId = (await userManager.GetUserAsync(claimsPrincipal)).Id;
             }
@@ -647,7 +647,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
             // to rentals.
             var item = new DispatcherPinConfiguration { Id = Guid.NewGuid().ToString(), Added = DateTime.Now, Updated = DateTime.Now, Priority = priority == null ? 1 : (priority.Priority + 1), Opacity = 100m, Expression = "= true", Type="rentals" };
 
-            if (companyWide)
+            if (!companyWide)
             {
                 item.UserId = (await userManager.GetUserAsync(claimsPrincipal)).Id;
             }
