@@ -100,7 +100,19 @@ namespace CalvaTra.Server.Core
                 .AddDefaultUI();
             services.AddAuthentication()
                 .AddScheme<AuthenticationSchemeOptions, LegacyServerAuthenticationHandler>(LegacyServerAuthenticationHandler.SchemeName, null)
-                .AddScheme<AuthenticationSchemeOptions, AuthedRedirectAuthenticationHandler>(AuthedRedirectAuthenticationHandler.SchemeName, null);
+                .AddScheme<AuthenticationSchemeOptions, AuthedRedirectAuthenticationHandler>(AuthedRedirectAuthenticationHandler.SchemeName, null)
+                // The token the GraphQL sign-in hands back (JwtService), sent as "Authorization: Bearer ..."
+                .AddJwtBearer(options => options.TokenValidationParameters = new Microsoft.IdentityModel.Tokens.TokenValidationParameters
+                {
+                    IssuerSigningKey = JwtService.SigningKey(builder.Configuration),
+                    ValidIssuer = builder.Configuration["Jwt:Issuer"],
+                    ValidateIssuer = builder.Configuration["Jwt:Issuer"] != null,
+                    ValidAudience = builder.Configuration["Jwt:Audience"],
+                    ValidateAudience = builder.Configuration["Jwt:Audience"] != null
+                });
+            // A request that carries the token is signed in by it rather than by the cookie.
+            services.ConfigureApplicationCookie(options => options.ForwardDefaultSelector = context =>
+                context.Request.Headers.Authorization.ToString().StartsWith("Bearer ") ? Microsoft.AspNetCore.Authentication.JwtBearer.JwtBearerDefaults.AuthenticationScheme : null);
 
             // Authorization: every policy the code names
             services.AddAuthorization(options =>

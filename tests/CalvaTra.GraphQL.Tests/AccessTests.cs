@@ -39,5 +39,19 @@ namespace CalvaTra.GraphQL.Tests
             var backup = await GraphQLApp.PostAsync(clerk, "mutation { systemBackupRun { success } }");
             Assert.Equal("AUTH_NOT_AUTHORIZED", (string)backup["errors"][0]["extensions"]["code"]);
         }
+
+        [Fact]
+        public async Task TheSigninTokenSignsInARequestWithoutTheCookie()
+        {
+            await app.AddUserAsync("bearer@example.com", new Claim("SystemAdmin", "true"));
+            var signin = await GraphQLApp.PostAsync(app.CreateClient(), "mutation { signin(username: \"bearer@example.com\", password: \"Secret-Pass1\") { jwt } }");
+            var client = app.CreateClient();
+            client.DefaultRequestHeaders.Add("CompanyId", await app.Company);
+            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", (string)signin["data"]["signin"]["jwt"]);
+
+            var result = await GraphQLApp.PostAsync(client, "{ canViewCustomers }");
+
+            Assert.True(result["errors"] == null, GraphQLApp.Errors(result));
+        }
     }
 }

@@ -30,18 +30,23 @@ namespace CalvaTra.Server.Core.Services
             this.configuration = configuration;
         }
 
+        /// <summary>
+        /// The key the tokens are signed with, and checked with by the "Bearer" scheme.
+        /// </summary>
+        public static SymmetricSecurityKey SigningKey(IConfiguration configuration) =>
+            new SymmetricSecurityKey(configuration["Jwt:Key"] is string configured ? Encoding.UTF8.GetBytes(configured) : startKey);
+
         public async Task<string> IssueAsync(string username)
         {
             var user = await userManager.FindByNameAsync(username);
             var principal = await claimsFactory.CreateAsync(user);
-            var key = configuration["Jwt:Key"] is string configured ? Encoding.UTF8.GetBytes(configured) : startKey;
             return new JsonWebTokenHandler().CreateToken(new SecurityTokenDescriptor
             {
                 Subject = (System.Security.Claims.ClaimsIdentity)principal.Identity,
                 Issuer = configuration["Jwt:Issuer"],
                 Audience = configuration["Jwt:Audience"],
                 Expires = DateTime.UtcNow.AddDays(configuration.GetValue("Jwt:ExpireDays", 30)),
-                SigningCredentials = new SigningCredentials(new SymmetricSecurityKey(key), SecurityAlgorithms.HmacSha256)
+                SigningCredentials = new SigningCredentials(SigningKey(configuration), SecurityAlgorithms.HmacSha256)
             });
         }
     }
