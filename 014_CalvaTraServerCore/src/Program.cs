@@ -176,7 +176,8 @@ namespace CalvaTra.Server.Core
             services.AddHttpForwarder();
             services.AddSingleton<Microsoft.ReverseProxy.Service.Proxy.IHttpProxy, Microsoft.ReverseProxy.Service.Proxy.HttpProxy>();
             services.AddCors(options => options.AddPolicy("Client", policy => policy.AllowAnyHeader().AllowAnyMethod().AllowCredentials().SetIsOriginAllowed(_ => true)));
-            services.AddControllers().AddNewtonsoftJson(options => options.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore);
+            // Kendo's data sources send jQuery-style query keys (filter[filters][0][value]); the SMS pickers bind them.
+            services.AddControllers(options => options.ValueProviderFactories.Add(new Microsoft.AspNetCore.Mvc.ModelBinding.JQueryQueryStringValueProviderFactory())).AddNewtonsoftJson(options => options.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore);
             services.AddRazorPages();
             services.AddSignalR();
             services.AddMemoryCache();

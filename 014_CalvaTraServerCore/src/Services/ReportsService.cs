@@ -271,12 +271,13 @@ namespace CalvaTra.Server.Core.Services
         {
             // A preview is only rendered for reports with default parameters, because
             // GeneratePreviewAsync builds the render parameters from them.
+            // The preview reads the stored report, so the report is saved first.
+            var updated = await this.reportsRepo.UpdateAsync(report, true, false);
             if (!string.IsNullOrEmpty(report.DefaultParameters))
             {
                 // Generate preview image
                 await this.WritePreviewToFileAsync(report.Id, companyId, custom);
             }
-            var updated = await this.reportsRepo.UpdateAsync(report, true, false);
             return updated;
         }
 

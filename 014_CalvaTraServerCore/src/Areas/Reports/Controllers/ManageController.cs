@@ -48,7 +48,10 @@ namespace CalvaTra.Server.Core.Areas.Reports.Controllers
         [HttpPut]
         public async Task<ReportListItem> UpdateAsync([FromBody] ReportListItem item)
         {
-            var updated = await service.UpdateAsync(listItemMapper.Map(item), item.IsCustom, Request.GetCompanyId());
+            // The edited fields go onto the stored report, which keeps its definition.
+            var report = await service.GetByIdAsync(item.Id, item.IsCustom);
+            listItemMapper.Map(item, report);
+            var updated = await service.UpdateAsync(report, item.IsCustom, Request.GetCompanyId());
             return listItemMapper.Map(updated);
         }
 

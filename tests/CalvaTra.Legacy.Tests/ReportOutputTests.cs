@@ -1,0 +1,95 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using CalvaTra.Server;
+using CalvaTra.Server.Interfaces;
+using CalvaTra.Server.IO;
+using LegacyServerHost;
+using Xunit;
+
+namespace CalvaTra.Legacy.Tests
+{
+    /// <summary>E-mailing a report (legacy 29) and a print port's stream saved as PDF (legacy 30, 31).</summary>
+    [Collection("Host")]
+    public class ReportOutputTests
+    {
+        private readonly HostFixture host;
+
+        public ReportOutputTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public async Task ReportPdfIsMailedThroughTheConfiguredSmtpServer()
+        {
+            var smtp = new TcpListener(IPAddress.Loopback, 0);
+            smtp.Start();
+            var config = Path.Combine(host.Directory, "server.config");
+            var original = File.ReadAllText(config);
+            File.WriteAllText(config, original.Replace("</appSettings>",
+                $"<add key=\"emailSmtpUri\" value=\"smtp://127.0.0.1:{((IPEndPoint)smtp.LocalEndpoint).Port}\" /><add key=\"emailSmtpSsl\" value=\"false\" /><add key=\"emailFrom\" value=\"server@example.com\" /></appSettings>"));
+            ConfigurationManager.RefreshSection("appSettings");
+            try
+            {
+                host.Host.Container.GetExportedValue<IReportOutput>().EmailReportPdf("buyer@example.com", "Your invoice", "Attached.", "Invoice 12", Encoding.ASCII.GetBytes("%PDF-1.4 test"));
+
+                using var connection = await smtp.AcceptTcpClientAsync().WaitAsync(TimeSpan.FromSeconds(30));
+                var stream = connection.GetStream();
+                var reader = new StreamReader(stream, Encoding.ASCII);
+                var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
+                var message = new StringBuilder();
+                await writer.WriteLineAsync("220 localhost");
+                string line;
+                while ((line = await reader.ReadLineAsync()) != null)
+                {
+                    if (line.StartsWith("DATA"))
+                    {
+                        await writer.WriteLineAsync("354 go on");
+                        while ((line = await reader.ReadLineAsync()) != ".") message.AppendLine(line);
+                        await writer.WriteLineAsync("250 taken");
+                    }
+                    else if (line.StartsWith("QUIT")) { await writer.WriteLineAsync("221 bye"); break; }
+                    else await writer.WriteLineAsync("250 ok");
+                }
+
+                var mail = message.ToString();
+                Assert.Contains("To: buyer@example.com", mail);
+                Assert.Contains("Your invoice", mail);
+                Assert.Contains("Invoice 12.pdf", mail);
+            }
+            finally
+            {
+                File.WriteAllText(config, original);
+                ConfigurationManager.RefreshSection("appSettings");
+                smtp.Stop();
+            }
+        }
+
+        [Fact]
+        public void PrintedStreamIsSavedAsAPdfInTheWorkingFolder()
+        {
+            var ports = host.Host.Container.GetExportedValue<Ports>();
+            var address = new IntPtr(0x5150);
+            var saved = Path.Combine(Directory.GetCurrentDirectory(), "SOLMEREN Accounting.pdf");
+            File.Delete(saved);
+            ports.Init(null, address);
+            try
+            {
+                ServerInterop.Print(address, Encoding.ASCII.GetBytes("\u001bP#Hello report\r\n\u001bPD"));
+
+                using var document = PdfSharp.Pdf.IO.PdfReader.Open(saved, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+                Assert.Equal(1, document.PageCount);
+            }
+            finally
+            {
+                ports.Stop(address);
+                File.Delete(saved);
+            }
+        }
+    }
+}
