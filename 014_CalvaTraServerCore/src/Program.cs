@@ -246,6 +246,8 @@ namespace CalvaTra.Server.Core
                 .AddType<GQL.Queries.ItemType>()
                 .AddType<GQL.Queries.BankStatementRec.Descriptors.StatementType>()
                 .AddType<GQL.Types.PointType>()
+                // DateTime arguments are read as HotChocolate 12 read them (an offset may be left out).
+                .AddType(() => new HotChocolate.Types.DateTimeType(disableFormatCheck: true))
                 .AddType<HotChocolate.Types.UploadType>()
                 .AddType<CalvaTra.DataModels.Dispatching.InvoiceShipment>()
                 .AddType<CalvaTra.DataModels.Dispatching.WorkOrderShipment>()

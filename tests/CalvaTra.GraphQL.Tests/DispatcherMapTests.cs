@@ -40,7 +40,7 @@ namespace CalvaTra.GraphQL.Tests
             }
             await AdminAsync("mutation { dispatchingPinConfigurationAdd(companyWide: false) { id } }");
 
-            var data = await AdminAsync(@"{ dispatcherMapResult(mode: ""both"", startDate: ""2024-05-01T00:00:00Z"", endDate: ""2024-05-31T00:00:00Z"", includeInvoices: true) { latitude pinDetails { opacity } } }");
+            var data = await AdminAsync(@"{ dispatcherMapResult(mode: ""both"", startDate: ""2024-05-01T00:00:00"", endDate: ""2024-05-31T00:00:00"", includeInvoices: true) { latitude pinDetails { opacity } } }");
 
             Assert.Single(data["dispatcherMapResult"].AsArray());
         }
