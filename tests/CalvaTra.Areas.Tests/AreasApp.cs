@@ -22,9 +22,8 @@ using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
 using Npgsql;
 using Xunit;
+using CalvaTra.Tests;
 using ExternalServicesProgram = CalvaTra.Stubs.ExternalServices.Program;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace CalvaTra.Areas.Tests
 {
@@ -32,13 +31,8 @@ namespace CalvaTra.Areas.Tests
     /// The real program on an application database of its own with one company database, and the outside services
     /// (address lookup, Twilio) served by stubs/ExternalServices on a loopback port. Both databases are dropped at the end.
     /// </summary>
-    public class AreasApp : WebApplicationFactory<Program>, IAsyncLifetime
+    public class AreasApp : CoreApp, IAsyncLifetime
     {
-        public static string ServerConnection =>
-            Environment.GetEnvironmentVariable("CALVATRA_TEST_POSTGRES") ?? "Host=127.0.0.1;Port=5432;Username=postgres;Password=postgres";
-
-        public string DatabaseName { get; } = "calvatra_areas_" + Guid.NewGuid().ToString("N").Substring(0, 12);
-
         public WebApplication ExternalServices { get; private set; }
 
         public string ExternalServicesUrl { get; private set; }
@@ -46,12 +40,6 @@ namespace CalvaTra.Areas.Tests
         public HttpClient Outside { get; private set; }
 
         public string CompanyId { get; private set; }
-
-        public static string ConnectionStringFor(string database)
-        {
-            var server = new NpgsqlConnectionStringBuilder(ServerConnection);
-            return $"Server={server.Host};Port={server.Port};Database={database};User Id={server.Username};Password={server.Password}";
-        }
 
         public async Task InitializeAsync()
         {
@@ -75,7 +63,7 @@ namespace CalvaTra.Areas.Tests
                 });
                 await db.SaveChangesAsync();
             }
-            ((IConfigurationRoot)Services.GetRequiredService<IConfiguration>()).Reload();
+            ReloadConfiguration();
             // The company database is made by the migration chain, one migration at a time as CompaniesService does.
             using var companyDb = CompanyDb();
             var migrator = companyDb.Database.GetService<IMigrator>();
@@ -88,7 +76,7 @@ namespace CalvaTra.Areas.Tests
 
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
-            builder.UseSetting("ConnectionStrings:DefaultConnection", ConnectionStringFor(DatabaseName));
+            base.ConfigureWebHost(builder);
             // The outside addresses are settings; here they point at the stand-in (started before the program is built).
             builder.UseSetting("Twilio:BaseUrl", ExternalServicesUrl + "/twilio");
             builder.UseSetting("AddressLookup:Provider", "google");
@@ -101,7 +89,7 @@ namespace CalvaTra.Areas.Tests
         /// <summary>A client whose requests name the company (header "CompanyId").</summary>
         public HttpClient CompanyClient()
         {
-            var client = CreateClient(new WebApplicationFactoryClientOptions { AllowAutoRedirect = false, HandleCookies = true });
+            var client = CreateCookieClient();
             client.DefaultRequestHeaders.Add("CompanyId", CompanyId);
             return client;
         }
@@ -114,25 +102,12 @@ namespace CalvaTra.Areas.Tests
         public async Task<List<Dictionary<string, object>>> TwilioMessagesAsync() =>
             await Outside.GetFromJsonAsync<List<Dictionary<string, object>>>("/_data/twilio/messages");
 
-        public static async Task<string> AntiforgeryTokenAsync(HttpClient client, string url)
-        {
-            var page = await client.GetStringAsync(url);
-            return Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
-        }
-
         async Task IAsyncLifetime.DisposeAsync()
         {
             if (ExternalServices != null)
                 await ExternalServices.DisposeAsync();
+            // The databases named after the application database go with it (CoreApp).
             Dispose();
-            NpgsqlConnection.ClearAllPools();
-            await using var connection = new NpgsqlConnection(ServerConnection + ";Database=postgres");
-            await connection.OpenAsync();
-            foreach (var name in new[] { DatabaseName + "_1", DatabaseName })
-            {
-                await using var drop = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{name}\" WITH (FORCE)", connection);
-                await drop.ExecuteNonQueryAsync();
-            }
         }
     }
 }

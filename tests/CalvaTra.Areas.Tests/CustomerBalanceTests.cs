@@ -37,19 +37,9 @@ namespace CalvaTra.Areas.Tests
                 db.Invoice.Add(new Invoice { Id = 9001, CustomerId = "FB1", TotalInvoice = 120m, DueDate = DateTime.Now.AddDays(10) });
                 await db.SaveChangesAsync();
             }
-            using (var scope = app.Services.CreateScope())
-            {
-                var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
-                var user = new User { UserName = "balances-admin@example.com", Email = "balances-admin@example.com" };
-                Assert.True((await users.CreateAsync(user, "Secret-Pass1")).Succeeded);
-                await users.AddClaimAsync(user, new Claim("SystemAdmin", "true"));
-            }
+            await app.AddUserAsync("balances-admin@example.com", new Claim("SystemAdmin", "true"));
             var client = app.CompanyClient();
-            var token = await AreasApp.AntiforgeryTokenAsync(client, "/Identity/Account/Login");
-            Assert.Equal(HttpStatusCode.Redirect, (await client.PostAsync("/Identity/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["Input.Email"] = "balances-admin@example.com", ["Input.Password"] = "Secret-Pass1", ["__RequestVerificationToken"] = token
-            }))).StatusCode);
+            Assert.Equal(HttpStatusCode.Redirect, (await AreasApp.SignInAsync(client, "balances-admin@example.com")).StatusCode);
 
             Assert.Equal(HttpStatusCode.OK, (await client.GetAsync("/reports/customers/fixbalances?startCustomerId=FB1&endCustomerId=FB1")).StatusCode);
             using (var db = app.CompanyDb())

@@ -29,19 +29,9 @@ namespace CalvaTra.Areas.Tests
 
         private async Task<HttpClient> AdminAsync()
         {
-            using (var scope = app.Services.CreateScope())
-            {
-                var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
-                var user = new User { UserName = "pages-admin@example.com", Email = "pages-admin@example.com" };
-                Assert.True((await users.CreateAsync(user, "Secret-Pass1")).Succeeded);
-                await users.AddClaimAsync(user, new Claim("SystemAdmin", "true"));
-            }
+            await app.AddUserAsync("pages-admin@example.com", new Claim("SystemAdmin", "true"));
             var client = app.CompanyClient();
-            var token = await AreasApp.AntiforgeryTokenAsync(client, "/Identity/Account/Login");
-            await client.PostAsync("/Identity/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["Input.Email"] = "pages-admin@example.com", ["Input.Password"] = "Secret-Pass1", ["__RequestVerificationToken"] = token
-            }));
+            await AreasApp.SignInAsync(client, "pages-admin@example.com");
             return client;
         }
 

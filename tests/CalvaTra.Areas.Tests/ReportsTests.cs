@@ -24,22 +24,10 @@ namespace CalvaTra.Areas.Tests
         private async Task<HttpClient> AdminAsync()
         {
             using (var scope = app.Services.CreateScope())
-            {
-                var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
-                if (await users.FindByNameAsync("reports-admin@example.com") == null)
-                {
-                    var user = new User { UserName = "reports-admin@example.com", Email = "reports-admin@example.com" };
-                    Assert.True((await users.CreateAsync(user, "Secret-Pass1")).Succeeded);
-                    await users.AddClaimAsync(user, new Claim("SystemAdmin", "true"));
-                }
-            }
+                if (await scope.ServiceProvider.GetRequiredService<UserManager<User>>().FindByNameAsync("reports-admin@example.com") == null)
+                    await app.AddUserAsync("reports-admin@example.com", new Claim("SystemAdmin", "true"));
             var client = app.CompanyClient();
-            var token = await AreasApp.AntiforgeryTokenAsync(client, "/Identity/Account/Login");
-            var response = await client.PostAsync("/Identity/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["Input.Email"] = "reports-admin@example.com", ["Input.Password"] = "Secret-Pass1", ["__RequestVerificationToken"] = token
-            }));
-            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.Equal(HttpStatusCode.Redirect, (await AreasApp.SignInAsync(client, "reports-admin@example.com")).StatusCode);
             return client;
         }
 

@@ -31,17 +31,6 @@ namespace CalvaTra.GraphQL.Tests
 
         public Task<string> Company => company ??= AddCompanyAsync(1);
 
-        public async Task<User> AddUserAsync(string name, params Claim[] claims)
-        {
-            using var scope = Services.CreateScope();
-            var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
-            var user = new User { UserName = name, Email = name };
-            Assert.True((await users.CreateAsync(user, "Secret-Pass1")).Succeeded);
-            foreach (var claim in claims)
-                await users.AddClaimAsync(user, claim);
-            return user;
-        }
-
         /// <summary>
         /// A client signed in through the signin mutation (its cookie), sending the company in the
         /// CompanyId header.

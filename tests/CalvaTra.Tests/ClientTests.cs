@@ -84,11 +84,8 @@ namespace CalvaTra.Tests
                 var db = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
                 db.Companies.Single(c => c.Id == companyId).ClientAppUrl = url + "app";
                 await db.SaveChangesAsync();
-                var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
-                var user = new User { UserName = "terminal@example.com", Email = "terminal@example.com" };
-                Assert.True((await users.CreateAsync(user, "Secret-Pass1")).Succeeded);
-                await users.AddClaimAsync(user, new Claim("SystemAdmin", "true"));
             }
+            await app.AddUserAsync("terminal@example.com", new Claim("SystemAdmin", "true"));
             app.ReloadConfiguration();
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "server.config"), "<configuration><appSettings><add key=\"legacyServerNumber\" value=\"1\" /></appSettings></configuration>");
@@ -98,11 +95,7 @@ namespace CalvaTra.Tests
                 manager.LoadCompanyConfiguration(scope.ServiceProvider.GetRequiredService<CompaniesService>());
 
             var client = app.CreateCookieClient();
-            var token = await CoreApp.AntiforgeryTokenAsync(client, "/Identity/Account/Login");
-            Assert.Equal(HttpStatusCode.Redirect, (await client.PostAsync("/Identity/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["Input.Email"] = "terminal@example.com", ["Input.Password"] = "Secret-Pass1", ["__RequestVerificationToken"] = token
-            }))).StatusCode);
+            Assert.Equal(HttpStatusCode.Redirect, (await CoreApp.SignInAsync(client, "terminal@example.com")).StatusCode);
             client.DefaultRequestHeaders.Add("CompanyId", companyId);
 
             Assert.Equal("<html>client index.html</html>", await client.GetStringAsync("/client/index.html"));

@@ -24,19 +24,9 @@ namespace CalvaTra.Tests
         [Fact]
         public async Task PostedFormAddsTheCompanyWithItsDatabase()
         {
-            using (var scope = app.Services.CreateScope())
-            {
-                var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
-                var admin = new User { UserName = "adder@example.com", Email = "adder@example.com" };
-                Assert.True((await users.CreateAsync(admin, "Secret-Pass1")).Succeeded);
-                await users.AddClaimAsync(admin, new Claim("SystemAdmin", "true"));
-            }
+            await app.AddUserAsync("adder@example.com", new Claim("SystemAdmin", "true"));
             var client = app.CreateCookieClient();
-            var login = await CoreApp.AntiforgeryTokenAsync(client, "/Identity/Account/Login");
-            await client.PostAsync("/Identity/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["Input.Email"] = "adder@example.com", ["Input.Password"] = "Secret-Pass1", ["__RequestVerificationToken"] = login
-            }));
+            await CoreApp.SignInAsync(client, "adder@example.com");
             var server = new NpgsqlConnectionStringBuilder(CoreApp.ServerConnection);
 
             var response = await client.PostAsync("/companies/add", new FormUrlEncodedContent(new Dictionary<string, string>

@@ -1,14 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Security.Claims;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core;
 using CalvaTra.Server.Core.Data;
 using CalvaTra.Server.Core.Data.Models.Companies;
+using CalvaTra.Server.Core.Data.Models.Users;
 using CalvaTra.Server.Core.Services;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
@@ -87,6 +91,32 @@ namespace CalvaTra.Tests
         {
             var page = await client.GetStringAsync(url);
             return Regex.Match(page, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
+        }
+
+        /// <summary>
+        /// A user whose user name is also the e-mail address, with the password the tests sign in with.
+        /// </summary>
+        public async Task<User> AddUserAsync(string name, params Claim[] claims)
+        {
+            using var scope = Services.CreateScope();
+            var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
+            var user = new User { UserName = name, Email = name };
+            Assert.True((await users.CreateAsync(user, "Secret-Pass1")).Succeeded);
+            foreach (var claim in claims)
+                await users.AddClaimAsync(user, claim);
+            return user;
+        }
+
+        /// <summary>
+        /// Signs the client in through the sign-in page (Identity's login form).
+        /// </summary>
+        public static async Task<HttpResponseMessage> SignInAsync(HttpClient client, string name, string password = "Secret-Pass1")
+        {
+            var token = await AntiforgeryTokenAsync(client, "/Identity/Account/Login");
+            return await client.PostAsync("/Identity/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["Input.Email"] = name, ["Input.Password"] = password, ["__RequestVerificationToken"] = token
+            }));
         }
 
         public static async Task<bool> DatabaseExistsAsync(string database)

@@ -67,20 +67,9 @@ namespace CalvaTra.Tests
 
         private async Task<HttpClient> AdminClientAsync()
         {
-            using (var scope = app.Services.CreateScope())
-            {
-                var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
-                var admin = new User { UserName = "root@example.com", Email = "root@example.com" };
-                Assert.True((await users.CreateAsync(admin, "Secret-Pass1")).Succeeded);
-                await users.AddClaimAsync(admin, new Claim("SystemAdmin", "true"));
-            }
+            await app.AddUserAsync("root@example.com", new Claim("SystemAdmin", "true"));
             var client = app.CreateCookieClient();
-            var token = await CoreApp.AntiforgeryTokenAsync(client, "/Identity/Account/Login");
-            var response = await client.PostAsync("/Identity/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["Input.Email"] = "root@example.com", ["Input.Password"] = "Secret-Pass1", ["__RequestVerificationToken"] = token
-            }));
-            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.Equal(HttpStatusCode.Redirect, (await CoreApp.SignInAsync(client, "root@example.com")).StatusCode);
             return client;
         }
 

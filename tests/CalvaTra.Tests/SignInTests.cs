@@ -15,32 +15,13 @@ namespace CalvaTra.Tests
 
         public SignInTests(CoreApp app) => this.app = app;
 
-        private async Task<HttpResponseMessage> SignInAsync(HttpClient client, string user, string password)
-        {
-            var token = await CoreApp.AntiforgeryTokenAsync(client, "/Identity/Account/Login");
-            return await client.PostAsync("/Identity/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
-            {
-                ["Input.Email"] = user,
-                ["Input.Password"] = password,
-                ["__RequestVerificationToken"] = token
-            }));
-        }
-
-        private async Task AddUserAsync(string name, string password)
-        {
-            using var scope = app.Services.CreateScope();
-            var users = scope.ServiceProvider.GetRequiredService<UserManager<User>>();
-            var result = await users.CreateAsync(new User { UserName = name, Email = name }, password);
-            Assert.True(result.Succeeded);
-        }
-
         [Fact]
         public async Task RightPasswordSignsInWithTheIdentityCookie()
         {
-            await AddUserAsync("admin@example.com", "Secret-Pass1");
+            await app.AddUserAsync("admin@example.com");
             var client = app.CreateCookieClient();
 
-            var response = await SignInAsync(client, "admin@example.com", "Secret-Pass1");
+            var response = await CoreApp.SignInAsync(client, "admin@example.com");
 
             Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
             Assert.Contains(response.Headers.GetValues("Set-Cookie"), c => c.StartsWith(".AspNetCore.Identity.Application="));
@@ -51,10 +32,10 @@ namespace CalvaTra.Tests
         [Fact]
         public async Task WrongPasswordIsRefused()
         {
-            await AddUserAsync("clerk@example.com", "Secret-Pass1");
+            await app.AddUserAsync("clerk@example.com");
             var client = app.CreateCookieClient();
 
-            var response = await SignInAsync(client, "clerk@example.com", "Wrong-Pass1");
+            var response = await CoreApp.SignInAsync(client, "clerk@example.com", "Wrong-Pass1");
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Contains("Invalid login attempt.", await response.Content.ReadAsStringAsync());
