@@ -111,7 +111,7 @@ namespace CalvaTra.Legacy.Tests
             return app;
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

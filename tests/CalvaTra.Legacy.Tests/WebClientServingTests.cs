@@ -62,7 +62,7 @@ namespace CalvaTra.Legacy.Tests
         [Fact]
         public async Task WithoutStaticDirectoryGetsAreProxiedToTheProxyUrl()
         {
-            var upstreamPort = FreePort();
+            var upstreamPort = HostFixture.FreePort();
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { Args = new string[0] });
             builder.Logging.ClearProviders();
             builder.WebHost.UseUrls($"http://127.0.0.1:{upstreamPort}");
@@ -147,7 +147,7 @@ namespace CalvaTra.Legacy.Tests
             var createdDirectory = !Directory.Exists(directory);
             var original = File.Exists(config) ? File.ReadAllText(config) : null;
 
-            var port = FreePort();
+            var port = HostFixture.FreePort();
             Directory.CreateDirectory(directory);
             File.WriteAllText(config,
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<configuration>\n  <appSettings>\n" +
@@ -174,15 +174,6 @@ namespace CalvaTra.Legacy.Tests
                     File.Delete(config);
                 ConfigurationManager.RefreshSection("appSettings");
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
