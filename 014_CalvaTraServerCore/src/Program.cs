@@ -202,14 +202,14 @@ namespace CalvaTra.Server.Core
             services.AddHttpClient<PlaidService>();
             // The map integration named by "Map:Provider" (an integration id of 004, e.g. "google", with its
             // settings in the same section); without one, the default integration (no map).
+            var mapIntegrations = typeof(CalvaTra.Server.Integrations.IntegrationDescriptor).Assembly.GetTypes()
+                .Where(t => typeof(IMapService).IsAssignableFrom(t) && !t.IsInterface)
+                .Select(t => (CalvaTra.Server.Features.IIntegrationDescriptor)t.GetProperty("IntegrationDescriptor").GetValue(null))
+                .ToList();
             services.AddScoped<IMapService>(provider =>
             {
                 var settings = provider.GetRequiredService<IConfiguration>().GetSection("Map");
-                var integrations = typeof(CalvaTra.Server.Integrations.IntegrationDescriptor).Assembly.GetTypes()
-                    .Where(t => typeof(IMapService).IsAssignableFrom(t) && !t.IsInterface)
-                    .Select(t => (CalvaTra.Server.Features.IIntegrationDescriptor)t.GetProperty("IntegrationDescriptor").GetValue(null))
-                    .ToList();
-                var integration = integrations.FirstOrDefault(i => i.Id == settings["Provider"]) ?? integrations.First(i => i.IsDefault);
+                var integration = mapIntegrations.FirstOrDefault(i => i.Id == settings["Provider"]) ?? mapIntegrations.First(i => i.IsDefault);
                 return typeof(CalvaTra.Server.Features.IIntegrationConfig).IsAssignableFrom(integration.ConfigurationType)
                     ? (IMapService)ActivatorUtilities.CreateInstance(provider, integration.Type, settings.Get(integration.ConfigurationType))
                     : (IMapService)ActivatorUtilities.CreateInstance(provider, integration.Type);
