@@ -91,5 +91,27 @@ namespace CalvaTra.Legacy.Tests
                 File.Delete(saved);
             }
         }
+
+        [Fact]
+        public void NamedPrintIsSavedUnderItsNameWithAPagePerFormFeed()
+        {
+            var ports = host.Host.Container.GetExportedValue<Ports>();
+            var address = new IntPtr(0x5151);
+            var saved = Path.Combine(Directory.GetCurrentDirectory(), "Invoice 12.pdf");
+            File.Delete(saved);
+            ports.Init(null, address);
+            try
+            {
+                ServerInterop.Print(address, Encoding.ASCII.GetBytes("\u001bPNInvoice 12\rPage one\r\n\fPage two\r\n\u001bPD"));
+
+                using var document = PdfSharp.Pdf.IO.PdfReader.Open(saved, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+                Assert.Equal(2, document.PageCount);
+            }
+            finally
+            {
+                ports.Stop(address);
+                File.Delete(saved);
+            }
+        }
     }
 }

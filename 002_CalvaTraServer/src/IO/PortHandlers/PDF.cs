@@ -60,8 +60,8 @@ namespace CalvaTra.Server.IO.PortHandlers
 				{
 					ExecuteCommand();
 					EscFlag = false;
-					return;
 				}
+				return;
 			}
 
 			//finish P commands if escape sequence didnt finish them.
@@ -161,9 +161,12 @@ namespace CalvaTra.Server.IO.PortHandlers
 						PrintPicture(GetValue(commandString, 2));
 						break;
 					case "N":
-						// The text collected since the last command becomes the file name used on
-						// save.
-						config.DocumentName = data.ToString(); //rest of data is document name
+						// ESC P N opens the name; the CR that ends it makes the text since then the
+						// file name used on save.
+						if (CommandNum == 0)
+							CommandNum = 'N';
+						else
+							config.DocumentName = data.ToString(); //rest of data is document name
 						break;
 					case "4": //5 cpi
 					case "[":
