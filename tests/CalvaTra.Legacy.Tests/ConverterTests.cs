@@ -31,6 +31,15 @@ namespace CalvaTra.Legacy.Tests
         }
 
         [Fact]
+        public void QuoteRevisionKeepsBothFlagsWrittenAndReadBack()
+        {
+            var converter = DataConverters.GetFieldConverter("R", 40);
+            var sql = "{\"group_id\":\"G\",\"is_auto_ordered\":true,\"is_priced_by_item\":false,\"is_revision_changed\":true}";
+
+            Assert.Equal(sql, converter.CramToSQL(converter.SQLtoCram(sql)));
+        }
+
+        [Fact]
         public void TablesWithoutASpecialFieldAreConvertedAsTheyAre()
         {
             Assert.Null(DataConverters.GetFieldConverter("I", 42));

@@ -61,8 +61,8 @@ namespace CalvaTra.Server.Implementation.FieldConverters
 
         public string ToCramString()
         {
-            // The suffix order is '*', '$', '#', which CramToSQL strips in reverse.
-            return GroupId + (IsPricedByItem ? "*" : "") + (IsAutoOrdered ? "$" : "") + (IsRevisionChanged ? "#" : "");
+            // The suffix order is '*', '#', '$', which CramToSQL strips in reverse.
+            return GroupId + (IsPricedByItem ? "*" : "") + (IsRevisionChanged ? "#" : "") + (IsAutoOrdered ? "$" : "");
         }
     }
 }
