@@ -13,7 +13,7 @@ using Xunit;
 
 namespace CalvaTra.Legacy.Tests
 {
-    /// <summary>E-mailing a report (legacy 29) and a print port's stream saved as PDF (legacy 30, 31).</summary>
+    /// <summary>E-mailing a report (legacy 29) and a print port's stream saved as PDF (legacy 30, 31) or sent to a web user's browser client.</summary>
     [Collection("Host")]
     public class ReportOutputTests
     {
@@ -111,6 +111,29 @@ namespace CalvaTra.Legacy.Tests
             {
                 ports.Stop(address);
                 File.Delete(saved);
+            }
+        }
+
+        [Fact]
+        public async Task WebUsersPrintGoesToItsBrowserClient()
+        {
+            var login = await host.Client.Login("bob", "hunter2");
+            var id = (string)login["id"];
+            var user = host.Host.Users.GetUser((int)login["user"]);
+            var address = new IntPtr(0x5152);
+            host.Host.Invoke(user, "Ports", "Init", new object[] { address });
+            try
+            {
+                ServerInterop.Print(address, Encoding.ASCII.GetBytes("\u001bP#Pick list\r\n\u001bPD"));
+
+                var output = await host.Client.PollUntil(id, o => o.IsCommand("pdf"));
+                Assert.Contains(output, o => o.IsCommand("pdf") && (string)o["data"] == "SOLMEREN Accounting.pdf");
+                var pdf = await host.Client.GetAsync($"client/{id}/reports/{Uri.EscapeDataString("SOLMEREN Accounting.pdf")}");
+                Assert.StartsWith("%PDF", Encoding.ASCII.GetString(await pdf.Content.ReadAsByteArrayAsync()));
+            }
+            finally
+            {
+                host.Host.Invoke(user, "Ports", "Stop", new object[] { address });
             }
         }
     }

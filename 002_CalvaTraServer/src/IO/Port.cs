@@ -10,13 +10,15 @@ namespace CalvaTra.Server.IO
     /// </summary>
     class Port : IDisposable
     {
-        private readonly IHandler handler = new PDF();
+        private readonly IHandler handler;
 
         public Port(IntPtr address, IUser user, IReportOutput output)
         {
             Address = address;
             User = user;
             Output = output;
+            // A web user's finished print goes to its browser client through the report output.
+            handler = new PDF { Finished = user != null && user.IsManaged ? (name, data) => output.SaveReportPdf(user, name, data) : null };
             ServerInterop.OpenPort(address, Write);
         }
 

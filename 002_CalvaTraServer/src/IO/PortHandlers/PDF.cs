@@ -33,6 +33,9 @@ namespace CalvaTra.Server.IO.PortHandlers
 		{
 		}
 
+		// set for a web user's print: takes the finished document's name and bytes instead of the working folder.
+		public Action<string, byte[]> Finished { get; set; }
+
 		/// <summary>
 		/// Processes one byte of the printer stream. Text accumulates in data until ESC, LF, FF or
 		/// CR; text before an ESC is drawn first so a font change only affects what follows it.
@@ -334,6 +337,14 @@ namespace CalvaTra.Server.IO.PortHandlers
 			}
 
 			document.Info.Title = config.DocumentName;
+			if (Finished != null)
+			{
+				var stream = new MemoryStream();
+				document.Save(stream);
+				Finished(config.DocumentName, stream.ToArray());
+				document = null;
+				return;
+			}
 			document.Save(savePath);
 
 			//Open PDF (with the desktop's viewer, which only Windows has here)
