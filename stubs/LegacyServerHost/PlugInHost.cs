@@ -95,7 +95,15 @@ namespace LegacyServerHost
             var target = GetCommand(className);
             foreach (var method in target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == methodName))
             {
-                var values = Bind(method, user, arguments);
+                object[] values;
+                try
+                {
+                    values = Bind(method, user, arguments);
+                }
+                catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+                {
+                    values = null; // an argument that does not convert: no match, the next overload is tried
+                }
                 if (values == null)
                     continue;
 

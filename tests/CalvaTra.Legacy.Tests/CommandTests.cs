@@ -57,6 +57,15 @@ namespace CalvaTra.Legacy.Tests
         }
 
         [Fact]
+        public void OverloadWhoseArgumentsDoNotConvertIsPassedOver()
+        {
+            var arguments = new object[] { "2024-01-02 12:00", "2024-01-01 06:00", "", "{0}" };
+
+            Assert.Equal(true, Call("Converters", "DateTimeSubtract", arguments));
+            Assert.Equal("1.06:00:00", arguments[2]);
+        }
+
+        [Fact]
         public void ImpossibleDateIsRefusedAndTheErrorKeptForTheUser()
         {
             Call("Converters", "ClearError", new object[0]);
