@@ -33,6 +33,9 @@ namespace CalvaTra.Server.IO.PortHandlers
 		{
 		}
 
+		// set for a web user's print: takes the finished document's name and bytes instead of the working folder.
+		public Action<string, byte[]> Finished { get; set; }
+
 		/// <summary>
 		/// Processes one byte of the printer stream. Text accumulates in data until ESC, LF, FF or
 		/// CR; text before an ESC is drawn first so a font change only affects what follows it.
@@ -60,8 +63,8 @@ namespace CalvaTra.Server.IO.PortHandlers
 				{
 					ExecuteCommand();
 					EscFlag = false;
-					return;
 				}
+				return;
 			}
 
 			//finish P commands if escape sequence didnt finish them.
@@ -161,9 +164,12 @@ namespace CalvaTra.Server.IO.PortHandlers
 						PrintPicture(GetValue(commandString, 2));
 						break;
 					case "N":
-						// The text collected since the last command becomes the file name used on
-						// save.
-						config.DocumentName = data.ToString(); //rest of data is document name
+						// ESC P N opens the name; the CR that ends it makes the text since then the
+						// file name used on save.
+						if (CommandNum == 0)
+							CommandNum = 'N';
+						else
+							config.DocumentName = data.ToString(); //rest of data is document name
 						break;
 					case "4": //5 cpi
 					case "[":
@@ -331,6 +337,14 @@ namespace CalvaTra.Server.IO.PortHandlers
 			}
 
 			document.Info.Title = config.DocumentName;
+			if (Finished != null)
+			{
+				var stream = new MemoryStream();
+				document.Save(stream);
+				Finished(config.DocumentName, stream.ToArray());
+				document = null;
+				return;
+			}
 			document.Save(savePath);
 
 			//Open PDF (with the desktop's viewer, which only Windows has here)
