@@ -178,7 +178,8 @@ namespace CalvaTra.Server.Core
             services.AddCors(options => options.AddPolicy("Client", policy => policy.AllowAnyHeader().AllowAnyMethod().AllowCredentials().SetIsOriginAllowed(_ => true)));
             // Kendo's data sources send jQuery-style query keys (filter[filters][0][value]); the SMS pickers bind them.
             services.AddControllers(options => options.ValueProviderFactories.Add(new Microsoft.AspNetCore.Mvc.ModelBinding.JQueryQueryStringValueProviderFactory())).AddNewtonsoftJson(options => options.SerializerSettings.ReferenceLoopHandling = Newtonsoft.Json.ReferenceLoopHandling.Ignore);
-            services.AddRazorPages();
+            // The SMS and Rentals areas need a signed-in user (but for their [AllowAnonymous] pages and actions).
+            services.AddRazorPages(options => options.Conventions.AuthorizeAreaFolder("SMS", "/").AuthorizeAreaFolder("Rentals", "/"));
             services.AddSignalR();
             services.AddMemoryCache();
             // Background jobs (the Geocoding page's batch) in the application database
@@ -280,7 +281,12 @@ namespace CalvaTra.Server.Core
             app.UseCors();
             app.UseAuthentication();
             app.UseAuthorization();
-            app.MapControllers();
+            // Likewise the two areas' controllers; one that names its own scheme (the legacy server's InvoicingController) keeps just that.
+            app.MapControllers().Add(endpoint =>
+            {
+                if (endpoint.Metadata.OfType<Microsoft.AspNetCore.Mvc.AreaAttribute>().FirstOrDefault()?.RouteValue is "sms" or "rentals" && !endpoint.Metadata.OfType<IAuthorizeData>().Any())
+                    endpoint.Metadata.Add(new AuthorizeAttribute());
+            });
             app.MapRazorPages();
             app.MapHub<NotificationsHub>("/api/hubs/data");
             app.MapHub<CalvaTra.Server.Core.Areas.SMS.Hubs.SMSHub>("/api/hubs/sms/hub");

@@ -94,6 +94,19 @@ namespace CalvaTra.Areas.Tests
             return client;
         }
 
+        private bool userAdded;
+
+        /// <summary>A client naming the company, signed in (through the sign-in page) as a user without claims.</summary>
+        public async Task<HttpClient> SignedInClientAsync()
+        {
+            if (!userAdded)
+                await AddUserAsync("areas-user@example.com");
+            userAdded = true;
+            var client = CompanyClient();
+            Assert.Equal(System.Net.HttpStatusCode.Redirect, (await SignInAsync(client, "areas-user@example.com")).StatusCode);
+            return client;
+        }
+
         public async Task GiveOutsideAsync(string path, object data)
         {
             (await Outside.PostAsJsonAsync("/_data/" + path, data)).EnsureSuccessStatusCode();

@@ -44,7 +44,7 @@ namespace CalvaTra.Areas.Tests
                 db.Name.Add(new Name { Id = "PICKN1", FullName = "Picker Jobsite", Phone = "(555)333-4444" });
                 await db.SaveChangesAsync();
             }
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
 
             var response = await client.GetAsync("/api/sms/customers");
             Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
@@ -67,7 +67,7 @@ namespace CalvaTra.Areas.Tests
             }
             using var bitmap = new SKBitmap(200, 100);
             using var png = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, 100);
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
 
             var added = await client.PostAsJsonAsync("/api/rentals/agreements/uploadImage", new { LogId = logId, Data = Convert.ToBase64String(png.ToArray()) });
             var imageId = JsonDocument.Parse(await added.Content.ReadAsStringAsync()).RootElement.GetProperty("id").GetString();

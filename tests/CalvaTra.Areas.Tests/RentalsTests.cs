@@ -57,7 +57,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task DroppingAnItemMakesAQuoteWithItsLineAndTax()
         {
-            var id = await DropItemAsync(app.CompanyClient(), new DateTime(2026, 3, 2));
+            var id = await DropItemAsync(await app.SignedInClientAsync(), new DateTime(2026, 3, 2));
 
             var rental = await RentalAsync(id);
             Assert.Equal(RentalStatus.VoucherQuote, rental.Status);
@@ -70,7 +70,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task CalendarListsRentalsAsEventsFromDeliveryToPickup()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             var id = await DropItemAsync(client, new DateTime(2026, 4, 6));
 
             var events = JsonDocument.Parse(await client.GetStringAsync("/api/rentals/scheduler/kendoTasks")).RootElement;
@@ -86,7 +86,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task MovingAnEventChangesTheRentalDates()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             var id = await DropItemAsync(client, new DateTime(2026, 5, 4));
 
             var response = await client.PutAsJsonAsync("/api/rentals/scheduler/kendoTask", new { RentalId = id, Start = new DateTime(2026, 5, 11), End = new DateTime(2026, 5, 15) });
@@ -99,7 +99,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task OpeningAQuoteMarksItSent()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             var id = await DropItemAsync(client, new DateTime(2026, 6, 1));
 
             var dto = JsonDocument.Parse(await client.GetStringAsync($"/api/rentals/scheduler/{id}/rental")).RootElement;
@@ -111,7 +111,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task DeliveringWithTextSendsTheSigningLinkAndMarksTheItemOut()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             var id = await DropItemAsync(client, new DateTime(2026, 7, 6));
             (await client.PostAsJsonAsync($"/api/rentals/rentalitemlogs/{id}/items", new { RentalId = id, ItemId = "EXC1", Hours = 100 })).EnsureSuccessStatusCode();
 
@@ -129,7 +129,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task ItemLogWithMaintenanceNotesGoesToCleaning()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             var id = await DropItemAsync(client, new DateTime(2026, 8, 3));
             var added = JsonDocument.Parse(await (await client.PostAsJsonAsync($"/api/rentals/rentalitemlogs/{id}/items", new { RentalId = id, ItemId = "EXC1", Hours = 10 })).Content.ReadAsStringAsync()).RootElement;
             Assert.Equal(1, added.GetProperty("status").GetInt32());
@@ -152,7 +152,7 @@ namespace CalvaTra.Areas.Tests
                 db.Item.Add(new Item { Id = ".HR", Description = "Hour overage" });
                 await db.SaveChangesAsync();
             }
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             var id = await DropItemAsync(client, new DateTime(2026, 9, 7), "LIFT1");
             (await client.PostAsJsonAsync($"/api/rentals/rentalitemlogs/{id}/items", new { RentalId = id, ItemId = "LIFT1", Hours = 100 })).EnsureSuccessStatusCode();
             (await client.PostAsJsonAsync($"/api/rentals/rentalitemlogs/{id}/items", new { RentalId = id, ItemId = "LIFT1", Hours = 1300 })).EnsureSuccessStatusCode();
@@ -178,7 +178,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task DeliveriesListReservedJobSiteRentals()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             var id = await DropItemAsync(client, new DateTime(2026, 10, 5));
             (await client.PostAsync($"/api/rentals/agreements/{id}/changename?customerId=JOB1", null)).EnsureSuccessStatusCode();
             (await client.GetAsync($"/api/rentals/scheduler/{id}/setrentalstate/{(int)RentalStatus.Reserved}")).EnsureSuccessStatusCode();
@@ -192,7 +192,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task DeliveryCompletedWithTheNumberTheLogWindowSendsIsListedForPickup()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             var id = await DropItemAsync(client, new DateTime(2026, 12, 7));
             (await client.PostAsync($"/api/rentals/agreements/{id}/changename?customerId=JOB1", null)).EnsureSuccessStatusCode();
 
@@ -207,7 +207,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task GeneralNotesAreSaved()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             var id = await DropItemAsync(client, new DateTime(2027, 1, 4));
 
             (await client.PostAsJsonAsync($"/api/rentals/agreements/{id}/notes", new { Type = "general", Notes = "Gate code 1234" })).EnsureSuccessStatusCode();
@@ -218,7 +218,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task CustomerSignsTheContractFromTheLink()
         {
-            var id = await DropItemAsync(app.CompanyClient(), new DateTime(2026, 11, 2));
+            var id = await DropItemAsync(await app.SignedInClientAsync(), new DateTime(2026, 11, 2));
             var guest = app.CreateClient(new Microsoft.AspNetCore.Mvc.Testing.WebApplicationFactoryClientOptions { AllowAutoRedirect = false });
             var url = $"/rentals/guest/customersign/{id}?ns=true&companyId={app.CompanyId}";
             var page = await guest.GetStringAsync(url);
@@ -251,18 +251,32 @@ namespace CalvaTra.Areas.Tests
         [InlineData("/contacts")]
         public async Task ScreensRender(string url)
         {
-            var response = await app.CompanyClient().GetAsync(url);
+            var response = await (await app.SignedInClientAsync()).GetAsync(url);
 
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);
             Assert.Contains("kendo.ui.core.min.js", await response.Content.ReadAsStringAsync());
         }
 
+        [Theory]
+        [InlineData("/sms")]
+        [InlineData("/api/sms/message/conversations")]
+        [InlineData("/rentals/scheduler")]
+        [InlineData("/api/rentals/reports?customerId=R1")]
+        public async Task AnonymousCallersAreSentToSignIn(string url)
+        {
+            var response = await app.CompanyClient().GetAsync(url);
+
+            Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+            Assert.Contains("/Identity/Account/Login", response.Headers.Location.ToString());
+        }
+
         [Fact]
         public async Task RentalEditScreenLoadsItsScript()
         {
-            var id = await DropItemAsync(app.CompanyClient(), new DateTime(2026, 12, 7));
+            var client = await app.SignedInClientAsync();
+            var id = await DropItemAsync(client, new DateTime(2026, 12, 7));
 
-            var page = await app.CompanyClient().GetStringAsync("/rentals/scheduler/rentalEdit?id=" + id);
+            var page = await client.GetStringAsync("/rentals/scheduler/rentalEdit?id=" + id);
 
             Assert.Contains("/js/rentals/edit.js", page);
             Assert.Contains("id=\"sms-window\"", page);

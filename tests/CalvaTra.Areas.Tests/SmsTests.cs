@@ -43,7 +43,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task SendingPostsToTwilioAndStoresTheMessage()
         {
-            var response = await SendAsync(app.CompanyClient(), "5551234567", "Your rental is ready");
+            var response = await SendAsync(await app.SignedInClientAsync(), "5551234567", "Your rental is ready");
             response.EnsureSuccessStatusCode();
 
             var sent = (await app.TwilioMessagesAsync()).Single(m => m["AccountSid"].ToString() == accountSid);
@@ -69,7 +69,7 @@ namespace CalvaTra.Areas.Tests
                 await db.SaveChangesAsync();
             }
 
-            var response = await SendAsync(app.CompanyClient(), "5551234567", "Not sent");
+            var response = await SendAsync(await app.SignedInClientAsync(), "5551234567", "Not sent");
 
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             using var check = app.CompanyDb();
@@ -99,7 +99,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task StatusCallbackUpdatesTheMessage()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             (await SendAsync(client, "5551234567", "Status please")).EnsureSuccessStatusCode();
             string id;
             using (var db = app.CompanyDb())
@@ -116,7 +116,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task ConversationsGroupBothDirectionsByTheOtherNumber()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             (await SendAsync(client, "5551234567", "First")).EnsureSuccessStatusCode();
             await client.PostAsync("/api/sms/message/incoming", new FormUrlEncodedContent(new Dictionary<string, string>
             {
@@ -142,7 +142,7 @@ namespace CalvaTra.Areas.Tests
                 db.Rentals.Add(new CalvaTra.DataModels.Rentals.Rental { Id = rentalId, Added = DateTime.Now, CustomerId = "SMS1", Number = 9001, Status = CalvaTra.DataModels.Rentals.RentalStatus.Active });
                 await db.SaveChangesAsync();
             }
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             await client.PostAsync("/api/sms/message/incoming", new FormUrlEncodedContent(new Dictionary<string, string>
             {
                 ["MessageSid"] = "SMunread", ["From"] = "+15551234567", ["To"] = "+15557654321", ["Body"] = "Is it ready?"
