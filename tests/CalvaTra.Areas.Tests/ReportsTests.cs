@@ -64,6 +64,22 @@ namespace CalvaTra.Areas.Tests
         }
 
         [Fact]
+        public async Task RenamingACategoryKeepsItsNotes()
+        {
+            var client = await AdminAsync();
+            (await client.PostAsJsonAsync("/api/companies/reports/categories/list", new { id = "C7", name = "Yard", notes = "Yard reports", isCustom = true })).EnsureSuccessStatusCode();
+            var row = JsonSerializer.Deserialize<Dictionary<string, object>>(JsonDocument.Parse(await client.GetStringAsync("/api/companies/reports/categories/list"))
+                .RootElement.EnumerateArray().Single(c => c.GetProperty("id").GetString() == "C7").GetRawText());
+
+            // The grid puts back the row it was given, with the new name.
+            row["name"] = "Yard and Fleet";
+            (await client.PutAsJsonAsync("/api/companies/reports/categories/list", row)).EnsureSuccessStatusCode();
+
+            var renamed = JsonDocument.Parse(await client.GetStringAsync("/api/companies/reports/categories/list")).RootElement.EnumerateArray().Single(c => c.GetProperty("id").GetString() == "C7");
+            Assert.Equal(("Yard and Fleet", "Yard reports"), (renamed.GetProperty("name").GetString(), renamed.GetProperty("notes").GetString()));
+        }
+
+        [Fact]
         public async Task UploadedReportIsListedInItsDefaultCategoryAndDownloadsAsTrdx()
         {
             var client = await AdminAsync();
@@ -78,6 +94,7 @@ namespace CalvaTra.Areas.Tests
             var report = reports.EnumerateArray().Single(r => r.GetProperty("id").GetString() == "3-100 Invoice Summary.trdx");
             Assert.Equal(("3-100", "Invoice Summary", true), (report.GetProperty("cramId").GetString(), report.GetProperty("name").GetString(), report.GetProperty("isCustom").GetBoolean()));
             Assert.Equal(new[] { "3" }, report.GetProperty("categoryIds").EnumerateArray().Select(c => c.GetString()));
+            Assert.Equal(new[] { "Sales" }, report.GetProperty("categoryNames").EnumerateArray().Select(c => c.GetString()));
 
             var download = await client.GetAsync("/companies/reports/download/" + System.Uri.EscapeDataString("3-100 Invoice Summary.trdx") + "?custom=true");
             download.EnsureSuccessStatusCode();

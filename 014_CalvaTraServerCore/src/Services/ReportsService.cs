@@ -97,7 +97,7 @@ namespace CalvaTra.Server.Core.Services
 
         public async Task<IEnumerable<ReportListItem>> GetActiveReportsAsync()
         {
-            var reports = await this.reportsRepo.GetActiveOrdered().AsNoTracking().Include(r => r.CategoryLinks).Select(r => this.listItemMapper.Map(r)).ToListAsync();
+            var reports = await this.reportsRepo.GetActiveOrdered().AsNoTracking().Include(r => r.CategoryLinks).ThenInclude(l => l.Category).Select(r => this.listItemMapper.Map(r)).ToListAsync();
             return reports;
         }
 

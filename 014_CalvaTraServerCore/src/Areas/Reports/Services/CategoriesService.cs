@@ -44,6 +44,7 @@ namespace CalvaTra.Server.Core.Areas.Reports.Services
                     {
                         Id = c.Id,
                         Name = c.Name,
+                        Notes = c.Notes,
                         IsCustom = c.IsCustom
                     }).ToListAsync();
             return records;
