@@ -50,7 +50,7 @@ namespace CalvaTra.Areas.Tests
             Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
             var customers = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
             Assert.Contains(customers.EnumerateArray(), c => c.GetProperty("id").GetString() == "PICK1" && c.GetProperty("number").GetString() == "(555)111-2222");
-            var found = await client.GetAsync("/api/sms/customers/names?filter[logic]=and&filter[filters][0][value]=Jobsite&filter[filters][0][field]=name&filter[filters][0][operator]=contains");
+            var found = await client.GetAsync("/api/sms/customers/names?filter[logic]=and&filter[filters][0][value]=jobsite&filter[filters][0][field]=name&filter[filters][0][operator]=contains&filter[filters][0][ignoreCase]=true");
             Assert.True(found.IsSuccessStatusCode, await found.Content.ReadAsStringAsync());
             var names = JsonDocument.Parse(await found.Content.ReadAsStringAsync()).RootElement;
             Assert.Equal("PICKN1", names.EnumerateArray().Single().GetProperty("id").GetString());

@@ -30,7 +30,10 @@ namespace CalvaTra.Areas.Tests
                 AccountId = accountSid, AuthToken = "token-1", PhoneNumber = "(555)765-4321", StatusCallback = "https://core.example/api/sms/message/status/"
             });
             if (!await db.Customer.AnyAsync(c => c.Id == "SMS1"))
+            {
                 db.Customer.Add(new Customer { Id = "SMS1", Name = "Text Customer", OfficePhone = "(555)123-4567" });
+                db.Name.Add(new Name { Id = "SMSN1", FullName = "Text Name", Phone = "(555)234-5678" });
+            }
             await db.SaveChangesAsync();
             await app.GiveOutsideAsync("twilio/accounts", new { sid = accountSid, token = "token-1" });
         }
@@ -131,6 +134,31 @@ namespace CalvaTra.Areas.Tests
             Assert.Equal(new[] { "First", "Reply" }, conversation.GetProperty("messages").EnumerateArray().Select(m => m.GetProperty("body").GetString()));
             Assert.Equal("Text Customer", conversation.GetProperty("name").GetString());
             Assert.Equal("+15557654321", conversation.GetProperty("localNumber").GetString());
+        }
+
+        [Fact]
+        public async Task ReplyFromTheChatGoesToTheConversationsNumber()
+        {
+            var client = await app.SignedInClientAsync();
+            (await SendAsync(client, "5551234567", "First")).EnsureSuccessStatusCode();
+            var phone = JsonDocument.Parse(await client.GetStringAsync("/api/sms/message/conversations")).RootElement[0].GetProperty("phone").GetString();
+
+            var response = await client.PostAsync($"/api/sms/message/conversation/add?phoneNumber={Uri.EscapeDataString(phone)}&workOrder=&invoice=&message=Reply", null);
+
+            response.EnsureSuccessStatusCode();
+            var sent = (await app.TwilioMessagesAsync()).Last(m => m["AccountSid"].ToString() == accountSid);
+            Assert.Equal(("+15551234567", "Reply"), (sent["To"].ToString(), sent["Body"].ToString()));
+        }
+
+        [Theory]
+        [InlineData("customerId=SMS1&nameId=", "+15551234567")]
+        [InlineData("customerId=&nameId=SMSN1", "+15552345678")]
+        public async Task NewChatGoesToThePickedContactsPhone(string picked, string to)
+        {
+            var response = await (await app.SignedInClientAsync()).PostAsync($"/api/sms/message/conversation/new?{picked}&phoneNumber=&message=Hello", null);
+
+            response.EnsureSuccessStatusCode();
+            Assert.Equal(to, (await app.TwilioMessagesAsync()).Last(m => m["AccountSid"].ToString() == accountSid)["To"].ToString());
         }
 
         [Fact]

@@ -28,7 +28,7 @@ namespace CalvaTra.Server.Core.Areas.SMS.Controllers
         [HttpGet("names")]
         public async Task<IActionResult> GetNamesAsync([FromQuery]Filter filter)
         {
-            var names = await context.Name.Where(n => n.FullName.Contains(filter.Filters.First().Value)).Select(c => new { Id = c.Id, Name = c.FullName, Number = c.Phone }).ToListAsync();
+            var names = await context.Name.Where(n => n.FullName.ToLower().Contains(filter.Filters.First().Value.ToLower())).Select(c => new { Id = c.Id, Name = c.FullName, Number = c.Phone }).ToListAsync();
             return Ok(names);
         }
     }

@@ -59,7 +59,7 @@ namespace CalvaTra.Server.Core.Areas.SMS.Controllers
         [HttpPost("conversation/add")]
         public async Task<IActionResult> AddToConversationAsync(string phoneNumber, string workOrder, string invoice, string message) {
             var customer = await this.context.Customer.FirstOrDefaultAsync(c => c.OfficePhone.Contains(phoneNumber));
-            await this.service.SendMessageAsync(User.Identity.Name, this.Request.GetCompanyId(), customer.Name, phoneNumber, message, "customers", Guid.NewGuid().ToString());
+            await this.service.SendMessageAsync(User.Identity.Name, this.Request.GetCompanyId(), customer?.Name, phoneNumber, message, "customers", Guid.NewGuid().ToString());
             var conversation = await this.service.GetConversationAsync(phoneNumber, workOrder, invoice);
             return Ok(conversation);
         }
@@ -67,7 +67,7 @@ namespace CalvaTra.Server.Core.Areas.SMS.Controllers
         [HttpPost("conversation/new")]
         public async Task<IActionResult> NewConversationAsync(string nameId, string customerId, string phoneNumber, string message)
         {
-            var solmerenNumber = phoneNumber.Insert(0, "(").Insert(4, ")").Insert(8, "-");
+            var solmerenNumber = phoneNumber?.Insert(0, "(").Insert(4, ")").Insert(8, "-");
             var table = "";
             var id = "";
             var config = await context.SMSConfigs.FirstOrDefaultAsync();
@@ -102,7 +102,9 @@ namespace CalvaTra.Server.Core.Areas.SMS.Controllers
             }
             var customer = await context.Customer.FirstOrDefaultAsync(c => c.Id == id);
             var name = await context.Name.FirstOrDefaultAsync(c => c.Id == id);
-            await this.service.SendMessageAsync(User.Identity.Name, this.Request.GetCompanyId(), table == "C" ? customer.Name : table == "N" ? name.FullName : "Random Customer", phoneNumber, message, table == "C" ? "customer" : table == "N" ? "name" : "", Guid.NewGuid().ToString());
+            // A picked name or customer is texted at its own phone; a typed number as typed.
+            var toNumber = !string.IsNullOrEmpty(nameId) ? name.Phone : !string.IsNullOrEmpty(customerId) ? customer.OfficePhone : phoneNumber;
+            await this.service.SendMessageAsync(User.Identity.Name, this.Request.GetCompanyId(), table == "C" ? customer.Name : table == "N" ? name.FullName : "Random Customer", toNumber, message, table == "C" ? "customer" : table == "N" ? "name" : "", Guid.NewGuid().ToString());
             await context.SaveChangesAsync();
             return Ok();
         }

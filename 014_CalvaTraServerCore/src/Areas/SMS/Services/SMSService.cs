@@ -193,7 +193,8 @@ namespace CalvaTra.Server.Core.Areas.SMS.Services
             {
                 Date = messages.Count > 0 ? messages.Last().Added : DateTime.MinValue,
                 Name = name ?? phone,
-                Phone = phone,
+                // The page posts it back to conversation/add, which looks the customer up by it.
+                Phone = ToLocalFormat(phone) ?? phone,
                 LocalNumber = local,
                 WorkOrder = workOrder,
                 Invoice = invoice,
