@@ -44,13 +44,13 @@ namespace CalvaTra.Areas.Tests
                 db.Name.Add(new Name { Id = "PICKN1", FullName = "Picker Jobsite", Phone = "(555)333-4444" });
                 await db.SaveChangesAsync();
             }
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
 
             var response = await client.GetAsync("/api/sms/customers");
             Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
             var customers = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
             Assert.Contains(customers.EnumerateArray(), c => c.GetProperty("id").GetString() == "PICK1" && c.GetProperty("number").GetString() == "(555)111-2222");
-            var found = await client.GetAsync("/api/sms/customers/names?filter[logic]=and&filter[filters][0][value]=Jobsite&filter[filters][0][field]=name&filter[filters][0][operator]=contains");
+            var found = await client.GetAsync("/api/sms/customers/names?filter[logic]=and&filter[filters][0][value]=jobsite&filter[filters][0][field]=name&filter[filters][0][operator]=contains&filter[filters][0][ignoreCase]=true");
             Assert.True(found.IsSuccessStatusCode, await found.Content.ReadAsStringAsync());
             var names = JsonDocument.Parse(await found.Content.ReadAsStringAsync()).RootElement;
             Assert.Equal("PICKN1", names.EnumerateArray().Single().GetProperty("id").GetString());
@@ -67,7 +67,7 @@ namespace CalvaTra.Areas.Tests
             }
             using var bitmap = new SKBitmap(200, 100);
             using var png = SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, 100);
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
 
             var added = await client.PostAsJsonAsync("/api/rentals/agreements/uploadImage", new { LogId = logId, Data = Convert.ToBase64String(png.ToArray()) });
             var imageId = JsonDocument.Parse(await added.Content.ReadAsStringAsync()).RootElement.GetProperty("id").GetString();

@@ -30,7 +30,10 @@ namespace CalvaTra.Areas.Tests
                 AccountId = accountSid, AuthToken = "token-1", PhoneNumber = "(555)765-4321", StatusCallback = "https://core.example/api/sms/message/status/"
             });
             if (!await db.Customer.AnyAsync(c => c.Id == "SMS1"))
+            {
                 db.Customer.Add(new Customer { Id = "SMS1", Name = "Text Customer", OfficePhone = "(555)123-4567" });
+                db.Name.Add(new Name { Id = "SMSN1", FullName = "Text Name", Phone = "(555)234-5678" });
+            }
             await db.SaveChangesAsync();
             await app.GiveOutsideAsync("twilio/accounts", new { sid = accountSid, token = "token-1" });
         }
@@ -43,7 +46,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task SendingPostsToTwilioAndStoresTheMessage()
         {
-            var response = await SendAsync(app.CompanyClient(), "5551234567", "Your rental is ready");
+            var response = await SendAsync(await app.SignedInClientAsync(), "5551234567", "Your rental is ready");
             response.EnsureSuccessStatusCode();
 
             var sent = (await app.TwilioMessagesAsync()).Single(m => m["AccountSid"].ToString() == accountSid);
@@ -69,7 +72,7 @@ namespace CalvaTra.Areas.Tests
                 await db.SaveChangesAsync();
             }
 
-            var response = await SendAsync(app.CompanyClient(), "5551234567", "Not sent");
+            var response = await SendAsync(await app.SignedInClientAsync(), "5551234567", "Not sent");
 
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
             using var check = app.CompanyDb();
@@ -99,7 +102,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task StatusCallbackUpdatesTheMessage()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             (await SendAsync(client, "5551234567", "Status please")).EnsureSuccessStatusCode();
             string id;
             using (var db = app.CompanyDb())
@@ -116,7 +119,7 @@ namespace CalvaTra.Areas.Tests
         [Fact]
         public async Task ConversationsGroupBothDirectionsByTheOtherNumber()
         {
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             (await SendAsync(client, "5551234567", "First")).EnsureSuccessStatusCode();
             await client.PostAsync("/api/sms/message/incoming", new FormUrlEncodedContent(new Dictionary<string, string>
             {
@@ -134,6 +137,31 @@ namespace CalvaTra.Areas.Tests
         }
 
         [Fact]
+        public async Task ReplyFromTheChatGoesToTheConversationsNumber()
+        {
+            var client = await app.SignedInClientAsync();
+            (await SendAsync(client, "5551234567", "First")).EnsureSuccessStatusCode();
+            var phone = JsonDocument.Parse(await client.GetStringAsync("/api/sms/message/conversations")).RootElement[0].GetProperty("phone").GetString();
+
+            var response = await client.PostAsync($"/api/sms/message/conversation/add?phoneNumber={Uri.EscapeDataString(phone)}&workOrder=&invoice=&message=Reply", null);
+
+            response.EnsureSuccessStatusCode();
+            var sent = (await app.TwilioMessagesAsync()).Last(m => m["AccountSid"].ToString() == accountSid);
+            Assert.Equal(("+15551234567", "Reply"), (sent["To"].ToString(), sent["Body"].ToString()));
+        }
+
+        [Theory]
+        [InlineData("customerId=SMS1&nameId=", "+15551234567")]
+        [InlineData("customerId=&nameId=SMSN1", "+15552345678")]
+        public async Task NewChatGoesToThePickedContactsPhone(string picked, string to)
+        {
+            var response = await (await app.SignedInClientAsync()).PostAsync($"/api/sms/message/conversation/new?{picked}&phoneNumber=&message=Hello", null);
+
+            response.EnsureSuccessStatusCode();
+            Assert.Equal(to, (await app.TwilioMessagesAsync()).Last(m => m["AccountSid"].ToString() == accountSid)["To"].ToString());
+        }
+
+        [Fact]
         public async Task UnreadMessageIsListedUntilTheRentalScreenReadsIt()
         {
             var rentalId = Guid.NewGuid().ToString();
@@ -142,7 +170,7 @@ namespace CalvaTra.Areas.Tests
                 db.Rentals.Add(new CalvaTra.DataModels.Rentals.Rental { Id = rentalId, Added = DateTime.Now, CustomerId = "SMS1", Number = 9001, Status = CalvaTra.DataModels.Rentals.RentalStatus.Active });
                 await db.SaveChangesAsync();
             }
-            var client = app.CompanyClient();
+            var client = await app.SignedInClientAsync();
             await client.PostAsync("/api/sms/message/incoming", new FormUrlEncodedContent(new Dictionary<string, string>
             {
                 ["MessageSid"] = "SMunread", ["From"] = "+15551234567", ["To"] = "+15557654321", ["Body"] = "Is it ready?"
