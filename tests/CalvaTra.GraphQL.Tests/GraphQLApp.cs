@@ -21,6 +21,7 @@ namespace CalvaTra.GraphQL.Tests
     public class GraphQLApp : CoreApp
     {
         private Task<string> company;
+        private Task<string> migratedCompany;
 
         protected override void ConfigureWebHost(Microsoft.AspNetCore.Hosting.IWebHostBuilder builder)
         {
@@ -30,6 +31,9 @@ namespace CalvaTra.GraphQL.Tests
         }
 
         public Task<string> Company => company ??= AddCompanyAsync(1);
+
+        /// <summary>A company whose database the migration chain made, as the program makes one.</summary>
+        public Task<string> MigratedCompany => migratedCompany ??= AddCompanyAsync(2, migrate: true);
 
         /// <summary>
         /// A client signed in through the signin mutation (its cookie), sending the company in the

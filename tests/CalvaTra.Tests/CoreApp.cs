@@ -14,6 +14,9 @@ using CalvaTra.Server.Core.Services;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Npgsql;
@@ -62,9 +65,10 @@ namespace CalvaTra.Tests
             ((IConfigurationRoot)Services.GetRequiredService<IConfiguration>()).Reload();
 
         /// <summary>
-        /// A company row and its database, made from the company model.
+        /// A company row and its database, made from the company model, or with migrate by the migration chain one
+        /// migration at a time, as CompaniesService makes one.
         /// </summary>
-        public async Task<string> AddCompanyAsync(int number, string name = null)
+        public async Task<string> AddCompanyAsync(int number, string name = null, bool migrate = false)
         {
             var id = Guid.NewGuid().ToString();
             using (var scope = Services.CreateScope())
@@ -83,7 +87,11 @@ namespace CalvaTra.Tests
             }
             ReloadConfiguration();
             using var companyDb = Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(id);
-            await companyDb.Database.EnsureCreatedAsync();
+            if (migrate)
+                foreach (var migration in (await companyDb.Database.GetPendingMigrationsAsync()).OrderBy(m => m))
+                    await companyDb.Database.GetService<IMigrator>().MigrateAsync(migration);
+            else
+                await companyDb.Database.EnsureCreatedAsync();
             return id;
         }
 
