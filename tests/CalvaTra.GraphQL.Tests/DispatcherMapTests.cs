@@ -1,14 +1,21 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using CalvaTra.DataModels.Contacts;
+using CalvaTra.DataModels.Invoices;
+using CalvaTra.DataModels.Items;
+using CalvaTra.DataModels.Rentals;
+using CalvaTra.DataModels.WorkOrders;
 using CalvaTra.Server.Core.Services;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace CalvaTra.GraphQL.Tests
 {
     /// <summary>
-    /// The dispatcher map, on a company of its own (its rows would change the other tests' counts).
+    /// The dispatcher (map, pins, search, loads), on companies of its own (its rows would change the other tests' counts).
     /// </summary>
     public class DispatcherMapTests : IClassFixture<GraphQLApp>
     {
@@ -16,9 +23,9 @@ namespace CalvaTra.GraphQL.Tests
 
         public DispatcherMapTests(GraphQLApp app) => this.app = app;
 
-        private async Task<System.Text.Json.Nodes.JsonNode> AdminAsync(string query)
+        private async Task<System.Text.Json.Nodes.JsonNode> AdminAsync(string query, object variables = null, string company = null)
         {
-            var result = await GraphQLApp.PostAsync(await app.AdminClientAsync(await app.Company), query);
+            var result = await GraphQLApp.PostAsync(await app.AdminClientAsync(company ?? await app.Company), query, variables);
             Assert.True(result["errors"] == null && result["data"] != null, result.ToJsonString());
             return result["data"];
         }
@@ -53,6 +60,38 @@ namespace CalvaTra.GraphQL.Tests
 
             Assert.Null(companyWide["dispatchingPinConfigurationAdd"]["userId"]);
             Assert.NotNull(own["dispatchingPinConfigurationAdd"]["userId"]);
+        }
+
+        /// <summary>A customer, a ship-to name, an item, and an invoice, a work order and a rental with a line of the item.</summary>
+        private async Task<string> AddOrdersAsync(string company, long number, string description)
+        {
+            var rental = new Rental { Id = Guid.NewGuid().ToString(), CustomerId = $"C{number}", ShippingCustomerId = $"N{number}", Number = number, Status = RentalStatus.Active,
+                Details = new() { new RentalDetail { Id = Guid.NewGuid().ToString(), ItemId = $"I{number}", Added = DateTime.Now, Updated = DateTime.Now } } };
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(company);
+            db.AddRange(new Customer { Id = $"C{number}", Name = "Search Customer", StreetAddress = "1 Main St" },
+                new Name { Id = $"N{number}", FullName = "Jobsite", StreetAddress = "2 Yard Rd" },
+                new Item { Id = $"I{number}", Description = description },
+                new Invoice { Id = number, CustomerId = $"C{number}", Details = new() { new InvoiceDetail { Id = number, LineNum = 1, ItemId = $"I{number}" } } },
+                new WorkOrder { Id = number, CustomerId = $"C{number}", Details = new() { new WorkOrderDetail { Id = number, LineNum = 1, ItemId = $"I{number}" } } },
+                rental);
+            await db.SaveChangesAsync();
+            return rental.Id;
+        }
+
+        [Fact]
+        public async Task SearchForAWordOfAnItemFindsItsInvoiceWorkOrderAndRental()
+        {
+            var company = await app.MigratedCompany;
+            var rental = await AddOrdersAsync(company, 9201, "Yellow Excavator");
+
+            var data = await AdminAsync(@"{ dispatchingSearch(search: ""excavator"", startDate: ""2024-01-01T00:00:00"", endDate: ""2024-12-31T00:00:00"", allTime: true) {
+                rental { id } workOrder { id } invoice { id } } }", company: company);
+
+            var hits = data["dispatchingSearch"].AsArray();
+            Assert.Equal(3, hits.Count);
+            Assert.Contains(hits, h => (string)h["rental"]?["id"] == rental);
+            Assert.Contains(hits, h => (long?)h["workOrder"]?["id"] == 9201);
+            Assert.Contains(hits, h => (long?)h["invoice"]?["id"] == 9201);
         }
     }
 }

@@ -91,7 +91,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             Id = r.Id,
                             Customer = new Customer
                             {
-                                SecondaryAddress = r.Lattitude.ToString(),
+                                SecondaryAddress = r.Lattitude,
                                 ShipAddress2 = r.Longitude
                             }
                         }
