@@ -203,14 +203,16 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 table: "invoice_shipments",
                 column: "shipment_id",
                 principalTable: "shipments",
-                principalColumn: "id");
+                principalColumn: "id",
+                onDelete: ReferentialAction.Cascade);
 
             migrationBuilder.AddForeignKey(
                 name: "fk_rental_shipments_shipments_shipment_id",
                 table: "rental_shipments",
                 column: "shipment_id",
                 principalTable: "shipments",
-                principalColumn: "id");
+                principalColumn: "id",
+                onDelete: ReferentialAction.Cascade);
 
             migrationBuilder.AddForeignKey(
                 name: "fk_rental_shipments_rentals_rental_id",
@@ -225,7 +227,8 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 table: "work_order_shipments",
                 column: "shipment_id",
                 principalTable: "shipments",
-                principalColumn: "id");
+                principalColumn: "id",
+                onDelete: ReferentialAction.Cascade);
 
             migrationBuilder.AddForeignKey(
                 name: "fk_work_order_shipments_work_order_work_order_id",

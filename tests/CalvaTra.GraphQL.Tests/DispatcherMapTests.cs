@@ -93,5 +93,27 @@ namespace CalvaTra.GraphQL.Tests
             Assert.Contains(hits, h => (long?)h["workOrder"]?["id"] == 9201);
             Assert.Contains(hits, h => (long?)h["invoice"]?["id"] == 9201);
         }
+
+        [Fact]
+        public async Task DeletingALoadThatCarriesOrdersLeavesTheOrdersUnlinked()
+        {
+            var company = await app.MigratedCompany;
+            var rental = await AddOrdersAsync(company, 9202, "Trailer");
+            await AdminAsync(@"mutation($r: String) { dispatchingLoadAdd(id: ""L9202"") { success }
+                dispatchingAssignRentalToLoad(rentalId: $r, loadId: ""L9202"") { success }
+                dispatchingAssignInvoiceToLoad(invoiceId: 9202, loadId: ""L9202"") { success }
+                dispatchingAssignWorkOrderToLoad(workOrderId: 9202, loadId: ""L9202"") { success } }", new { r = rental }, company);
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(company);
+            Assert.Equal(3, await db.Shipments.CountAsync(s => s.LoadId == "L9202"));
+
+            var deleted = await AdminAsync(@"mutation { dispatchingLoadDelete(loadId: ""L9202"") { success } }", company: company);
+
+            Assert.True((bool)deleted["dispatchingLoadDelete"]["success"]);
+            Assert.False(await db.Loads.AnyAsync(l => l.Id == "L9202"));
+            Assert.Empty(await db.InvoiceShipments.Where(s => s.InvoiceId == 9202).Select(s => s.Id)
+                .Concat(db.WorkOrderShipments.Where(s => s.WorkOrderId == 9202).Select(s => s.Id))
+                .Concat(db.RentalShipments.Where(s => s.RentalId == rental).Select(s => s.Id)).ToListAsync());
+            Assert.True(await db.Invoice.AnyAsync(i => i.Id == 9202) && await db.WorkOrder.AnyAsync(w => w.Id == 9202) && await db.Rentals.AnyAsync(r => r.Id == rental));
+        }
     }
 }
