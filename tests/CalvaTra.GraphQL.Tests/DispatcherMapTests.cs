@@ -62,6 +62,24 @@ namespace CalvaTra.GraphQL.Tests
             Assert.NotNull(own["dispatchingPinConfigurationAdd"]["userId"]);
         }
 
+        [Fact]
+        public async Task PinItemMovedToTheTopBecomesFirstAndTheOthersKeepTheirOrder()
+        {
+            foreach (var kind in new[] { "Icon", "Color", "Configuration" })
+            {
+                for (int i = 0; i < 3; i++)
+                    await AdminAsync($"mutation {{ dispatchingPin{kind}Add(companyWide: true) {{ id }} }}");
+                async Task<List<(string, int)>> PinsAsync() => (await AdminAsync($"{{ dispatchingPin{kind}s {{ id priority }} }}"))[$"dispatchingPin{kind}s"].AsArray()
+                    .Select(p => ((string)p["id"], (int)p["priority"])).OrderBy(p => p.Item2).ToList();
+                var before = (await PinsAsync()).Select(p => p.Item1).ToList();
+
+                await AdminAsync($@"mutation {{ dispatchingPin{kind}OrderUpdate(id: ""{before[^1]}"", order: 0) {{ success }} }}");
+
+                var expected = before.Prepend(before[^1]).Distinct().Select((id, i) => (id, i + 1));
+                Assert.Equal(expected, await PinsAsync());
+            }
+        }
+
         /// <summary>A customer, a ship-to name, an item, and an invoice, a work order and a rental with a line of the item.</summary>
         private async Task<string> AddOrdersAsync(string company, long number, string description)
         {

@@ -497,9 +497,8 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
             await context.SaveChangesAsync();
 
             // After the first save, priorities may have gaps or doubles. They are renumbered 1..n
-            // in the order the list comes back from the database. No ordering is applied to this
-            // query, so the final sequence follows whatever order the provider returns.
-            items = await context.DispatcherPinIcons.ToListAsync();
+            // in priority order, so the moved item keeps the place it was given.
+            items = await context.DispatcherPinIcons.OrderBy(i => i.Priority).ToListAsync();
 
             for (int i = 0; i < items.Count; i++)
             {
@@ -600,7 +599,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 
             await context.SaveChangesAsync();
 
-            items = await context.DispatcherPinColors.ToListAsync();
+            items = await context.DispatcherPinColors.OrderBy(i => i.Priority).ToListAsync();
 
             for (int i = 0; i < items.Count; i++)
             {
@@ -703,7 +702,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 
             await context.SaveChangesAsync();
 
-            items = await context.DispatcherPinConfigurations.ToListAsync();
+            items = await context.DispatcherPinConfigurations.OrderBy(i => i.Priority).ToListAsync();
 
             for (int i = 0; i < items.Count; i++)
             {
