@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using CalvaTra.DataModels.Contacts;
 using CalvaTra.DataModels.Items;
 using CalvaTra.Server.Core.Services;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -51,6 +52,29 @@ namespace CalvaTra.GraphQL.Tests
             Assert.True((bool)data["customers"]["pageInfo"]["hasNextPage"]);
             Assert.Equal("Baker", (string)data["customer"]["name"]);
             Assert.Equal(3, (int)data["customerCount"]);
+        }
+
+        [Fact]
+        public async Task NewAndRepeatCustomersAreCountedByMonth()
+        {
+            var company = await app.MigratedCompany;
+            var month = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(-1);
+            using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(company))
+            {
+                db.AddRange(new Customer { Id = "CNEW" }, new Customer { Id = "CREP" },
+                    new CalvaTra.DataModels.Invoices.Invoice { Id = 9301, CustomerId = "CNEW", Date = month.AddDays(5) },
+                    new CalvaTra.DataModels.Invoices.Invoice { Id = 9302, CustomerId = "CREP", Date = month.AddDays(5) });
+                await db.SaveChangesAsync();
+                await db.Database.ExecuteSqlInterpolatedAsync($"UPDATE customer SET setup_date = {month.AddDays(1)} WHERE id = 'CNEW'");
+                await db.Database.ExecuteSqlInterpolatedAsync($"UPDATE customer SET setup_date = {month.AddYears(-1)} WHERE id = 'CREP'");
+            }
+
+            var result = await GraphQLApp.PostAsync(await app.AdminClientAsync(company), @"{
+                n: customerRepeatNewCounts(period: MONTH, mode: NEW) { id value } r: customerRepeatNewCounts(period: MONTH, mode: REPEAT) { id value } }");
+
+            Assert.True(result["errors"] == null, GraphQLApp.Errors(result));
+            foreach (var counts in new[] { result["data"]["n"], result["data"]["r"] })
+                Assert.Equal((month.ToString("yyyy-MM-01"), 1L), ((string)Assert.Single(counts.AsArray())["id"], (long)counts[0]["value"]));
         }
 
         [Fact]
