@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using CalvaTra.DataModels.Contacts;
 using Microsoft.EntityFrameworkCore;
+using NetTopologySuite.Geometries;
+using Location = CalvaTra.DataModels.Contacts.Location;
 using Xunit;
 
 namespace CalvaTra.Areas.Tests
@@ -58,6 +62,38 @@ namespace CalvaTra.Areas.Tests
 
             Assert.Equal(HttpStatusCode.Found, response.StatusCode);
             Assert.True(Hangfire.JobStorage.Current.GetMonitoringApi().ScheduledCount() > scheduled);
+        }
+
+        [Fact]
+        public async Task BatchGeocodesACustomerAndANameThatAlreadyHaveALocation()
+        {
+            using (var db = app.CompanyDb())
+            {
+                // The customer's location is older than the customer; the name's has no coordinates.
+                db.Customer.Add(new Customer { Id = "GEO3", Name = "Moved Customer", StreetAddress = "12 Main St", ZipCodeId = "62701", Updated = DateTime.Now });
+                db.Name.Add(new Name { Id = "GEON", FullName = "Unmapped Name", StreetAddress = "12 Main St", ZipCodeId = "62701" });
+                db.Locations.Add(new Location { Id = "LGEO3", CustomerId = "GEO3", Street = "Old Rd", Coordinates = new Point(1, 2), Added = DateTime.Now, Updated = DateTime.Now.AddDays(-1) });
+                db.Locations.Add(new Location { Id = "LGEON", NameId = "GEON", Street = "Old Rd", Added = DateTime.Now, Updated = DateTime.Now });
+                await db.SaveChangesAsync();
+            }
+            var client = app.CompanyClient();
+            var token = await AreasApp.AntiforgeryTokenAsync(client, "/contacts/geocoding");
+
+            var response = await client.PostAsync("/contacts/geocoding", new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                ["Customers"] = "true", ["Names"] = "true", ["Vendors"] = "false", ["__RequestVerificationToken"] = token
+            }));
+
+            Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+            // Each ends with one location, at the provider's coordinates.
+            static bool Geocoded(List<Location> l) => l.Count(x => x.CustomerId == "GEO3") == 1 && l.Count(x => x.NameId == "GEON") == 1
+                && l.All(x => x.Coordinates != null && (x.Coordinates.X, x.Coordinates.Y) == (39.8017, -89.6436));
+            var locations = await AreasApp.WaitForAsync(async () =>
+            {
+                using var db = app.CompanyDb();
+                return await db.Locations.Where(l => l.CustomerId == "GEO3" || l.NameId == "GEON").ToListAsync();
+            }, Geocoded, 120);
+            Assert.True(Geocoded(locations));
         }
 
         [Fact]

@@ -67,7 +67,6 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
                 // needs a street address and a zip code.
                 var customers = await context.Customer
                     .Include(c => c.ZipCode)
-                    .Include(c => c.Locations)
                     .Where(c => c.Locations.Count == 0 || c.Locations.All(l => l.Coordinates == null || l.Updated < c.Updated || string.IsNullOrEmpty(l.Street)))
                     .Where(c => !string.IsNullOrEmpty(c.StreetAddress) && c.ZipCode != null)
                     .ToListAsync();
@@ -83,6 +82,8 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
                         // Hangfire serializes the method call, so the customer entity is stored with
                         // the job and deserialized when it runs, not passed as a live object; the host
                         // cannot be serialized and is passed as null (ProcessTaskAsync uses its own).
+                        // The locations are not loaded with the records: each points back at its
+                        // record, a loop the serializer refuses, and the jobs do not read them.
                         BackgroundJob.Schedule(() => ProcessTaskAsync(customer.Customer, null, null, null, null, Request.GetCompanyId()), TimeSpan.FromSeconds(delayInSeconds));
                     }
                 }
@@ -94,7 +95,6 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
                 // picked again only if every location lacks coordinates or a street.
                 var names = await context.Name
                     .Include(c => c.ZipCode)
-                    .Include(c => c.Locations)
                     .Where(c => c.Locations.Count == 0 || c.Locations.All(l => l.Coordinates == null || string.IsNullOrEmpty(l.Street)))
                     .Where(c => !string.IsNullOrEmpty(c.StreetAddress) && c.ZipCode != null)
                     .ToListAsync();
@@ -114,7 +114,6 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
             {
                 var vendors = await context.Vendor
                     .Include(c => c.ZipCode)
-                    .Include(c => c.Locations)
                     .Where(c => c.Locations.Count == 0 || c.Locations.All(l => l.Coordinates == null || string.IsNullOrEmpty(l.Street)))
                     .Where(c => !string.IsNullOrEmpty(c.StreetAddress) && c.ZipCode != null)
                     .ToListAsync();
@@ -134,7 +133,6 @@ namespace CalvaTra.Server.Core.Areas.Contacts.Pages
             // checkboxes say.
             var employees = await context.Employee
                 .Include(c => c.ZipCode)
-                .Include(c => c.Locations)
                 .Where(c => c.Locations.Count == 0 || c.Locations.All(l => l.Coordinates == null || string.IsNullOrEmpty(l.Street)))
                 .Where(c => !string.IsNullOrEmpty(c.StreetAddress) && c.ZipCode != null)
                 .ToListAsync();
