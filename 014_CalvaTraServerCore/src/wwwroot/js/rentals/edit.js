@@ -136,7 +136,7 @@ function openPicker(title, url, textField, post, prefix) {
     win.center().open();
 }
 
-function itemEditor(container, options) {
+function detailItemEditor(container, options) {
     $('<input name="' + options.field + '" data-bind="value:' + options.field + '" />')
         .appendTo(container)
         .kendoComboBox({
@@ -162,7 +162,7 @@ $(function () {
         change: function () {
             var state = this.value();
             if (state === "") return;
-            var text = Number(state) === 11 && window.confirm("Text the customer that the equipment was delivered?");
+            var text = Number(state) === 3 && window.confirm("Text the customer that the equipment was delivered?");
             $.get(schedulerUrl(rentalId + "/setrentalstate/" + state + "?text=" + text));
         }
     });
@@ -225,8 +225,9 @@ $(function () {
         },
         toolbar: [{ name: "create", text: "Add Item" }],
         editable: "popup",
+        save: function (e) { e.model.extendedPrice = e.model.quantity * e.model.price; },
         columns: [
-            { field: "itemId", title: "Item", width: "140px", editor: itemEditor },
+            { field: "itemId", title: "Item", width: "140px", editor: detailItemEditor },
             { field: "itemDescription", title: "Description" },
             { field: "quantity", title: "Quantity", width: "90px" },
             { field: "price", title: "Price", width: "110px", template: "#= kendo.toString(price, 'n2') #" },
