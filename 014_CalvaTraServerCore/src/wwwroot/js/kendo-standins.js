@@ -41,7 +41,7 @@
                 $.each($.isArray(options.toolbar) ? options.toolbar : [options.toolbar], function (i, t) {
                     t = typeof t === "string" ? { name: t } : t;
                     if (t.name === "create") {
-                        $('<button type="button" class="k-button k-grid-add"></button>').text(t.text || "Add new record").appendTo(that.toolbar);
+                        $('<button type="button" class="k-button k-button-icontext k-grid-add"></button>').text(t.text || "Add new record").appendTo(that.toolbar);
                     } else if (t.template) {
                         that.toolbar.append(toTemplate(t.template)({}));
                     }
@@ -193,7 +193,7 @@
                     }
                 });
             }
-            var buttons = $('<div class="k-edit-buttons"></div>').appendTo(container);
+            var buttons = $('<div class="k-edit-buttons k-state-default"></div>').appendTo(container);
             var update = $('<button type="button" class="k-button k-primary k-grid-update">Update</button>').appendTo(buttons);
             var cancel = $('<button type="button" class="k-button k-grid-cancel">Cancel</button>').appendTo(buttons);
             var win = container.kendoWindow({
