@@ -176,6 +176,20 @@ namespace CalvaTra.Areas.Tests
         }
 
         [Fact]
+        public async Task SurchargeItemsCarryTheirListPriceAsThePriceTheWindowCopies()
+        {
+            using (var db = app.CompanyDb())
+            {
+                db.Item.Add(new Item { Id = ".WASH", Description = "Wash", ListPrice = 30m });
+                await db.SaveChangesAsync();
+            }
+
+            var items = JsonDocument.Parse(await (await app.SignedInClientAsync()).GetStringAsync("/api/rentals/surcharge/surchargeItems")).RootElement;
+
+            Assert.Equal(30m, items.EnumerateArray().Single(i => i.GetProperty("id").GetString() == ".WASH").GetProperty("price").GetDecimal());
+        }
+
+        [Fact]
         public async Task DeliveriesListReservedJobSiteRentals()
         {
             var client = await app.SignedInClientAsync();

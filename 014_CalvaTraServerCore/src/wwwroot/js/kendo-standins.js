@@ -187,9 +187,9 @@
                         var input = $('<input class="k-input k-textbox" />').attr("name", c.field)
                             .attr("data-bind", (type === "boolean" ? "checked:" : "value:") + c.field);
                         if (type === "boolean") input.attr("type", "checkbox");
-                        if (type === "number") input.attr("type", "number").attr("step", "any");
                         if (type === "date") input.attr("type", "date");
                         cell.append(input);
+                        if (type === "number") input.kendoNumericTextBox();
                     }
                 });
             }
@@ -203,6 +203,11 @@
                     setTimeout(function () { win.destroy(); }, 0);
                 }
             }).data("kendoWindow");
+            // As Kendo's editable: an editor known only by its name is bound to that field.
+            form.find(":input[name]:not(:button, .k-combobox .k-input-inner, [data-role=upload], [type=file])").each(function () {
+                var binding = $(this).attr("data-bind") || "", name = this.type === "checkbox" || this.type === "radio" ? "checked:" : "value:";
+                if (binding.indexOf(name) === -1) $(this).attr("data-bind", binding + (binding ? "," : "") + name + this.name);
+            });
             kendo.bind(form, model);
             that.trigger("edit", { container: container, model: model });
             update.on("click", function () {
@@ -467,6 +472,8 @@
             that.element.attr("type", "checkbox");
             if (that.options.checked !== null) that.element.prop("checked", !!that.options.checked);
             that.label = $('<span class="k-switch-label xs-ml-10"></span>').insertAfter(that.element);
+            // The state goes into the value too (before "change"), for a value binding such as a popup editor's.
+            that.element.on("click", function () { this.value = this.checked; });
             that.element.on("change", function () { that._label(); that.trigger("change", { checked: that.check() }); });
             that._label();
         },

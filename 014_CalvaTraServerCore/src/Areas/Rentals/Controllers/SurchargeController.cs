@@ -1,6 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
-using CalvaTra.DataModels.Items;
 using CalvaTra.DataModels.Rentals;
 using CalvaTra.Server.Core.Areas.Rentals.Services;
 using Microsoft.AspNetCore.Mvc;
@@ -44,10 +44,11 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Controllers
             return Ok();
         }
 
+        /// <summary>The charge items, each with its list price as the price the window copies into a charge.</summary>
         [HttpGet("surchargeItems")]
-        public async Task<List<Item>> SurchargeItemsAsync()
+        public async Task<IEnumerable<object>> SurchargeItemsAsync()
         {
-            return await service.GetSurchargeItemsAsync();
+            return (await service.GetSurchargeItemsAsync()).Select(i => new { i.Id, i.Description, Price = i.ListPrice });
         }
     }
 }
