@@ -91,7 +91,7 @@
                         $.each($.isArray(c.command) ? c.command : [c.command], function (k, cmd) {
                             cmd = typeof cmd === "string" ? { name: cmd } : cmd;
                             if (cmd.template) td.append(toTemplate(cmd.template)(item));
-                            else $('<button type="button" class="k-button"></button>').addClass("k-grid-" + cmd.name).text(cmd.text || cmd.name).appendTo(td);
+                            else $('<button type="button" class="k-button"></button>').addClass("k-grid-" + (cmd.name || j + "-" + k)).text(cmd.text || cmd.name).appendTo(td);
                         });
                     } else if (c.template) {
                         td.html(toTemplate(c.template)(item));
@@ -107,10 +107,10 @@
 
         _commandFor: function (target) {
             var found = null;
-            $.each(this.columns, function (i, c) {
+            $.each(this.columns, function (j, c) {
                 if (!c.command) return;
                 $.each($.isArray(c.command) ? c.command : [c.command], function (k, cmd) {
-                    if (typeof cmd !== "string" && cmd.click && $(target).closest(".k-grid-" + cmd.name).length) found = cmd;
+                    if (typeof cmd !== "string" && cmd.click && $(target).closest(".k-grid-" + (cmd.name || j + "-" + k)).length) found = cmd;
                 });
             });
             return found;
