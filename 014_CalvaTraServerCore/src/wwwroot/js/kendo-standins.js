@@ -421,7 +421,8 @@
             });
             that.trigger("dataBound");
         },
-        refresh: function () { this._renderEvents(); }
+        refresh: function () { this._renderEvents(); },
+        resize: function () { }
     });
     ui.plugin(Scheduler);
 
