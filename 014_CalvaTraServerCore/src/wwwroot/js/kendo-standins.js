@@ -450,8 +450,8 @@
             var that = this, allowed = (that.options.validation && that.options.validation.allowedExtensions) || that.options.allowedExtensions;
             var list = $.grep($.makeArray(files), function (f) {
                 if (!allowed || !allowed.length) return true;
-                var ext = "." + f.name.split(".").pop().toLowerCase();
-                return $.grep(allowed, function (a) { return a.toLowerCase() === ext; }).length > 0;
+                var ext = f.name.split(".").pop().toLowerCase();
+                return $.grep(allowed, function (a) { return a.toLowerCase().replace(/^\./, "") === ext; }).length > 0;
             });
             if (!list.length || that.trigger("select", { files: list })) return;
             var data = new FormData();
