@@ -41,7 +41,7 @@
                 $.each($.isArray(options.toolbar) ? options.toolbar : [options.toolbar], function (i, t) {
                     t = typeof t === "string" ? { name: t } : t;
                     if (t.name === "create") {
-                        $('<button type="button" class="k-button k-grid-add"></button>').text(t.text || "Add new record").appendTo(that.toolbar);
+                        $('<button type="button" class="k-button k-button-icontext k-grid-add"></button>').text(t.text || "Add new record").appendTo(that.toolbar);
                     } else if (t.template) {
                         that.toolbar.append(toTemplate(t.template)({}));
                     }
@@ -91,7 +91,7 @@
                         $.each($.isArray(c.command) ? c.command : [c.command], function (k, cmd) {
                             cmd = typeof cmd === "string" ? { name: cmd } : cmd;
                             if (cmd.template) td.append(toTemplate(cmd.template)(item));
-                            else $('<button type="button" class="k-button"></button>').addClass("k-grid-" + cmd.name).text(cmd.text || cmd.name).appendTo(td);
+                            else $('<button type="button" class="k-button"></button>').addClass("k-grid-" + (cmd.name || j + "-" + k)).text(cmd.text || cmd.name).appendTo(td);
                         });
                     } else if (c.template) {
                         td.html(toTemplate(c.template)(item));
@@ -107,10 +107,10 @@
 
         _commandFor: function (target) {
             var found = null;
-            $.each(this.columns, function (i, c) {
+            $.each(this.columns, function (j, c) {
                 if (!c.command) return;
                 $.each($.isArray(c.command) ? c.command : [c.command], function (k, cmd) {
-                    if (typeof cmd !== "string" && cmd.click && $(target).closest(".k-grid-" + cmd.name).length) found = cmd;
+                    if (typeof cmd !== "string" && cmd.click && $(target).closest(".k-grid-" + (cmd.name || j + "-" + k)).length) found = cmd;
                 });
             });
             return found;
@@ -187,13 +187,13 @@
                         var input = $('<input class="k-input k-textbox" />').attr("name", c.field)
                             .attr("data-bind", (type === "boolean" ? "checked:" : "value:") + c.field);
                         if (type === "boolean") input.attr("type", "checkbox");
-                        if (type === "number") input.attr("type", "number").attr("step", "any");
                         if (type === "date") input.attr("type", "date");
                         cell.append(input);
+                        if (type === "number") input.kendoNumericTextBox();
                     }
                 });
             }
-            var buttons = $('<div class="k-edit-buttons"></div>').appendTo(container);
+            var buttons = $('<div class="k-edit-buttons k-state-default"></div>').appendTo(container);
             var update = $('<button type="button" class="k-button k-primary k-grid-update">Update</button>').appendTo(buttons);
             var cancel = $('<button type="button" class="k-button k-grid-cancel">Cancel</button>').appendTo(buttons);
             var win = container.kendoWindow({
@@ -203,6 +203,11 @@
                     setTimeout(function () { win.destroy(); }, 0);
                 }
             }).data("kendoWindow");
+            // As Kendo's editable: an editor known only by its name is bound to that field.
+            form.find(":input[name]:not(:button, .k-combobox .k-input-inner, [data-role=upload], [type=file])").each(function () {
+                var binding = $(this).attr("data-bind") || "", name = this.type === "checkbox" || this.type === "radio" ? "checked:" : "value:";
+                if (binding.indexOf(name) === -1) $(this).attr("data-bind", binding + (binding ? "," : "") + name + this.name);
+            });
             kendo.bind(form, model);
             that.trigger("edit", { container: container, model: model });
             update.on("click", function () {
@@ -416,7 +421,8 @@
             });
             that.trigger("dataBound");
         },
-        refresh: function () { this._renderEvents(); }
+        refresh: function () { this._renderEvents(); },
+        resize: function () { }
     });
     ui.plugin(Scheduler);
 
@@ -444,8 +450,8 @@
             var that = this, allowed = (that.options.validation && that.options.validation.allowedExtensions) || that.options.allowedExtensions;
             var list = $.grep($.makeArray(files), function (f) {
                 if (!allowed || !allowed.length) return true;
-                var ext = "." + f.name.split(".").pop().toLowerCase();
-                return $.grep(allowed, function (a) { return a.toLowerCase() === ext; }).length > 0;
+                var ext = f.name.split(".").pop().toLowerCase();
+                return $.grep(allowed, function (a) { return a.toLowerCase().replace(/^\./, "") === ext; }).length > 0;
             });
             if (!list.length || that.trigger("select", { files: list })) return;
             var data = new FormData();
@@ -467,6 +473,8 @@
             that.element.attr("type", "checkbox");
             if (that.options.checked !== null) that.element.prop("checked", !!that.options.checked);
             that.label = $('<span class="k-switch-label xs-ml-10"></span>').insertAfter(that.element);
+            // The state goes into the value too (before "change"), for a value binding such as a popup editor's.
+            that.element.on("click", function () { this.value = this.checked; });
             that.element.on("change", function () { that._label(); that.trigger("change", { checked: that.check() }); });
             that._label();
         },
