@@ -32,6 +32,9 @@ namespace CalvaTra.Tests
     /// </summary>
     public class CoreApp : WebApplicationFactory<Program>
     {
+        // As Program sets it, before a test's own use of Npgsql (DatabaseExistsAsync before the start) fixes it.
+        static CoreApp() => AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
+
         public static string ServerConnection =>
             Environment.GetEnvironmentVariable("CALVATRA_TEST_POSTGRES") ?? "Host=127.0.0.1;Port=5432;Username=postgres;Password=postgres";
 
