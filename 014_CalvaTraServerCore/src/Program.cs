@@ -63,6 +63,8 @@ namespace CalvaTra.Server.Core
         public static WebApplication CreateApp(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
+            // The files of the packages' pages (the Identity UI's css, js and lib) in any environment, not only in Development.
+            builder.WebHost.UseStaticWebAssets();
 
             // Each company's connection strings come from the application database, which this
             // source migrates first.

@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core.Data.Models.Users;
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
@@ -27,6 +28,16 @@ namespace CalvaTra.Tests
             Assert.Contains(response.Headers.GetValues("Set-Cookie"), c => c.StartsWith(".AspNetCore.Identity.Application="));
             var home = await client.GetStringAsync("/");
             Assert.Contains("Signed in as <strong>admin@example.com</strong>", home);
+        }
+
+        [Fact]
+        public async Task SignInPagesGetTheirOwnFilesInProduction()
+        {
+            using var production = app.WithWebHostBuilder(builder => builder.UseEnvironment("Production"));
+            var client = production.CreateClient();
+
+            foreach (var file in new[] { "/Identity/css/site.css", "/Identity/js/site.js", "/Identity/lib/jquery/dist/jquery.min.js" })
+                Assert.Equal(HttpStatusCode.OK, (await client.GetAsync(file)).StatusCode);
         }
 
         [Fact]
