@@ -269,6 +269,8 @@ namespace CalvaTra.Server.Core
                 .AddProjections()
                 .AddAuthorizationCore()
                 .AddAuthorizationHandler<GQL.AspNetCoreAuthorizationHandler>()
+                // Requests are accepted as HotChocolate 12 accepted them: no cost limits.
+                .ModifyCostOptions(options => options.EnforceCostLimits = false)
                 // The legacy servers' status events (and the services' progress) go out through the
                 // subscriptions' sender.
                 .AddInMemorySubscriptions();
@@ -287,7 +289,8 @@ namespace CalvaTra.Server.Core
             app.MapHub<NotificationsHub>("/api/hubs/data");
             app.MapHub<CalvaTra.Server.Core.Areas.SMS.Hubs.SMSHub>("/api/hubs/sms/hub");
             app.UseWebSockets();
-            app.MapGraphQL("/graphql");
+            // Multipart requests (uploads) without the GraphQL-preflight header, as HotChocolate 12 accepted them.
+            app.MapGraphQL("/graphql").WithOptions(new HotChocolate.AspNetCore.GraphQLServerOptions { EnforceMultipartRequestsPreflightHeader = false });
             return app;
         }
 

@@ -54,6 +54,14 @@ namespace CalvaTra.GraphQL.Tests
         }
 
         [Fact]
+        public async Task ListsAreReadWithoutACostLimit()
+        {
+            var data = await AdminAsync("{ customers { nodes { id name zipCode { city } customerType { id } } } vendors { nodes { id locations { id } } } }");
+
+            Assert.NotNull(data["customers"]["nodes"]);
+        }
+
+        [Fact]
         public async Task ReadsOfEachKindAnswerOnACompany()
         {
             // Contacts, statistics, items, invoices, rentals, print channels, form templates, dispatching,
