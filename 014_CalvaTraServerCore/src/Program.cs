@@ -291,6 +291,8 @@ namespace CalvaTra.Server.Core
             app.UseWebSockets();
             // Multipart requests (uploads) without the GraphQL-preflight header, as HotChocolate 12 accepted them.
             app.MapGraphQL("/graphql").WithOptions(new HotChocolate.AspNetCore.GraphQLServerOptions { EnforceMultipartRequestsPreflightHeader = false });
+            // Any other path gets the 404 page.
+            app.MapFallbackToPage("{*path}", "/NotFound");
             return app;
         }
 

@@ -34,12 +34,15 @@ namespace CalvaTra.Tests
         }
 
         [Fact]
-        public async Task MissingShortLinkReachesTheNotFoundPage()
+        public async Task MissingShortLinksAndUnknownPathsReachTheNotFoundPage()
         {
-            var response = await app.CreateClient().GetAsync("/s/Zz9Zz9Zz9Z");
+            var client = app.CreateClient();
 
-            Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
-            Assert.Contains("Resource Not Found", await response.Content.ReadAsStringAsync());
+            foreach (var response in new[] { await client.GetAsync("/s/Zz9Zz9Zz9Z"), await client.GetAsync("/no/such/page"), await client.PostAsync("/no/such/page", null) })
+            {
+                Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+                Assert.Contains("Resource Not Found", await response.Content.ReadAsStringAsync());
+            }
         }
     }
 }
