@@ -90,7 +90,7 @@ namespace CalvaTra.Server.Core.Services
         throw new System.Exception("System setup record not found.");
       }
 
-      var returnc = await base.UpdateAsync(company);
+      var returnc = await UpdateAsync(company);
 
       var config = (IConfigurationRoot)configuration;
       config.Reload();
@@ -215,6 +215,7 @@ namespace CalvaTra.Server.Core.Services
 
         var config = (IConfigurationRoot)configuration;
         config.Reload();
+        ReloadLegacyServers();
 
         void PostLog(string eventId, string message)
         {
@@ -235,7 +236,7 @@ namespace CalvaTra.Server.Core.Services
       return companyId;
     }
 
-    public string Add(CompanyNames names, List<SeedDataOption> seedData, PostgresConnectionInfo connection, string legacyServerId, int number)
+    public string Add(CompanyNames names, List<SeedDataOption> seedData, PostgresConnectionInfo connection, string legacyServerId, int number, string clientAppUrl = null, string notes = null)
     {
       var companyId = Guid.NewGuid().ToString();
 
@@ -261,6 +262,8 @@ namespace CalvaTra.Server.Core.Services
           LegacyServerNumber = legacyServer?.Number ?? 0,
           Number = number,
           Name = names.Name,
+          ClientAppUrl = clientAppUrl,
+          Notes = notes,
         };
 
         await context.AddAsync(company);
@@ -268,6 +271,7 @@ namespace CalvaTra.Server.Core.Services
 
         var config = (IConfigurationRoot)configuration;
         config.Reload();
+        ReloadLegacyServers();
 
         async Task ImportData(string category = null)
         {
@@ -462,6 +466,7 @@ namespace CalvaTra.Server.Core.Services
 
         var config = (IConfigurationRoot)configuration;
         config.Reload();
+        ReloadLegacyServers();
 
         var dbContext = companyDbFactory.CreateDbContextFromCompanyId(companyId.ToString());
 
@@ -497,11 +502,13 @@ namespace CalvaTra.Server.Core.Services
 
     public async Task<List<Company>> ListAsync() => await context.Companies.ToListAsync();
 
+    // A scope of its own, as the saves in the background outlive the request's scope.
     private void ReloadLegacyServers()
     {
-      var servers = (ServerManagerService)serviceProvider.GetRequiredService(typeof(ServerManagerService));
+      using var scope = host.Services.CreateScope();
+      var servers = scope.ServiceProvider.GetRequiredService<ServerManagerService>();
 
-      servers.LoadCompanyConfiguration(this);
+      servers.LoadCompanyConfiguration(scope.ServiceProvider.GetRequiredService<CompaniesService>());
     }
 
     public enum BulkImportStage

@@ -53,7 +53,7 @@ namespace CalvaTra.Server.Core.Areas.Companies.Pages.ManageCompany
             var legacyServer = await context.LegacyServers.FirstOrDefaultAsync(s => s.Number == Company.LegacyServerNumber);
 
             var companyId = companiesService.Add(new CompanyNames { Name = Company.Name }, seedDataService.GetCompanySeedData(),
-                Company.PgConnection, legacyServer?.Id, Company.Number);
+                Company.PgConnection, legacyServer?.Id, Company.Number, Company.ClientAppUrl, Company.Notes);
 
             TempData["CompanyId"] = companyId;
             return LocalRedirect("/");
