@@ -41,6 +41,20 @@ namespace CalvaTra.GraphQL.Tests
         }
 
         [Fact]
+        public async Task AnUpdatedUserSignsInUnderTheNewNameOnly()
+        {
+            var user = await app.AddUserAsync("before@example.com");
+            var admin = await app.AdminClientAsync(await app.Company);
+
+            var updated = await GraphQLApp.PostAsync(admin, "mutation($id: String!) { userUpdate(input: { id: $id, username: \"after@example.com\", email: \"after@example.com\" }) { userName } }", new { id = user.Id });
+
+            Assert.True(updated["errors"] == null, GraphQLApp.Errors(updated));
+            await app.SignedInClientAsync("after@example.com");
+            var old = await GraphQLApp.PostAsync(app.CreateClient(), "mutation { signin(username: \"before@example.com\", password: \"Secret-Pass1\") { success } }");
+            Assert.False((bool)old["data"]["signin"]["success"]);
+        }
+
+        [Fact]
         public async Task TheSigninTokenSignsInARequestWithoutTheCookie()
         {
             await app.AddUserAsync("bearer@example.com", new Claim("SystemAdmin", "true"));

@@ -35,7 +35,8 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
         public async Task<User> UserUpdate(
             UserUpdateInput input,
             [Service] ApplicationDbContext context,
-            [Service] IMemoryCache memoryCache)
+            [Service] IMemoryCache memoryCache,
+            [Service] UserManager<User> userManager)
         {
             var user = await context.Users.FindAsync(input.Id);
 
@@ -53,7 +54,8 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             user.Email = input.Email;
             user.PhoneNumber = input.PhoneNumber;
             user.DefaultCompanyId = input.DefaultCompanyId;
-            await context.SaveChangesAsync();
+            // Saved through the user manager, which keeps the normalized name and e-mail (sign-in, look-ups) in step.
+            await userManager.UpdateAsync(user);
 
             return user;
         }
