@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Json;
 using System.Net.Sockets;
 using System.Security.Claims;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core.Data;
 using CalvaTra.Server.Core.Data.Models.Licensing;
@@ -65,18 +67,18 @@ namespace CalvaTra.Tests
 
         public ProfileTests(ProfileApp app) => this.app = app;
 
-        private async Task<HttpClient> AdminClientAsync()
+        private async Task<HttpClient> AdminClientAsync(string name)
         {
-            await app.AddUserAsync("root@example.com", new Claim("SystemAdmin", "true"));
+            await app.AddUserAsync(name, new Claim("SystemAdmin", "true"));
             var client = app.CreateCookieClient();
-            Assert.Equal(HttpStatusCode.Redirect, (await CoreApp.SignInAsync(client, "root@example.com")).StatusCode);
+            Assert.Equal(HttpStatusCode.Redirect, (await CoreApp.SignInAsync(client, name)).StatusCode);
             return client;
         }
 
         [Fact]
         public async Task ProfileGivesOnlyValidLicenceKeysAndSendsTheVerificationEmail()
         {
-            var client = await AdminClientAsync();
+            var client = await AdminClientAsync("root@example.com");
             string userId;
             using (var scope = app.Services.CreateScope())
             {
@@ -110,6 +112,22 @@ namespace CalvaTra.Tests
             var mail = await message;
             Assert.Contains("clerk@example.com", mail);
             Assert.Contains("/Identity/Account/ConfirmEmail?userId=", mail.Replace("=\r\n", "").Replace("=3D", "="));
+        }
+
+        [Fact]
+        public async Task EmailConfirmationMailLinksToThisServersConfirmPage()
+        {
+            var client = await AdminClientAsync("confirmer@example.com");
+            var user = await app.AddUserAsync("unconfirmed@example.com");
+            var message = app.ReceiveMessageAsync();
+
+            var sent = await client.PostAsJsonAsync("/graphql", new { query = "mutation($id: String, $e: String) { userEmailConfirm(userId: $id, email: $e) { success } }", variables = new { id = user.Id, e = "confirmed@example.com" } });
+
+            Assert.Contains("\"success\":true", await sent.Content.ReadAsStringAsync());
+            var link = Regex.Match((await message).Replace("=\r\n", "").Replace("=3D", "="), @"http://localhost/Identity/Account/ConfirmEmail\?\S+").Value;
+            Assert.Contains("Thank you for confirming your email.", await app.CreateClient().GetStringAsync(link));
+            using var scope = app.Services.CreateScope();
+            Assert.True((await scope.ServiceProvider.GetRequiredService<UserManager<User>>().FindByIdAsync(user.Id)).EmailConfirmed);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core.Areas.Identity.Services;
 using CalvaTra.Server.Core.Areas.Users.Services;
@@ -12,6 +13,8 @@ using HotChocolate.Validation;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Identity;
+using Microsoft.AspNetCore.Routing;
+using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.EntityFrameworkCore;
 using CalvaTra.Server.Core.GraphQL.Mutations.Users.Inputs;
 using CalvaTra.Events.Cache;
@@ -65,7 +68,8 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             [Service] IHttpContextAccessor accessor,
             [Service] UserManager<User> userManager,
             [Service] IMemoryCache memoryCache,
-            [Service] IAccountEmailSender emailSender)
+            [Service] IAccountEmailSender emailSender,
+            [Service] LinkGenerator linkGenerator)
         {
 
             if (string.IsNullOrEmpty(email))
@@ -75,8 +79,9 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
 
             var currentUser = await userManager.GetUserAsync(accessor.GetUser());
             var user = await userManager.FindByIdAsync(userId);
-            var code = await userManager.GenerateEmailConfirmationTokenAsync(user);
-            var callbackUrl = "http://localhost:5016/identity/account/confirmemail?userId=" + user.Id + "&code=" + code;
+            // The confirm page of this server, with the code encoded as that page reads it (as the profile page sends it).
+            var code = WebEncoders.Base64UrlEncode(Encoding.UTF8.GetBytes(await userManager.GenerateEmailConfirmationTokenAsync(user)));
+            var callbackUrl = linkGenerator.GetUriByPage(accessor.HttpContext, "/Account/ConfirmEmail", null, new { area = "Identity", userId = user.Id, code });
 
             user.Email = email;
             await userManager.UpdateAsync(user);
