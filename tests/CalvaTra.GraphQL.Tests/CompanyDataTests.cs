@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using CalvaTra.DataModels.Contacts;
 using CalvaTra.DataModels.Items;
+using CalvaTra.DataModels.Reports;
 using CalvaTra.Server.Core.Services;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
@@ -157,14 +158,18 @@ namespace CalvaTra.GraphQL.Tests
         {
             var group = await AdminAsync(@"mutation { userGroupAdd(name: ""Drivers"", notes: """") { id } }");
             var id = (string)group["userGroupAdd"]["id"];
-            using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(await app.Company))
-            {
-                (await db.UserGroups.FindAsync(id)).Policies = new[] { "CustomersRead" };
-                await db.SaveChangesAsync();
-            }
+            // The report of one category of two is granted (grants of every category are written as one rule for all).
+            var channel = new PrintChannel { Name = "Default" };
+            await AddAsync(new Category { Id = "routes", Name = "Routes", Added = DateTime.Now }, new Category { Id = "billing", Name = "Billing", Added = DateTime.Now },
+                new Report { Id = "route-sheet", Name = "Route Sheet", CramId = "4-10", PrintChannel = channel, Added = DateTime.Now },
+                new Report { Id = "bill", Name = "Bill", CramId = "5-1", PrintChannel = channel, Added = DateTime.Now },
+                new ReportCategory { ReportId = "route-sheet", CategoryId = "routes" }, new ReportCategory { ReportId = "bill", CategoryId = "billing" });
 
-            var policies = await AdminAsync("query($id: String) { groupPolicies(groupId: $id) { policyId enabled } }", new { id });
-            Assert.Equal("CustomersRead", (string)Assert.Single(policies["groupPolicies"].AsArray())["policyId"]);
+            await AdminAsync(@"mutation($id: String) { userGroupUpdate(id: $id, userGroup: { name: ""Drivers"", members: [], authorizations: [
+                { policyId: ""CustomersRead"", enabled: true, type: POLICY }, { policyId: ""route-sheet"", enabled: true, type: REPORT }] }) { id } }", new { id });
+
+            var policies = await AdminAsync("query($id: String) { groupPolicies(groupId: $id) { policyId type } }", new { id });
+            Assert.Equal(new[] { "CustomersRead POLICY", "route-sheet REPORT" }, policies["groupPolicies"].AsArray().Select(p => $"{p["policyId"]} {p["type"]}"));
         }
     }
 }

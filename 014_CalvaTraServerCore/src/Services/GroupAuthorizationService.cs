@@ -14,11 +14,13 @@ namespace CalvaTra.Server.Core.Services
     {
         private readonly CompanyDbFactory dbFactory;
         private readonly PoliciesService policiesService;
+        private readonly ReportAuthorizationService reportAuthorizationService;
 
-        public GroupAuthorizationService(CompanyDbFactory dbFactory, PoliciesService policiesService)
+        public GroupAuthorizationService(CompanyDbFactory dbFactory, PoliciesService policiesService, ReportAuthorizationService reportAuthorizationService)
         {
             this.dbFactory = dbFactory;
             this.policiesService = policiesService;
+            this.reportAuthorizationService = reportAuthorizationService;
         }
 
         public async Task<List<CompanyAuthorizationPolicy>> GroupPoliciesAsync(string groupId, string companyId)
@@ -27,10 +29,15 @@ namespace CalvaTra.Server.Core.Services
             var group = await context.UserGroups.AsNoTracking().FirstOrDefaultAsync(g => g.Id == groupId);
             var groupPolicies = group?.Policies ?? new string[0];
 
-            return Helpers.GetAuthorizationPolicies().SelectMany(p => policiesService.FlattenTree(p))
+            var policies = Helpers.GetAuthorizationPolicies().SelectMany(p => policiesService.FlattenTree(p))
                 .Select(p => new CompanyAuthorizationPolicy { CompanyId = companyId, PolicyId = p.Id, ParentId = p.ParentId, Enabled = groupPolicies.Contains(p.Id), GroupIds = new[] { groupId }, Type = PolicyType.Policy })
                 .Where(p => p.Enabled)
                 .ToList();
+
+            // The group's report grants follow, as UserPoliciesAsync gives a user's.
+            policies.AddRange(await reportAuthorizationService.GetReportAuthorizationsAsync(groupId: groupId));
+
+            return policies;
         }
     }
 }
