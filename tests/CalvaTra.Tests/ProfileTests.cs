@@ -102,7 +102,9 @@ namespace CalvaTra.Tests
                     ["__RequestVerificationToken"] = await CoreApp.AntiforgeryTokenAsync(client, $"/Users/Profile/{userId}")
                 }));
 
-            Assert.Equal(HttpStatusCode.OK, (await SaveAsync("k-expired")).StatusCode);
+            var refused = await SaveAsync("k-expired");
+            Assert.Equal(HttpStatusCode.OK, refused.StatusCode);
+            Assert.Contains("The licence key is not valid.", await refused.Content.ReadAsStringAsync());
             Assert.Equal(HttpStatusCode.Redirect, (await SaveAsync("k-valid")).StatusCode);
             using (var scope = app.Services.CreateScope())
                 Assert.Equal("k-valid", (await scope.ServiceProvider.GetRequiredService<UserManager<User>>().FindByIdAsync(userId)).LicenseKeyId);
