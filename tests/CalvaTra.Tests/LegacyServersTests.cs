@@ -195,7 +195,7 @@ namespace CalvaTra.Tests
         }
 
         [Fact]
-        public async Task LegacyUserUpdateMovesThePasswordToTheWebAccountAndRefusesOneOnASharedName()
+        public async Task LegacyUserUpdateMovesThePasswordToTheWebAccountListsTheCompanyAndRefusesASharedName()
         {
             var companyId = await CompanyOnLegacyServerAsync(5);
             using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(companyId))
@@ -229,6 +229,8 @@ namespace CalvaTra.Tests
             var wrongLogin = await client.SendAsync(LegacyRequest(HttpMethod.Post, "/api/users/legacyUsers/login", 5, new { username = "jdoe", password = "Secret#2024" }));
             Assert.Equal(HttpStatusCode.OK, login.StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, wrongLogin.StatusCode);
+            var companies = JArray.Parse(await (await client.SendAsync(LegacyRequest(HttpMethod.Post, "/api/users/legacyUsers/companyList", 5, new { username = "jdoe" }))).Content.ReadAsStringAsync());
+            Assert.Equal(5, (int)Assert.Single(companies)["number"]);
         }
 
         [Fact]

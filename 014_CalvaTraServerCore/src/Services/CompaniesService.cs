@@ -175,6 +175,8 @@ namespace CalvaTra.Server.Core.Services
     {
       if (claims.FirstOrDefault(c => c.Type == "SystemAdmin" && c.Value == "true") == null)
       {
+        // The CompanyAdmin and Associate claims count as AdminOrAssociateReq counts them.
+        companyIds = companyIds.Concat(claims.Where(c => c.Type == "CompanyAdmin" || c.Type == "Associate").Select(c => c.Value)).ToList();
         return c => companyIds.Contains(c.Id);
       }
 
