@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Http.Json;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -231,6 +232,29 @@ namespace CalvaTra.Tests
             Assert.Equal(HttpStatusCode.Unauthorized, wrongLogin.StatusCode);
             var companies = JArray.Parse(await (await client.SendAsync(LegacyRequest(HttpMethod.Post, "/api/users/legacyUsers/companyList", 5, new { username = "jdoe" }))).Content.ReadAsStringAsync());
             Assert.Equal(5, (int)Assert.Single(companies)["number"]);
+        }
+
+        [Fact]
+        public async Task AddedServerGetsTheProgramFilesAndItsHostStartsThereAndWaitsForItsAuthorization()
+        {
+            await app.AddUserAsync("servers@example.com", new System.Security.Claims.Claim("SystemAdmin", "true"));
+            var client = app.CreateCookieClient();
+            await CoreApp.SignInAsync(client, "servers@example.com");
+            var directory = ServerFolder(9);
+
+            var added = JObject.Parse(await (await client.PostAsJsonAsync("/graphql", new
+            {
+                query = "mutation($d: String) { legacyServerAdd(input: { directory: $d, number: 9, exe: \"LegacyServerHost\", dll: \"CalvaTra.Server.dll\", fmt: \"server.fmt\", par: \"server.par\", port: 4509, startup: MANUAL, shutdownTimeout: 1000 }) { id } }",
+                variables = new { d = directory }
+            })).Content.ReadAsStringAsync());
+
+            Assert.Null(added["errors"]);
+            Assert.True(File.Exists(Path.Combine(directory, "LegacyServerHost")));
+            Assert.True(File.Exists(Path.Combine(directory, "runtimes", "unix", "lib", "net8.0", "System.Data.SqlClient.dll")));
+            var server = app.Services.GetRequiredService<ServerManagerService>().GetRequiredService((string)added["data"]["legacyServerAdd"]["id"]);
+            server.Start();
+            Assert.True(await RefusedAsync(server));
+            Assert.Contains("with code 2", server.GetOutput());
         }
 
         [Fact]

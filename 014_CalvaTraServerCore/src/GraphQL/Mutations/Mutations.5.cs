@@ -152,7 +152,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 				dirPath =>
 				{
 					// Create directory.
-					string dirlocation = input.Directory + "\\" + dirPath.Replace(sourceFolder, "");
+					string dirlocation = Path.Combine(input.Directory, Path.GetRelativePath(sourceFolder, dirPath));
 					if (!Directory.Exists(dirlocation))
 					{
 						Directory.CreateDirectory(dirlocation);
@@ -164,7 +164,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 				dirPath =>
 				{
 					// copy file.
-					string filelocation = input.Directory + "\\" + dirPath.Replace(sourceFolder, "");
+					string filelocation = Path.Combine(input.Directory, Path.GetRelativePath(sourceFolder, dirPath));
 					if (!File.Exists(filelocation))
 					{
 						// copy from source to target.
@@ -176,21 +176,21 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 			if (input.DllSource is not null)
 			{
 				// Copy the new file over, overwriting the defaults.
-				File.Copy(input.Directory + "\\" + input.DllSource, input.Directory + "\\" + input.Dll, true);
+				File.Copy(Path.Combine(input.Directory, input.DllSource), Path.Combine(input.Directory, input.Dll), true);
 			}
 
 			// If par copy is needed.
 			if (input.ParSource is not null)
 			{
 				// Copy the new file over, overwriting the defaults.
-				File.Copy(input.Directory + "\\" + input.ParSource, input.Directory + "\\" + input.Par, true);
+				File.Copy(Path.Combine(input.Directory, input.ParSource), Path.Combine(input.Directory, input.Par), true);
 			}
 
 			// If fmt copy is needed.
 			if (input.FmtSource is not null)
 			{
 				// Copy the new file over, overwriting the defaults.
-				File.Copy(input.Directory + "\\" + input.FmtSource, input.Directory + "\\" + input.Fmt, true);
+				File.Copy(Path.Combine(input.Directory, input.FmtSource), Path.Combine(input.Directory, input.Fmt), true);
 			}
 
 			// Update legacy server config.
