@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
+using CalvaTra.DataModels.Contacts;
 using CalvaTra.Server.Core.GraphQL.Mutations.Companies.Models;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Tests;
@@ -69,6 +74,45 @@ namespace CalvaTra.GraphQL.Tests
             Assert.False(await CoreApp.DatabaseExistsAsync(database));
             var left = await GraphQLApp.PostAsync(client, @"{ companies(where: { number: { eq: 7 } }) { id } }");
             Assert.Empty(left["data"]["companies"].AsArray());
+        }
+
+        [Fact]
+        public async Task UploadedBackupRestoresIntoANewCompanyAndIsListedNamedAndDownloaded()
+        {
+            using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(await app.Company))
+            {
+                db.Customer.Add(new Customer { Id = "BK1", Name = "Backed Up" });
+                await db.SaveChangesAsync();
+            }
+            var server = new NpgsqlConnectionStringBuilder(CoreApp.ServerConnection);
+            // A backup file as the program's backups start: the metadata header, then pg_dump's script.
+            var dump = Process.Start(new ProcessStartInfo("/usr/bin/pg_dump", $"-h {server.Host} -p {server.Port} -U {server.Username} {app.DatabaseName}_1") { RedirectStandardOutput = true });
+            var backup = "-- <SOLMEREN_METADATA>\n-- DO NOT EDIT THESE LINES!!\n-- {\"CompanyName\":\"Company 1\"}\n-- </SOLMEREN_METADATA>\n" + await dump.StandardOutput.ReadToEndAsync();
+            var operations = JsonSerializer.Serialize(new
+            {
+                query = "mutation($c: PostgresConnectionInfoInput, $f: Upload) { companyAddWithBackup(names: { name: \"Restored Company\" }, connection: $c, number: 9, file: $f) { companyId } }",
+                variables = new { c = new { server = server.Host, port = server.Port, database = app.DatabaseName + "_restored", userId = server.Username, password = server.Password }, f = (string)null }
+            });
+            var client = await app.AdminClientAsync();
+
+            // A multipart request without a GraphQL-preflight header, as HotChocolate 12 took it.
+            var response = await client.PostAsync("/graphql", new MultipartFormDataContent
+            {
+                { new StringContent(operations), "operations" }, { new StringContent("{\"0\": [\"variables.f\"]}"), "map" }, { new StringContent(backup), "0", "restore.pgsql" }
+            });
+
+            var added = JsonNode.Parse(await response.Content.ReadAsStringAsync());
+            Assert.True(added["errors"] == null, GraphQLApp.Errors(added));
+            var id = (string)added["data"]["companyAddWithBackup"]["companyId"];
+            Assert.True(await CoreApp.WaitForAsync(async () =>
+            {
+                using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(id);
+                return await db.Customer.AnyAsync(c => c.Id == "BK1");
+            }, restored => restored));
+            var listed = await GraphQLApp.PostAsync(client, "query($id: String) { companyBackups(companyId: $id) { name } companyBackupName(backupName: \"restore.pgsql\", companyId: $id) }", new { id });
+            Assert.Equal("restore.pgsql", (string)Assert.Single(listed["data"]["companyBackups"].AsArray())["name"]);
+            Assert.Equal("Company 1", (string)listed["data"]["companyBackupName"]);
+            Assert.Equal(backup, await client.GetStringAsync($"/api/backups/download?backupName=restore.pgsql&companyId={id}"));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CalvaTra.DataModels;
@@ -85,31 +84,6 @@ namespace CalvaTra.Tests
             using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(copy.ToString());
             Assert.Equal(5, await db.Set<CalvaTra.DataModels.Contacts.CustomerType>().CountAsync());
             Assert.Equal("Added Company", await app.SystemSetupNameAsync(source));
-        }
-
-        [Fact]
-        public async Task CompanyBackupRestoresIntoANewCompany()
-        {
-            var source = await app.Added;
-            string path;
-            using (var scope = app.Services.CreateScope())
-            {
-                var backups = scope.ServiceProvider.GetRequiredService<CompanyBackupsService>();
-                var backup = await backups.RunBackupNowAsync(source);
-                Assert.Contains(await backups.FindBackupFilesAsync(source, false), b => b.Name == backup.Name);
-                path = Path.Combine(await backups.GetBackupsPathAsync(source), backup.Name);
-            }
-
-            string restored;
-            using (var scope = app.Services.CreateScope())
-            {
-                restored = scope.ServiceProvider.GetRequiredService<CompaniesService>().AddWithBackup(
-                    new CompanyNames { Name = "Restored Company" }, new PostgresConnectionInfo(CoreApp.ConnectionStringFor(app.DatabaseName + "_restored")), null, 7, path);
-            }
-
-            var name = await CoreApp.WaitForAsync(() => app.SystemSetupNameAsync(restored), n => n == "Added Company");
-            Assert.Equal("Added Company", name);
-            Assert.Equal("Restored Company", (await app.CompanyAsync(restored)).Name);
         }
 
         [Fact]

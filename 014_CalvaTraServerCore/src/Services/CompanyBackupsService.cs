@@ -25,34 +25,6 @@ namespace CalvaTra.Server.Core.Services
         }
 
         /// <summary>
-        /// Dumps the company's database (pg_dump) into its backups folder.
-        /// </summary>
-        public async Task<CompanyBackup> RunBackupNowAsync(string companyId)
-        {
-            var company = await context.Companies.FirstAsync(c => c.Id == companyId);
-            var con = new PostgresConnectionInfo(company.ConnectionString);
-            string backupsPath = await GetBackupsPathAsync(companyId, null);
-
-            string backupDest = Path.Combine(backupsPath, $"company_backup_{DateTime.Now.ToString("yyyy-MM-dd_hh-mm-ss-tt")}.pgsql");
-            ExecutePSQL($"-d {con.ToUriString()} -f \"{backupDest}\"", backupDest, companyId, true, false);
-            await SetBackupHeaderAsync(backupDest, companyId);
-            var fileInfo = new FileInfo(backupDest);
-
-            var backup = new CompanyBackup
-            {
-                CompanyId = companyId,
-                Created = DateTime.Now,
-                Name = fileInfo.Name,
-                Size = fileInfo.Length,
-                Status = "ready"
-            };
-            logger.Log(LogLevel.Information, default(EventId), new ServerCoreEvent("company_backup_created")
-                .WithProperty("CompanyId", companyId)
-                .WithProperty("Data", JsonConvert.SerializeObject(backup)), null, ServerCoreEvent.Formatter);
-            return backup;
-        }
-
-        /// <summary>
         /// The company's backups, or (system) those of the system backups folder.
         /// </summary>
         public async Task<List<CompanyBackup>> FindBackupFilesAsync(string companyId, bool system)
