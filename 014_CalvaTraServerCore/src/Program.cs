@@ -63,6 +63,8 @@ namespace CalvaTra.Server.Core
         public static WebApplication CreateApp(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
+            // The files of the packages' pages (the Identity UI's css, js and lib) in any environment, not only in Development.
+            builder.WebHost.UseStaticWebAssets();
 
             // Each company's connection strings come from the application database, which this
             // source migrates first.
@@ -268,6 +270,8 @@ namespace CalvaTra.Server.Core
                 .AddProjections()
                 .AddAuthorizationCore()
                 .AddAuthorizationHandler<GQL.AspNetCoreAuthorizationHandler>()
+                // Requests are accepted as HotChocolate 12 accepted them: no cost limits.
+                .ModifyCostOptions(options => options.EnforceCostLimits = false)
                 // The legacy servers' status events (and the services' progress) go out through the
                 // subscriptions' sender.
                 .AddInMemorySubscriptions();
@@ -291,7 +295,10 @@ namespace CalvaTra.Server.Core
             app.MapHub<NotificationsHub>("/api/hubs/data");
             app.MapHub<CalvaTra.Server.Core.Areas.SMS.Hubs.SMSHub>("/api/hubs/sms/hub");
             app.UseWebSockets();
-            app.MapGraphQL("/graphql");
+            // Multipart requests (uploads) without the GraphQL-preflight header, as HotChocolate 12 accepted them.
+            app.MapGraphQL("/graphql").WithOptions(new HotChocolate.AspNetCore.GraphQLServerOptions { EnforceMultipartRequestsPreflightHeader = false });
+            // Any other path gets the 404 page.
+            app.MapFallbackToPage("{*path}", "/NotFound");
             return app;
         }
 
