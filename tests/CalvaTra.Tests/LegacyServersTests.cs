@@ -240,17 +240,20 @@ namespace CalvaTra.Tests
             await app.AddUserAsync("servers@example.com", new System.Security.Claims.Claim("SystemAdmin", "true"));
             var client = app.CreateCookieClient();
             await CoreApp.SignInAsync(client, "servers@example.com");
-            var directory = ServerFolder(9);
+            var directory = Path.Combine(Path.GetTempPath(), "calvatra-legacy-server-" + Guid.NewGuid().ToString("N"));
+            folders.Add(directory);
 
             var added = JObject.Parse(await (await client.PostAsJsonAsync("/graphql", new
             {
-                query = "mutation($d: String) { legacyServerAdd(input: { directory: $d, number: 9, exe: \"LegacyServerHost\", dll: \"CalvaTra.Server.dll\", fmt: \"server.fmt\", par: \"server.par\", port: 4509, startup: MANUAL, shutdownTimeout: 1000 }) { id } }",
+                query = "mutation($d: String) { legacyServerAdd(input: { directory: $d, number: 9, exe: \"LegacyServerHost\", dll: \"CalvaTra.Server.dll\", fmt: \"server.fmt\", par: \"server.par\", port: 4509, startup: MANUAL, shutdownTimeout: 1000 }) { id name } }",
                 variables = new { d = directory }
             })).Content.ReadAsStringAsync());
 
             Assert.Null(added["errors"]);
             Assert.True(File.Exists(Path.Combine(directory, "LegacyServerHost")));
             Assert.True(File.Exists(Path.Combine(directory, "runtimes", "unix", "lib", "net8.0", "System.Data.SqlClient.dll")));
+            Assert.Contains("\"legacyServerNumber\" value=\"9\"", File.ReadAllText(Path.Combine(directory, "server.config")));
+            Assert.Equal(Path.GetFileName(directory), (string)added["data"]["legacyServerAdd"]["name"]);
             var server = app.Services.GetRequiredService<ServerManagerService>().GetRequiredService((string)added["data"]["legacyServerAdd"]["id"]);
             server.Start();
             Assert.True(await RefusedAsync(server));

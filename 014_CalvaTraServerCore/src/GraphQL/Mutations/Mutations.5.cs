@@ -123,7 +123,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 				Added = updated,
 				Updated = updated,
 				Directory = input.Directory,
-				Name = input.Directory.Split("\\").Last(),
+				Name = input.Directory.Split('\\', '/').Last(),
 				Number = input.Number,
 				Application = input.Exe,
 				Dll = input.Dll,
