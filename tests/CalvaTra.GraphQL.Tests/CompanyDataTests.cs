@@ -182,12 +182,14 @@ namespace CalvaTra.GraphQL.Tests
         {
             var group = await AdminAsync(@"mutation { userGroupAdd(name: ""Drivers"", notes: """") { id } }");
             var id = (string)group["userGroupAdd"]["id"];
-            // The report of one category of two is granted (grants of every category are written as one rule for all).
+            // One report of one category of two is granted (grants of every category are written as one rule for all).
             var channel = new PrintChannel { Name = "Default" };
             await AddAsync(new Category { Id = "routes", Name = "Routes", Added = DateTime.Now }, new Category { Id = "billing", Name = "Billing", Added = DateTime.Now },
                 new Report { Id = "route-sheet", Name = "Route Sheet", CramId = "4-10", PrintChannel = channel, Added = DateTime.Now },
+                new Report { Id = "route-map", Name = "Route Map", CramId = "4-11", PrintChannel = channel, Added = DateTime.Now },
                 new Report { Id = "bill", Name = "Bill", CramId = "5-1", PrintChannel = channel, Added = DateTime.Now },
-                new ReportCategory { ReportId = "route-sheet", CategoryId = "routes" }, new ReportCategory { ReportId = "bill", CategoryId = "billing" });
+                new ReportCategory { ReportId = "route-sheet", CategoryId = "routes" }, new ReportCategory { ReportId = "route-map", CategoryId = "routes" },
+                new ReportCategory { ReportId = "bill", CategoryId = "billing" });
 
             await AdminAsync(@"mutation($id: String) { userGroupUpdate(id: $id, userGroup: { name: ""Drivers"", members: [], authorizations: [
                 { policyId: ""CustomersRead"", enabled: true, type: POLICY }, { policyId: ""route-sheet"", enabled: true, type: REPORT }] }) { id } }", new { id });

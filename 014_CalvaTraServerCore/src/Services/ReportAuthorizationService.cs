@@ -109,7 +109,8 @@ namespace CalvaTra.Server.Core.Services
                 screens.Add("");
                 screens.Add("");
                 screens.Add("");
-                var allReports = new List<Tuple<string, string, bool>>();
+                // A group's grants of part of a category look their reports up here too.
+                var allReports = context.Reports.Select(r => new Tuple<string, string, bool>(r.Id, r.CramId, r.IsCustom)).ToList();
                 if (!string.IsNullOrEmpty(userId))
                 {
                     if(userCredentials == null)
@@ -130,7 +131,6 @@ namespace CalvaTra.Server.Core.Services
                     screens[7] = userCredentials.ReportScreen8;
                     screens[8] = userCredentials.ReportScreen9;
 
-                    allReports = context.Reports.Select(r => new Tuple<string, string, bool>(r.Id, r.CramId, r.IsCustom)).ToList();
                     for(int i = 0; i < screens.Count; i++)
                     {
                         // Drops from each screen string every code that belongs to a known report
