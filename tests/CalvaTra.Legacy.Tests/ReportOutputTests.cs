@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -71,46 +72,28 @@ namespace CalvaTra.Legacy.Tests
         }
 
         [Fact]
-        public void PrintedStreamIsSavedAsAPdfInTheWorkingFolder()
+        public void PrintedStreamIsSavedAsAPdfInTheWorkingFolderUnderItsNameWithAPagePerFormFeed()
         {
             var ports = host.Host.Container.GetExportedValue<Ports>();
             var address = new IntPtr(0x5150);
-            var saved = Path.Combine(Directory.GetCurrentDirectory(), "SOLMEREN Accounting.pdf");
-            File.Delete(saved);
+            var saved = new[] { "SOLMEREN Accounting.pdf", "Invoice 12.pdf" }.Select(name => Path.Combine(Directory.GetCurrentDirectory(), name)).ToArray();
+            Array.ForEach(saved, File.Delete);
             ports.Init(null, address);
             try
             {
                 ServerInterop.Print(address, Encoding.ASCII.GetBytes("\u001bP#Hello report\r\n\u001bPD"));
-
-                using var document = PdfSharp.Pdf.IO.PdfReader.Open(saved, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
-                Assert.Equal(1, document.PageCount);
-            }
-            finally
-            {
-                ports.Stop(address);
-                File.Delete(saved);
-            }
-        }
-
-        [Fact]
-        public void NamedPrintIsSavedUnderItsNameWithAPagePerFormFeed()
-        {
-            var ports = host.Host.Container.GetExportedValue<Ports>();
-            var address = new IntPtr(0x5151);
-            var saved = Path.Combine(Directory.GetCurrentDirectory(), "Invoice 12.pdf");
-            File.Delete(saved);
-            ports.Init(null, address);
-            try
-            {
                 ServerInterop.Print(address, Encoding.ASCII.GetBytes("\u001bPNInvoice 12\rPage one\r\n\fPage two\r\n\u001bPD"));
 
-                using var document = PdfSharp.Pdf.IO.PdfReader.Open(saved, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
-                Assert.Equal(2, document.PageCount);
+                Assert.Equal(new[] { 1, 2 }, saved.Select(path =>
+                {
+                    using var document = PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+                    return document.PageCount;
+                }));
             }
             finally
             {
                 ports.Stop(address);
-                File.Delete(saved);
+                Array.ForEach(saved, File.Delete);
             }
         }
 
