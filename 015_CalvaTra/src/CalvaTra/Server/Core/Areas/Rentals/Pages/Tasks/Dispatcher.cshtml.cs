@@ -84,7 +84,7 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Tasks {
 
     function openMap(type, button) {
         var tr = button.closest(""tr"");
-        var data = grid.dataItem(tr);
+        var data = deliveriesGrid.dataItem(tr) || pickupsGrid.dataItem(tr);
         window.open(""https://redirects.example/redirects/addresses/locate?map="" + type + "" &line1="" + data.address.trim() + "" &city="" + data.city + ""&state="" + data.state + ""&postal="" + data.postalCode);
     }
 </script>
