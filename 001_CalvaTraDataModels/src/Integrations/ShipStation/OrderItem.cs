@@ -9,9 +9,9 @@ namespace CalvaTra.DataModels.Integrations.ShipStation
 
         public string LineItemKey { get; set; }
 
-        public int SKU { get; set; }
+        public string SKU { get; set; }
 
-        public int Name { get; set; }
+        public string Name { get; set; }
 
         public string ImageURL { get; set; }
 
