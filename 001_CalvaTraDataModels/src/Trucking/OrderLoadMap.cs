@@ -8,11 +8,11 @@ namespace CalvaTra.DataModels.Trucking
   public class OrderLoadMap
   {
     /// <summary>
-    /// Navigations start as new empty objects, so they are never null even before loading.
+    /// Navigations stay null until they are loaded or assigned.
     /// </summary>
-    public WorkOrder WorkOrder { get; set; } = new WorkOrder();
+    public WorkOrder WorkOrder { get; set; } = null!;
     public long WorkOrderId { get; set; }
-    public TruckLoad TruckLoad { get; set; } = new TruckLoad();
+    public TruckLoad TruckLoad { get; set; } = null!;
     public string TruckLoadId { get; set; } = string.Empty;
   }
 }
