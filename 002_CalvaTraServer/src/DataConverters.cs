@@ -72,8 +72,8 @@ namespace CalvaTra.Server
             return result;
         }
         /// <summary>
-        /// Only the last character is encoded, so a two-character id loses its prefix and does not
-        /// round-trip through FileCharInt_to_TableId.
+        /// A two-character id carries its first character in the high byte, so it round-trips
+        /// through FileCharInt_to_TableId.
         /// </summary>
         public static int TableId_to_FileCharInt(string tableId)
         {
@@ -81,7 +81,7 @@ namespace CalvaTra.Server
             {
                 throw new ArgumentException("Table Id must be at least 1 character and not more than 2 characters!");
             }
-            return (int)tableId.Substring(tableId.Length-1, 1)[0];
+            return (tableId.Length > 1 ? tableId[0] * 256 : 0) + (int)tableId.Substring(tableId.Length-1, 1)[0];
         }
         public static long StringToInt64OrZero(object o)
         {
