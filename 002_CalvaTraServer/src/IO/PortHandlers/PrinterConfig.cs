@@ -20,8 +20,7 @@ namespace CalvaTra.Server.IO.PortHandlers
 		{
 			get
 			{
-				// Maps characters per inch to a point size; a Cpi value not listed, including 10,
-				// gives 10 points.
+				// Maps characters per inch to a point size; a Cpi value not listed gives 10 points.
 				switch (Cpi)
 				{
 					case 5:
@@ -30,6 +29,8 @@ namespace CalvaTra.Server.IO.PortHandlers
 						return 16;
 					case 8:
 						return 14;
+					case 10:
+						return 12;
 					case 12:
 						return 10;
 					case 15:
@@ -38,7 +39,7 @@ namespace CalvaTra.Server.IO.PortHandlers
 						return 8;
 					case 20:
 						return 7;
-					default: //10cpi
+					default: //other cpi
 						return 10;
 				}
 			}
