@@ -104,15 +104,15 @@ namespace CalvaTra.Server.Implementation.FieldConverters
             {
                 return "," + string.Join(",", SerialNumbers);
             }
-            // Lots with quantities are written as Id/Qty. A single lot with no quantity is given
-            // back its '|' prefix so that it is read as a lot again when parsed.
+            // Lots with quantities are written as Id/Qty. Lots with no quantity are each given
+            // back their '|' prefix so that they are read as lots again when parsed.
             if (LotNumQtys.Any(l => l.Quantity != 0))
             {
                 return "," + string.Join(",", LotNumQtys);
             }
-            if (LotNumQtys.Count == 1)
+            if (LotNumQtys.Count > 0)
             {
-                return ",|" + string.Join(",", LotNumQtys);
+                return ",|" + string.Join(",|", LotNumQtys);
             }
             if (ServiceTicketId != null)
             {
