@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -63,14 +64,13 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Melissa
 			// Only the first match is used, and the others are ignored.
 			var result = results.First();
 
-			// Mapping as written: HouseNumber receives the caller's raw address, and Code receives
-			// the house number field.
+			// Mapping as written: HouseNumber and Code both receive the house number field.
 			var locationResult = new CalvaTra.DataModels.Addresses.Lookup.Address
 			{
 				Street = result.AddressStreetName,
-				HouseNumber = address,
-				Longitude = string.IsNullOrEmpty(result.Longitude) ? default(double?) : double.Parse(result.Longitude),
-				Latitude = string.IsNullOrEmpty(result.Latitude) ? default(double?) : double.Parse(result.Latitude),
+				HouseNumber = result.AddressHouseNumber,
+				Longitude = string.IsNullOrEmpty(result.Longitude) ? default(double?) : double.Parse(result.Longitude, CultureInfo.InvariantCulture),
+				Latitude = string.IsNullOrEmpty(result.Latitude) ? default(double?) : double.Parse(result.Latitude, CultureInfo.InvariantCulture),
 				PostalCode = new PostalCode
 				{
 					Code = result.AddressHouseNumber,
