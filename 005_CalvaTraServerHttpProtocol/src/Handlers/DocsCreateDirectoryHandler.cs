@@ -14,7 +14,7 @@ namespace CalvaTra.Server.HttpProtocol.Handlers
     {
         protected override void Process(Uri baseUri, Uri requestedUri, ServerRequest request)
         {
-            if (!request.Query.TryGetValue("name", out string name) || name == "")
+            if (!request.Query.TryGetValue("name", out string name) || name == "" || name == ".." || name != Path.GetFileName(name))
             {
                 Invalid(request);
                 return;
