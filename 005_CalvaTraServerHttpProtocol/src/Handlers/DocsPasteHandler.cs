@@ -48,9 +48,24 @@ namespace CalvaTra.Server.HttpProtocol.Handlers
 
 			var location = oldUri.LocalPath;
 
+			if (!baseUri.IsBaseOf(new Uri(Path.GetFullPath(requestedUri.LocalPath + "/" + name))))
+			{
+				Forbidden(request);
+				return;
+			}
+
 			if (Directory.Exists(location))
 			{
-				DirectoryCopy(location, (requestedUri.LocalPath + "/" + name), true, request);
+				int number = 0;
+				var path = (requestedUri.LocalPath + "/" + name);
+
+				while (Directory.Exists(path))
+				{
+					number += 1;
+					path = string.Format("{0}/{1} ({2})", requestedUri.LocalPath, name, number);
+				}
+
+				DirectoryCopy(location, path, true, request);
 
 				if (action == "cut")
 					Directory.Delete(location, true);
@@ -58,12 +73,12 @@ namespace CalvaTra.Server.HttpProtocol.Handlers
 			{
 				int number = 0;
 				var path = (requestedUri.LocalPath + "/" + name);
-				var filename = name.Split('.');
+				var filename = new[] { Path.GetFileNameWithoutExtension(name), Path.GetExtension(name) };
 
 				while (File.Exists(path))
 				{
 					number += 1;
-					path = string.Format("{0}/{1} ({2}).{3}", requestedUri.LocalPath, filename[0], number, filename[1]);
+					path = string.Format("{0}/{1} ({2}){3}", requestedUri.LocalPath, filename[0], number, filename[1]);
 				}
 
 				File.Copy(location, path);
