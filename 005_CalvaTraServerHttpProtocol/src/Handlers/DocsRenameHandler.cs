@@ -14,7 +14,7 @@ namespace CalvaTra.Server.HttpProtocol.Handlers
     {
         protected override void Process(Uri baseUri, Uri requestedUri, ServerRequest request)
         {
-            if (!request.Query.TryGetValue("name", out string name) || name == "")
+            if (!request.Query.TryGetValue("name", out string name) || name == "" || name != Path.GetFileName(name) || name == "." || name == "..")
             {
                 Invalid(request);
                 return;
@@ -39,11 +39,11 @@ namespace CalvaTra.Server.HttpProtocol.Handlers
 
 			if (File.Exists(location))
 			{
-				var filename = name.Split('.');
+				var filename = new[] { Path.GetFileNameWithoutExtension(name), Path.GetExtension(name) };
 				while (File.Exists(target))
 				{
 					number += 1;
-					target = string.Format("{0} ({1}).{2}", Path.Combine(Path.GetDirectoryName(location), filename[0]), number, filename[1]);
+					target = string.Format("{0} ({1}){2}", Path.Combine(Path.GetDirectoryName(location), filename[0]), number, filename[1]);
 				}
 
 				File.Move(location, target);
