@@ -151,10 +151,14 @@ namespace CalvaTra.Cayan.Implementation
         List<string> result;
         public string GetResultStringChunk(string key)
         {
-            // The split is computed once from the first key; later calls hand out the remaining
-            // chunks in order and ignore their key.
+            // The split is computed once, from the key of the first call after completion; later
+            // calls hand out the remaining chunks in order and ignore their key.
             if (result == null)
+            {
+                if (!HasCompleted())
+                    return string.Empty;
                 result = Regex.Split(GetResultString(key), @"(?<=\G.{230})").ToList(); // split into 230 chunks
+            }
 
             string retval = string.Empty;
 
