@@ -232,7 +232,7 @@ namespace CalvaTra.CramCmds
                                          Convert.ToInt32(input.Substring(0,
                                                                          2)),
                                          Convert.ToInt32(input.Substring(2,
-                                                                         2))).ToString("MM/dd/yyyy");
+                                                                         2))).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 
                     return true;
 
