@@ -222,11 +222,11 @@ namespace CalvaTra.ExternalDatabase
                     // This starts the work and returns at once. Callers poll IsExecuteComplete and
                     // then read GetExecuteResult, or GetExecuteError. LongRunning keeps these
                     // blocking database calls off the shared pool threads.
-                    command.DataResult = Task.Factory.StartNew(() => { return command.SQLCommand.ExecuteScalar().ToString(); }, TaskCreationOptions.LongRunning);
+                    command.DataResult = Task.Factory.StartNew(() => { return command.SQLCommand.ExecuteScalar()?.ToString() ?? string.Empty; }, TaskCreationOptions.LongRunning);
                 }
                 else if (command.MySQLCommand != null)
                 {
-                    command.DataResult = Task.Factory.StartNew(() => { return command.MySQLCommand.ExecuteScalar().ToString(); }, TaskCreationOptions.LongRunning);
+                    command.DataResult = Task.Factory.StartNew(() => { return command.MySQLCommand.ExecuteScalar()?.ToString() ?? string.Empty; }, TaskCreationOptions.LongRunning);
                 }
                 else
                 {
