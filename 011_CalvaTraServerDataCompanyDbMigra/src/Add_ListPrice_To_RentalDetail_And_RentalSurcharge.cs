@@ -19,8 +19,8 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
 			// example, extended price 30 over quantity 3 gives price 10.
 			migrationBuilder.Sql(@"UPDATE rental_details SET price = extended_price / quantity WHERE COALESCE(tax_mode, '') <> 'M';");
 			// Manual-tax rows get quantity 0 and a list price equal to the sum of their rental's
-			// lines that are neither 'M' nor 'E'. The FROM join matches only rentals with such
-			// lines, so other rows keep list price 0.
+			// lines that are neither 'M' nor 'E', or 0 when the rental has no such
+			// lines.
 			migrationBuilder.Sql(@"
                 WITH totals AS (
 	                SELECT rental_id, SUM(extended_price) AS total
@@ -30,9 +30,8 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 )
                 UPDATE rental_details 
                 SET price = extended_price, quantity = 0, 
-	                list_price = COALESCE(totals.total, 0)
-                FROM totals
-                WHERE tax_mode = 'M' AND rental_details.rental_id = totals.rental_id;
+	                list_price = COALESCE((SELECT totals.total FROM totals WHERE totals.rental_id = rental_details.rental_id), 0)
+                WHERE tax_mode = 'M';
             ");
 
 			// Update rental surcharges
@@ -48,9 +47,8 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 )
                 UPDATE rental_surcharges 
                 SET price = extended_price, quantity = 0, 
-	                list_price = COALESCE(totals.total, 0)
-                FROM totals
-                WHERE tax_mode = 'M' AND rental_surcharges.rental_id = totals.rental_id;
+	                list_price = COALESCE((SELECT totals.total FROM totals WHERE totals.rental_id = rental_surcharges.rental_id), 0)
+                WHERE tax_mode = 'M';
             ");
 		}
 
