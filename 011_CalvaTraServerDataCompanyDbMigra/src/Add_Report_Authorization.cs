@@ -58,34 +58,35 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
 
             // Seeds the nine standard categories into report_categories, a table this migration
             // does not create, so it must already exist when Up runs. Ids are the text strings '1'
-            // to '9', and every seeded row has is_custom set to false.
+            // to '9', and every seeded row has is_custom set to false. Rows already there (left by
+            // a rollback, which drops only the rules table) are kept.
             migrationBuilder.Sql(@"
                 INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom) 
-                VALUES ('1', '2021-01-30 08:19:31.737529', false, '2021-01-30 08:19:31.737529', null, 'Inventory', 'Inventory Reports', false);
+                VALUES ('1', '2021-01-30 08:19:31.737529', false, '2021-01-30 08:19:31.737529', null, 'Inventory', 'Inventory Reports', false) ON CONFLICT (id) DO NOTHING;
 
                 INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
-                VALUES ('2', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Purchases', 'Purchases Reports', false);
+                VALUES ('2', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Purchases', 'Purchases Reports', false) ON CONFLICT (id) DO NOTHING;
 
                 INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
-                VALUES ('3', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Sales', 'Sales Reports', false);
+                VALUES ('3', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Sales', 'Sales Reports', false) ON CONFLICT (id) DO NOTHING;
 
                 INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
-                VALUES ('4', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Financial and Payroll', 'Financial and Payroll Reports', false);
+                VALUES ('4', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Financial and Payroll', 'Financial and Payroll Reports', false) ON CONFLICT (id) DO NOTHING;
 
                 INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
-                VALUES ('5', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Job Costing', 'Job Costing Reports', false);
+                VALUES ('5', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Job Costing', 'Job Costing Reports', false) ON CONFLICT (id) DO NOTHING;
 
                 INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
-                VALUES ('6', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Utility', 'Miscellaneous Utility Reports', false);
+                VALUES ('6', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Utility', 'Miscellaneous Utility Reports', false) ON CONFLICT (id) DO NOTHING;
 
                 INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
-                VALUES ('7', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Import / Export', 'Utilities for Importing and Exporting Data', false);
+                VALUES ('7', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Import / Export', 'Utilities for Importing and Exporting Data', false) ON CONFLICT (id) DO NOTHING;
 
                 INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
-                VALUES ('8', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Utilies - Functions', 'Utilities for Manipulating Data', false);
+                VALUES ('8', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Utilies - Functions', 'Utilities for Manipulating Data', false) ON CONFLICT (id) DO NOTHING;
 
                 INSERT INTO report_categories(id, added, is_deleted, updated, row_version, name, notes, is_custom)
-                VALUES ('9', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Miscellaneous', 'Miscellaneous (Custom) Reports', false);
+                VALUES ('9', '2021-03-22 05:00:00.000000', false, '2021-03-22 05:00:00.000000', null, 'Miscellaneous', 'Miscellaneous (Custom) Reports', false) ON CONFLICT (id) DO NOTHING;
 ");
         }
 
