@@ -17,9 +17,9 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
         {
             // When delivery_date changes, the dates rows are rebuilt with weight 0. Two nulls
             // count as equal. A non-null delivery_date resets weight to 0 on every update. Each
-            // detail insert or update then adds weight times quantity, with an empty weight read
-            // as 0. For example, weight "2.5" and quantity 3 add 7.50. A total of 0 changes
-            // nothing.
+            // detail insert, update or delete then sets the weight to the sum of weight times
+            // quantity over the order's lines (detail rows carry their order's id), with an empty
+            // weight read as 0. For example, weight "2.5" and quantity 3 give 7.50.
             migrationBuilder.Sql(@"
 -- -- -- -- -- -- -- -- -- -- -- -- --
 -- Replace delivery date functions  --
@@ -34,7 +34,7 @@ AS $BODY$
 
 declare now date = NOW();
 BEGIN
-	IF COALESCE(new.delivery_date, now) <> COALESCE(old.delivery_date, now) THEN
+	IF new.delivery_date IS DISTINCT FROM old.delivery_date THEN
 		DELETE FROM invoice_dates WHERE invoice_id = new.id;
 		IF new.delivery_date IS NOT null THEN
 			INSERT INTO invoice_dates(
@@ -61,7 +61,7 @@ AS $BODY$
 
 declare now date = NOW();
 BEGIN
-	IF COALESCE(new.delivery_date, now) <> COALESCE(old.delivery_date, now) THEN
+	IF new.delivery_date IS DISTINCT FROM old.delivery_date THEN
 		DELETE FROM work_order_dates WHERE work_order_id = new.id;
 		IF new.delivery_date IS NOT null THEN
 			INSERT INTO work_order_dates(
@@ -89,17 +89,16 @@ CREATE OR REPLACE FUNCTION public.update_invoice_weights()
     COST 100
     VOLATILE NOT LEAKPROOF
 AS $BODY$
-	declare total decimal = ROUND(SUM(COALESCE(NULLIF(new.taxable_and_weight->>'weight', ''), '0')::decimal * new.sell_quantity), 2)::decimal;
 	BEGIN
-		IF total <> 0 THEN
-			UPDATE invoice_dates SET weight = weight + total WHERE invoice_id = new.id;
-		END IF;
+		UPDATE invoice_dates SET weight = (SELECT COALESCE(ROUND(SUM(COALESCE(NULLIF(d.taxable_and_weight->>'weight', ''), '0')::decimal * d.sell_quantity), 2), 0)
+			FROM invoice_detail AS d WHERE d.id = COALESCE(new.id, old.id))
+		WHERE invoice_id = COALESCE(new.id, old.id);
 		RETURN new;
 	END;
 $BODY$;
 
 CREATE TRIGGER update_invoice_weights
-    AFTER INSERT OR UPDATE
+    AFTER INSERT OR UPDATE OR DELETE
     ON invoice_detail
     FOR EACH ROW
     EXECUTE FUNCTION update_invoice_weights();
@@ -110,17 +109,16 @@ CREATE OR REPLACE FUNCTION public.update_work_order_weights()
     COST 100
     VOLATILE NOT LEAKPROOF
 AS $BODY$
-	declare total decimal = ROUND(SUM(COALESCE(NULLIF(new.taxable_and_weight->>'weight', ''), '0')::decimal * new.ordered_quantity), 2)::decimal;
 	BEGIN
-		IF total <> 0 THEN
-			UPDATE work_order_dates SET weight = weight + total WHERE work_order_id = new.id;
-		END IF;
+		UPDATE work_order_dates SET weight = (SELECT COALESCE(ROUND(SUM(COALESCE(NULLIF(d.taxable_and_weight->>'weight', ''), '0')::decimal * d.ordered_quantity), 2), 0)
+			FROM work_order_detail AS d WHERE d.id = COALESCE(new.id, old.id))
+		WHERE work_order_id = COALESCE(new.id, old.id);
 		RETURN new;
 	END;
 $BODY$;
 
 CREATE TRIGGER update_work_order_weights
-    AFTER INSERT OR UPDATE 
+    AFTER INSERT OR UPDATE OR DELETE
     ON work_order_detail
     FOR EACH ROW
     EXECUTE FUNCTION update_work_order_weights();
