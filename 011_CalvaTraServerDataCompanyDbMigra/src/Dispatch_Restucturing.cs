@@ -208,6 +208,11 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 type: "text",
                 nullable: true);
 
+            migrationBuilder.Sql(
+                "UPDATE work_order_shipments SET id = md5(random()::text || clock_timestamp()::text || ctid::text)::uuid::text WHERE id = '';" +
+                "UPDATE rental_shipments SET id = md5(random()::text || clock_timestamp()::text || ctid::text)::uuid::text WHERE id = '';" +
+                "UPDATE invoice_shipments SET id = md5(random()::text || clock_timestamp()::text || ctid::text)::uuid::text WHERE id = '';");
+
             // This runs after all AddColumn calls, so the key is built on the fully populated "id"
             // column.
             migrationBuilder.AddPrimaryKey(
