@@ -27,7 +27,7 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
             migrationBuilder.DropColumn("username", "report_logs");
 
             // Reverting brings back the column as text, but not the log rows deleted in Up.
-            migrationBuilder.AddColumn<string>("user_id", "report_logs", "text");
+            migrationBuilder.AddColumn<string>("user_id", "report_logs", "text", nullable: false, defaultValue: "");
         }
     }
 }
