@@ -37,7 +37,7 @@ WITH details AS (
 ), adjustment_entries AS (
 	SELECT ledger, id, date, vendor_id, bank_account, total_amount * -1 AS amount
 	FROM bank_account_found
-	WHERE vendor_id <> '*' AND RIGHT(id::text, 1) <> '9'
+	WHERE NOT (vendor_id = '*' AND RIGHT(id::text, 1) = '9')
 	GROUP BY ledger, id, date, vendor_id, bank_account, total_amount
 	ORDER BY date, ledger, id
 )
@@ -151,7 +151,7 @@ FROM (
 	UNION ALL
 	
 	--currently configured account info for payroll
-	SELECT 2 AS priority, trans_date AS date, ap_ledger_gl_account_id::int AS ledger, payroll_cash_gl_account_id AS account_id FROM system_setup WHERE id = '#' LIMIT 1
+	(SELECT 2 AS priority, trans_date AS date, ap_ledger_gl_account_id::int AS ledger, payroll_cash_gl_account_id AS account_id FROM system_setup WHERE id = '#' LIMIT 1)
 ) AS dat
 ORDER BY priority, date DESC
 LIMIT 1
@@ -356,7 +356,7 @@ $BODY$;
 ");
 
             // Rows whose account exceeds department_multiplier, and whose remainder is at or above
-            // the sale start, are returned a second time under account_id % 1000. For example,
+            // the sale start, are returned a second time under account_id % department_multiplier. For example,
             // with multiplier 1000 and sale start 400, account 3450 also appears as 450.
             migrationBuilder.Sql(@"
 CREATE OR REPLACE FUNCTION gl_accounts_ledger_details_w_consolidated(
@@ -379,7 +379,7 @@ WITH setup AS (
 	SELECT ledger, id, date, vendor_id, total_amount, account_id, amount, remark
 	FROM gl_accounts_ledger_details(start_gl_id, end_gl_id, bal_sheet_start_date, bal_sheet_end_date, pl_start_date, pl_end_date)
 ), consolidated AS (
-	SELECT ledger, id, date, vendor_id, total_amount, account_id % 1000 AS account_id, amount, remark
+	SELECT ledger, id, date, vendor_id, total_amount, account_id % (SELECT department_multiplier FROM setup) AS account_id, amount, remark
 	FROM details
 	WHERE account_id > (SELECT department_multiplier FROM setup) 
 		AND account_id % (SELECT department_multiplier FROM setup) >= (SELECT sale_start_gl_account_id FROM setup)
