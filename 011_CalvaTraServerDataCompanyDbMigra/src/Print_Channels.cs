@@ -45,8 +45,8 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 onDelete: ReferentialAction.Restrict);
 
             // Ids are given explicitly so the sixteen seeded channels keep the fixed ids 1 to 16
-            // that reports can point at. The false argument keeps these inserts inside the
-            // migration's transaction.
+            // that reports can point at; the identity sequence is then moved past them. The false
+            // argument keeps these inserts inside the migration's transaction.
             migrationBuilder.Sql(@"
                 INSERT INTO print_channels(id, name) VALUES (1, 'Default Printer');
                 INSERT INTO print_channels(id, name) VALUES (2, 'Sales Order');
@@ -64,6 +64,7 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
                 INSERT INTO print_channels(id, name) VALUES (14, 'Printer M14');
                 INSERT INTO print_channels(id, name) VALUES (15, 'Printer M15');
                 INSERT INTO print_channels(id, name) VALUES (16, 'PDF Printer');
+                SELECT setval(pg_get_serial_sequence('print_channels', 'id'), (SELECT MAX(id) FROM print_channels));
             ", false);
         }
 
