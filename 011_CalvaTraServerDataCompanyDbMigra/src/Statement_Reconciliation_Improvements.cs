@@ -141,6 +141,7 @@ CREATE OR REPLACE FUNCTION public.set_ledger_bank_transaction_reference_number()
     COST 100
     VOLATILE NOT LEAKPROOF
 AS $BODY$
+#variable_conflict use_variable
 DECLARE ledger_type text = CASE WHEN LEFT(NEW.id,1) = 'P' THEN 'P' ELSE 'L' END;
 DECLARE id numeric = CASE WHEN ledger_type = 'P' THEN NEW.check_id::numeric ELSE NEW.check_id::numeric / 10 END;
 BEGIN
@@ -224,9 +225,9 @@ BEGIN
 			ELSEIF (SELECT COUNT(*)  --Check that the new date is within range.
 				FROM (
 					SELECT id,
-						COALESCE(LAG(date, 1) OVER (ORDER BY date), '1900-01-01') AS prev_date,
+						COALESCE(LAG(date, 1) OVER (PARTITION BY gl_account_id ORDER BY date), '1900-01-01') AS prev_date,
 						date,
-						COALESCE(LEAD(date, 1) OVER (ORDER BY date), '2999-12-31') AS next_date
+						COALESCE(LEAD(date, 1) OVER (PARTITION BY gl_account_id ORDER BY date), '2999-12-31') AS next_date
 					FROM public.bank_statements
 				) AS tmp
 				WHERE NEW.date BETWEEN prev_date AND next_date
