@@ -258,7 +258,7 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Controllers
                     {
                         Id = g.Id, 
                         Name = g.Name, 
-                        HasChildren = logs.Count(l => l.Item?.StockCode == g.Id) > 0
+                        HasChildren = items.Any(i => i.StockCode.Split(',').Select(c => c.Trim()).Contains(g.Id))
                     }
                 )
             );
