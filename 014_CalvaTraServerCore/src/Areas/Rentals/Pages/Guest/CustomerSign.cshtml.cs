@@ -52,6 +52,11 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Guest
 
             Rental = await rentalsService.GetByIdAsync(rentalId, true);
 
+            if (Rental == null)
+            {
+                return NotFound();
+            }
+
             Items = await rentalsService.RentalDetailsAsync(rentalId);
 
             Customer = await context.Customer.FirstOrDefaultAsync(c => c.Id == Rental.CustomerId);
