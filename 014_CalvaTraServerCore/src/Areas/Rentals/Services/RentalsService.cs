@@ -163,9 +163,9 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Services
             // A line whose item id starts with "DE" counts as the delivery charge.
             var itemDropOff = rental.Details.FirstOrDefault(d => !string.IsNullOrEmpty(d.ItemId) && d.ItemId.StartsWith("DE"));
 
-            // On a delivered rental with no delivery line yet, the fixed delivery item is added at
-            // its list price. If that item does not exist, nothing is added.
-            if (!rental.IsCustomerPickup && itemDropOff == null)
+            // On a delivered rental with a job site and no delivery line yet, the fixed delivery item
+            // is added at its list price. If that item does not exist, nothing is added.
+            if (!rental.IsCustomerPickup && !string.IsNullOrEmpty(rental.ShippingCustomerId) && itemDropOff == null)
             {
                 var deliveryItem = await repository.context.Item.Where(i => i.Id == "DE5-10").FirstOrDefaultAsync();
 
