@@ -127,9 +127,12 @@ namespace CalvaTra.Server.Core.Areas.Reports.Services
             if (sourceReportSource is UriReportSource uriReportSource)
             {
                 this.ValidateReportSource(uriReportSource.Uri);
-                // A file-based source is re-resolved by its file name without extension, so the
-                // name must match a stored report id.
-                return this.Resolve(Path.GetFileNameWithoutExtension(uriReportSource.Uri), OperationOrigin.Unknown, new Dictionary<string, object>());
+                // A file-based source is re-resolved by its file name, which is a stored report's
+                // id (report ids keep the file's extension).
+                string fileReportId = Path.GetFileName(uriReportSource.Uri);
+                CalvaTra.DataModels.Reports.Report fileReportRecord
+                    = reportsService.GetById(fileReportId, false) ?? reportsService.GetById(fileReportId, true);
+                return CreateReportInstance(fileReportId, fileReportRecord, stylesheetsService.GetReportStylesheet()?.Styles);
             }
 
             if (sourceReportSource is XmlReportSource xmlReportSource)
