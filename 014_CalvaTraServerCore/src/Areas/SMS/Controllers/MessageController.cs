@@ -59,7 +59,7 @@ namespace CalvaTra.Server.Core.Areas.SMS.Controllers
         [HttpPost("conversation/add")]
         public async Task<IActionResult> AddToConversationAsync(string phoneNumber, string workOrder, string invoice, string message) {
             var customer = await this.context.Customer.FirstOrDefaultAsync(c => c.OfficePhone.Contains(phoneNumber));
-            await this.service.SendMessageAsync(User.Identity.Name, this.Request.GetCompanyId(), customer.Name, phoneNumber, message, "customers", Guid.NewGuid().ToString());
+            await this.service.SendMessageAsync(User.Identity.Name, this.Request.GetCompanyId(), customer?.Name ?? "Random Customer", phoneNumber, message, "customers", Guid.NewGuid().ToString());
             var conversation = await this.service.GetConversationAsync(phoneNumber, workOrder, invoice);
             return Ok(conversation);
         }
