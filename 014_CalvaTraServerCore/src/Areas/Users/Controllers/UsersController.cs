@@ -52,7 +52,7 @@ namespace CalvaTra.Server.Core.Areas.Users.Controllers
             sortColumn = all.Where(k => k.Key.Contains("columns[" + sortColumn + "][data]")).FirstOrDefault().Value.FirstOrDefault();
 
             var w = companiesService.UsersWithAccess(Request.GetCompanyId())
-                .Where(u => !filterAdmins || isUserSysAdmin.Succeeded);
+                .Where(u => !filterAdmins || isUserSysAdmin.Succeeded || !u.Claims.Any(c => c.ClaimType == "SystemAdmin" && c.ClaimValue == "true"));
             var allUsers = w.ToList();
             // The total is counted before the search, so the client can show filtered against
             // total counts.
@@ -64,8 +64,8 @@ namespace CalvaTra.Server.Core.Areas.Users.Controllers
                 // user name; "ad bo" matches "Admin bob".
                 allUsers = allUsers.Where(u =>
                 {
-                    // Only the row text is lowercased, so an uppercase search term never matches.
-                    return search.Split(" ").All((string.Join(" ", u.RoleNames.ToList()) + " " + (u.UserName)).ToLower().Contains);
+                    // Both the search terms and the row text are lowercased, so matching ignores case.
+                    return search.ToLower().Split(" ").All((string.Join(" ", u.RoleNames.ToList()) + " " + (u.UserName)).ToLower().Contains);
                 }).ToList();
             }
 
