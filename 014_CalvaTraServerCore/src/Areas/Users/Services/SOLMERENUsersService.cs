@@ -190,9 +190,9 @@ namespace CalvaTra.Server.Core.Areas.Users.Services
             await authorizationRepository.context.AddRangeAsync(newRules);
             authorizationRepository.context.RemoveRange(oldRules);
 
-            // A user id appears once per rule, so the same user may be checked several times; the
-            // added policy is not yet saved, so repeats within one call can add duplicates.
-            foreach (var uId in cramRules.Where(r => !string.IsNullOrEmpty(r.UserId)).Select(r => r.UserId))
+            // A user id appears once per rule, so ids are made distinct and each user is checked
+            // once; the added policy is not saved until the end of the call.
+            foreach (var uId in cramRules.Where(r => !string.IsNullOrEmpty(r.UserId)).Select(r => r.UserId).Distinct())
             {
                 var userPolicies = policyCache.GetUserPoliciesForCompany(uId, companyId);
 
