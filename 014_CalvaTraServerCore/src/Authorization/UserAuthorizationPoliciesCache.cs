@@ -171,13 +171,12 @@ namespace CalvaTra.Server.Core.Authorization
                         })).ToList();
 
                     // Category rules expand to every report linked to the category, skipping
-                    // reports already held as direct policy strings; when the user has no
-                    // UserAuthorization row in this company, no category reports are added at all.
+                    // reports already held as direct policy strings.
                     reportPolicies.AddRange(context.ReportAuthorizationRules
                         .Where(r => r.UserId == userId || groupIds.Contains(r.UserGroupId))
                         .Include(r => r.Report).ThenInclude(r => r.CategoryLinks).ThenInclude(l => l.Category)
                         .Include(r => r.Category).ThenInclude(c => c.ReportLinks).ThenInclude(c => c.Report).ToList().Where(r => !string.IsNullOrEmpty(r.CategoryId) && (r.Category is not null))
-                        .SelectMany(r => r.Category.ReportLinks.Where(l => policyStrings is not null && !policyStrings.Any(a => a == l.ReportId)).Select(l => new CompanyAuthorizationPolicy()
+                        .SelectMany(r => r.Category.ReportLinks.Where(l => policyStrings is null || !policyStrings.Any(a => a == l.ReportId)).Select(l => new CompanyAuthorizationPolicy()
                         {
                             PolicyId = l.ReportId.CustomizeReportId(l.Report.IsCustom),
                             UserId = userId,
