@@ -203,6 +203,7 @@ namespace CalvaTra.Server.Core.Controllers
             if (companyId == null) { return CompanyNotFoundOnLegacyServer(); }
 
             var editUser = await userManager.FindByNameAsync(request.EditUsername);
+            if (editUser == null) return NotFound();
             var url = $"/users/roles?id={editUser.Id}";
 
             var redirect = redirectService.Add(url, request.Username, companyId);
