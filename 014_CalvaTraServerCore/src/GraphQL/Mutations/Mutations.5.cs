@@ -68,36 +68,41 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 				service.Stop();
             }
 
-			// If dll copy is needed.
-			if (input.DllSource is not null)
+			try
 			{
-				// Copy the new file over.
-				File.Copy(input.Directory + "\\" + input.DllSource, input.Directory + "\\" + input.Dll, true);
+				// If dll copy is needed.
+				if (input.DllSource is not null)
+				{
+					// Copy the new file over.
+					File.Copy(input.Directory + "\\" + input.DllSource, input.Directory + "\\" + input.Dll, true);
+				}
+
+				// If par copy is needed.
+				if (input.ParSource is not null)
+				{
+					// Copy the new file over.
+					File.Copy(input.Directory + "\\" + input.ParSource, input.Directory + "\\" + input.Par, true);
+				}
+
+				// If fmt copy is needed.
+				if (input.FmtSource is not null)
+				{
+					// Copy the new file over.
+					File.Copy(input.Directory + "\\" + input.FmtSource, input.Directory + "\\" + input.Fmt, true);
+				}
+
+				// Update the server.
+				await manager.UpdateAsync(server);
 			}
-
-			// If par copy is needed.
-			if (input.ParSource is not null)
+			finally
 			{
-				// Copy the new file over.
-				File.Copy(input.Directory + "\\" + input.ParSource, input.Directory + "\\" + input.Par, true);
+				// If was running.
+				if (isRunning)
+				{
+					// Start service.
+					service.Start();
+				}
 			}
-
-			// If fmt copy is needed.
-			if (input.FmtSource is not null)
-			{
-				// Copy the new file over.
-				File.Copy(input.Directory + "\\" + input.FmtSource, input.Directory + "\\" + input.Fmt, true);
-			}
-
-			// Update the server.
-			await manager.UpdateAsync(server);
-
-			// If was running.
-			if (isRunning)
-			{
-				// Start service.
-				service.Start();
-            }
 
 			// Return updated server.
 			return server;
@@ -408,31 +413,36 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 				serverService.Stop();
 			}
 
-			// Copy available files to current directory files.
-			updates.ForEach((LegacyServerFile f) =>
+			try
 			{
-				// If no source file.
-				if (f.AvailableFile == null) return;
-
-				// Calculate file name.
-				string fi = Path.Combine(server.Directory, f.AvailableFile.Name);
-
-				// If target exists.
-				if (File.Exists(fi))
+				// Copy available files to current directory files.
+				updates.ForEach((LegacyServerFile f) =>
 				{
-					// Delete target file.
-					File.Delete(fi);
-				}
+					// If no source file.
+					if (f.AvailableFile == null) return;
 
-				// Copy source to target.
-				File.Copy(f.AvailableFile.FullName, fi);
-			});
+					// Calculate file name.
+					string fi = Path.Combine(server.Directory, f.AvailableFile.Name);
 
-			// If was previously running.
-			if (running)
+					// If target exists.
+					if (File.Exists(fi))
+					{
+						// Delete target file.
+						File.Delete(fi);
+					}
+
+					// Copy source to target.
+					File.Copy(f.AvailableFile.FullName, fi);
+				});
+			}
+			finally
 			{
-				// Resume operation service.
-				serverService.Start();
+				// If was previously running.
+				if (running)
+				{
+					// Resume operation service.
+					serverService.Start();
+				}
 			}
 
 			// Return result.
