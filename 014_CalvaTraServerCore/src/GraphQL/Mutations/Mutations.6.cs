@@ -13,6 +13,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 		/// <param name="publicKey">The public key.</param>
 		/// <param name="service">The service.</param>
 		/// <returns></returns>
+		[Authorize]
 		public async Task<bool> PlaidExchangeTokenAsync(string publicKey, [Service] PlaidService service)
 		{
 			// Exchange public token for permanent token.
