@@ -76,6 +76,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             dbGroup.Updated = DateTime.Now;
             dbGroup.Name = userGroup.Name;
             dbGroup.Notes = userGroup.Notes;
+            var previousMembers = dbGroup.Members;
             dbGroup.Members = userGroup.Members;
             dbGroup.Policies = userGroup.Authorizations.Where(p => p.Type == PolicyType.Policy).Select(p => p.PolicyId).ToArray();
 
@@ -89,7 +90,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
 
             await repository.SaveChangesAsync();
 
-            foreach (var userId in dbGroup.Members)
+            foreach (var userId in dbGroup.Members.Union(previousMembers ?? dbGroup.Members))
             {
                 policiesCache.InvalidateCache(userId);
             }
