@@ -87,8 +87,15 @@ namespace CalvaTra.Server.Core.GraphQL.Queries.Companies
             return seedDataService.GetCompanySeedData();
         }
 
-        public async Task<string> CompanyBackupNameAsync([Service] CompanyBackupsService backupsService, string backupName, string companyId = null)
+        public async Task<string> CompanyBackupNameAsync([Service] CompanyBackupsService backupsService, [Service] IHttpContextAccessor accessor, [Service] IAuthorizationService authorizationService, string backupName, string companyId = null)
         {
+            bool authorized = string.IsNullOrEmpty(companyId)
+                ? (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded
+                : accessor.GetUser().HasClaim("CompanyAdmin", companyId) || (await authorizationService.AuthorizeAsync(accessor.GetUser(), new AuthorizedCompanyContext { CompanyId = companyId }, "CompanyAdmin")).Succeeded || (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded;
+            if (!authorized)
+            {
+                return null;
+            }
             string backupsPath = await backupsService.GetBackupsPathAsync(companyId);
             string basePath = Path.GetFullPath(string.IsNullOrEmpty(backupsPath) ? "." : backupsPath);
             string backupPath = Path.GetFullPath(Path.Combine(basePath, backupName));
