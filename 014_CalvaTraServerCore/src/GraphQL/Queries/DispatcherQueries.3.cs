@@ -12,6 +12,7 @@ using AuthorizeAttribute = HotChocolate.Authorization.AuthorizeAttribute;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -61,7 +62,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                 // Customer.ShipAddress2 (longitude).
                 searchResults.AddRange((await context.RentalSearchResults.FromSqlRaw($@"
     SELECT rentals.id, rentals.number,
-    CASE WHEN name.gps_latitude::text > '' THEN customer.secondary_address ELSE name.gps_latitude::text END AS lattitude, CASE WHEN name.gps_longitude::text > '' THEN customer.ship_address2 ELSE name.gps_longitude::text END AS longitude
+    CASE WHEN name.gps_latitude <> 0 THEN name.gps_latitude::text ELSE customer.secondary_address END AS lattitude, CASE WHEN name.gps_longitude <> 0 THEN name.gps_longitude::text ELSE customer.ship_address2 END AS longitude
     FROM rentals
     LEFT JOIN rental_details ON rental_details.rental_id = rentals.id
     LEFT JOIN item ON rental_details.item_id = item.id
@@ -71,16 +72,16 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
     OR customer.customer_vectors @@ to_tsquery({{0}})
     OR name.name_vectors @@ to_tsquery({{0}})) AND
     ((
-        {(allTime ? "true" : $"(SELECT start_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToShortDateString()}'")}
-        AND {(allTime ? "true" : $"(SELECT end_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToShortDateString()}'")}
+        {(allTime ? "true" : $"(SELECT start_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
+        AND {(allTime ? "true" : $"(SELECT end_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
     ) OR                    
     (
-        {(allTime ? "true" : $"(SELECT start_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToShortDateString()}'")}
-        AND {(allTime ? "true" : $"(SELECT end_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY start_date DESC LIMIT 1)::date <= '{endDate.ToShortDateString()}'")}
+        {(allTime ? "true" : $"(SELECT start_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
+        AND {(allTime ? "true" : $"(SELECT end_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY start_date DESC LIMIT 1)::date <= '{endDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
     ) OR
     (
-        {(allTime ? "true" : $"(SELECT start_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY end_date ASC LIMIT 1)::date >= '{startDate.ToShortDateString()}'")}
-        AND {(allTime ? "true" : $"(SELECT end_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToShortDateString()}'")}
+        {(allTime ? "true" : $"(SELECT start_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY end_date ASC LIMIT 1)::date >= '{startDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
+        AND {(allTime ? "true" : $"(SELECT end_date FROM rental_dates WHERE rental_dates.rental_id = rentals.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
     ))  
     ORDER BY rentals.id
     LIMIT 10
@@ -105,7 +106,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             {
                 searchResults.AddRange((await context.WorkOrderSearchResults.FromSqlRaw($@"
     SELECT work_order.id,
-    CASE WHEN name.gps_latitude::text > '' THEN customer.secondary_address ELSE name.gps_latitude::text END AS lattitude, CASE WHEN name.gps_longitude::text > '' THEN customer.ship_address2 ELSE name.gps_longitude::text END AS longitude
+    CASE WHEN name.gps_latitude <> 0 THEN name.gps_latitude::text ELSE customer.secondary_address END AS lattitude, CASE WHEN name.gps_longitude <> 0 THEN name.gps_longitude::text ELSE customer.ship_address2 END AS longitude
     FROM work_order
     LEFT JOIN work_order_detail ON work_order_detail.id = work_order.id
     LEFT JOIN item ON work_order_detail.item_id = item.id
@@ -115,16 +116,16 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
     OR customer.customer_vectors @@ to_tsquery({{0}})
     OR name.name_vectors @@ to_tsquery({{0}})) AND
     ((
-        {(allTime ? "true" : $"(SELECT start_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToShortDateString()}'")}
-        AND {(allTime ? "true" : $"(SELECT end_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToShortDateString()}'")}
+        {(allTime ? "true" : $"(SELECT start_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
+        AND {(allTime ? "true" : $"(SELECT end_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
     ) OR                    
     (
-        {(allTime ? "true" : $"(SELECT start_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToShortDateString()}'")}
-        AND {(allTime ? "true" : $"(SELECT end_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY start_date DESC LIMIT 1)::date <= '{endDate.ToShortDateString()}'")}
+        {(allTime ? "true" : $"(SELECT start_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
+        AND {(allTime ? "true" : $"(SELECT end_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY start_date DESC LIMIT 1)::date <= '{endDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
     ) OR
     (
-        {(allTime ? "true" : $"(SELECT start_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY end_date ASC LIMIT 1)::date >= '{startDate.ToShortDateString()}'")}
-        AND {(allTime ? "true" : $"(SELECT end_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToShortDateString()}'")}
+        {(allTime ? "true" : $"(SELECT start_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY end_date ASC LIMIT 1)::date >= '{startDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
+        AND {(allTime ? "true" : $"(SELECT end_date FROM work_order_dates WHERE work_order_dates.work_order_id = work_order.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
     ))                    
     ORDER BY work_order.id
     LIMIT 10
@@ -148,7 +149,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             {
                 searchResults.AddRange((await context.InvoiceSearchResults.FromSqlRaw($@"
     SELECT invoice.id,
-    CASE WHEN name.gps_latitude::text > '' THEN customer.secondary_address ELSE name.gps_latitude::text END AS lattitude, CASE WHEN name.gps_longitude::text > '' THEN customer.ship_address2 ELSE name.gps_longitude::text END AS longitude
+    CASE WHEN name.gps_latitude <> 0 THEN name.gps_latitude::text ELSE customer.secondary_address END AS lattitude, CASE WHEN name.gps_longitude <> 0 THEN name.gps_longitude::text ELSE customer.ship_address2 END AS longitude
     FROM invoice
     LEFT JOIN invoice_detail ON invoice_detail.id = invoice.id
     LEFT JOIN item ON invoice_detail.item_id = item.id
@@ -158,16 +159,16 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
     OR customer.customer_vectors @@ to_tsquery({{0}})
     OR name.name_vectors @@ to_tsquery({{0}})) AND
     ((
-        {(allTime ? "true" : $"(SELECT start_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToShortDateString()}'")}
-        AND {(allTime ? "true" : $"(SELECT end_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToShortDateString()}'")}
+        {(allTime ? "true" : $"(SELECT start_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
+        AND {(allTime ? "true" : $"(SELECT end_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
     ) OR                    
     (
-        {(allTime ? "true" : $"(SELECT start_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToShortDateString()}'")}
-        AND {(allTime ? "true" : $"(SELECT end_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY start_date DESC LIMIT 1)::date <= '{endDate.ToShortDateString()}'")}
+        {(allTime ? "true" : $"(SELECT start_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY start_date ASC LIMIT 1)::date >= '{startDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
+        AND {(allTime ? "true" : $"(SELECT end_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY start_date DESC LIMIT 1)::date <= '{endDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
     ) OR
     (
-        {(allTime ? "true" : $"(SELECT start_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY end_date ASC LIMIT 1)::date >= '{startDate.ToShortDateString()}'")}
-        AND {(allTime ? "true" : $"(SELECT end_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToShortDateString()}'")}
+        {(allTime ? "true" : $"(SELECT start_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY end_date ASC LIMIT 1)::date >= '{startDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
+        AND {(allTime ? "true" : $"(SELECT end_date FROM invoice_dates WHERE invoice_dates.invoice_id = invoice.id ORDER BY end_date DESC LIMIT 1)::date <= '{endDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)}'")}
     ))
     ORDER BY invoice.id
     LIMIT 10
