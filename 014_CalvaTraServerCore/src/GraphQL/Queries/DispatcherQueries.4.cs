@@ -49,20 +49,20 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             List<Coordinates> locations = new List<Coordinates>();
 
             // Each stop uses the first location of the ship-to name when one is set, otherwise the
-            // first location of the customer. Its date comes from the first shipment in the
-            // order's own shipment list, which may not be the shipment that put it on this load.
-            var workOrderCoordinates = load.Shipments.SelectMany(s => s.WorkOrders.Select(w => w.WorkOrder.ShipToName != null ? (w.WorkOrder.ShipToName.Locations.FirstOrDefault()?.Coordinates, w.WorkOrder.Shipments.First().Shipment.Date, w.WorkOrder.ShipToName.Locations.FirstOrDefault()?.CompleteAddress) : (w.WorkOrder.Customer.Locations.FirstOrDefault()?.Coordinates, w.WorkOrder.Shipments.First().Shipment.Date, w.WorkOrder.Customer.Locations.FirstOrDefault()?.CompleteAddress))).ToList();
-            var invoiceCoordinates = load.Shipments.SelectMany(s => s.Invoices.Select(w => w.Invoice.ShipToName != null ? (w.Invoice.ShipToName.Locations.FirstOrDefault()?.Coordinates, w.Invoice.Shipments.First().Shipment.Date, w.Invoice.ShipToName.Locations.FirstOrDefault()?.CompleteAddress) : (w.Invoice.Customer.Locations.FirstOrDefault()?.Coordinates, w.Invoice.Shipments.First().Shipment.Date, w.Invoice.Customer.Locations.FirstOrDefault()?.CompleteAddress))).ToList();
-            var rentalCoordinates = load.Shipments.SelectMany(s => s.Rentals.Select(w => w.Rental.ShippingCustomer != null ? (w.Rental.ShippingCustomer.Locations.FirstOrDefault()?.Coordinates, w.Rental.Shipments.First().Shipment.Date, w.Rental.ShippingCustomer.Locations.FirstOrDefault()?.CompleteAddress) : (w.Rental.Customer.Locations.FirstOrDefault()?.Coordinates, w.Rental.Shipments.First().Shipment.Date, w.Rental.Customer.Locations.FirstOrDefault()?.CompleteAddress))).ToList();
+            // first location of the customer. Its date comes from the shipment on this load that
+            // carries the order.
+            var workOrderCoordinates = load.Shipments.SelectMany(s => s.WorkOrders.Select(w => w.WorkOrder.ShipToName != null ? (w.WorkOrder.ShipToName.Locations.FirstOrDefault()?.Coordinates, s.Date, w.WorkOrder.ShipToName.Locations.FirstOrDefault()?.CompleteAddress) : (w.WorkOrder.Customer.Locations.FirstOrDefault()?.Coordinates, s.Date, w.WorkOrder.Customer.Locations.FirstOrDefault()?.CompleteAddress))).ToList();
+            var invoiceCoordinates = load.Shipments.SelectMany(s => s.Invoices.Select(w => w.Invoice.ShipToName != null ? (w.Invoice.ShipToName.Locations.FirstOrDefault()?.Coordinates, s.Date, w.Invoice.ShipToName.Locations.FirstOrDefault()?.CompleteAddress) : (w.Invoice.Customer.Locations.FirstOrDefault()?.Coordinates, s.Date, w.Invoice.Customer.Locations.FirstOrDefault()?.CompleteAddress))).ToList();
+            var rentalCoordinates = load.Shipments.SelectMany(s => s.Rentals.Select(w => w.Rental.ShippingCustomer != null ? (w.Rental.ShippingCustomer.Locations.FirstOrDefault()?.Coordinates, s.Date, w.Rental.ShippingCustomer.Locations.FirstOrDefault()?.CompleteAddress) : (w.Rental.Customer.Locations.FirstOrDefault()?.Coordinates, s.Date, w.Rental.Customer.Locations.FirstOrDefault()?.CompleteAddress))).ToList();
 
             // Field202 and Field203 hold the warehouse latitude and longitude. Parsing follows the
             // current culture.
             double warehouseLat = double.Parse(companyRecord.Field202.ToString() ?? "0"), warehouseLong = double.Parse(companyRecord.Field203.ToString() ?? "0");
             // Item1 is a point, so Y is read as latitude and X as longitude. A party with no
-            // location gives a null point and this line throws.
-            locations.AddRange(workOrderCoordinates.Select(c => new Coordinates { Lat = c.Item1.Y, Long = c.Item1.X, Date = c.Item2, Address = c.Item3 }));
-            locations.AddRange(invoiceCoordinates.Select(c => new Coordinates { Lat = c.Item1.Y, Long = c.Item1.X, Date = c.Item2, Address = c.Item3 }));
-            locations.AddRange(rentalCoordinates.Select(c => new Coordinates { Lat = c.Item1.Y, Long = c.Item1.X, Date = c.Item2, Address = c.Item3 }));
+            // location gives a null point and that stop is skipped.
+            locations.AddRange(workOrderCoordinates.Where(c => c.Item1 != null).Select(c => new Coordinates { Lat = c.Item1.Y, Long = c.Item1.X, Date = c.Item2, Address = c.Item3 }));
+            locations.AddRange(invoiceCoordinates.Where(c => c.Item1 != null).Select(c => new Coordinates { Lat = c.Item1.Y, Long = c.Item1.X, Date = c.Item2, Address = c.Item3 }));
+            locations.AddRange(rentalCoordinates.Where(c => c.Item1 != null).Select(c => new Coordinates { Lat = c.Item1.Y, Long = c.Item1.X, Date = c.Item2, Address = c.Item3 }));
 
             var companyZip = companyRecord.ZipCode;
             string warehouseAddress = $"{companyRecord?.StreetAddress} {companyZip.City}, {companyZip.State} {companyZip.Id}";
