@@ -46,7 +46,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             {
                 string type = resolverContext.Field.Name;
                 var mode = $"{(installations ? "Installations" : "")}{(services ? "Services" : "")}{(sales ? "Sales" : "")}";
-                var defaultDate = (type == "daily") ? DateTime.Now : DateTime.Now.Date.StartOfWeekDate();
+                var defaultDate = (type == "daily") ? DateTime.Now.Date : DateTime.Now.Date.StartOfWeekDate();
                 var endDate = (type == "daily") ? defaultDate.AddDays(1) : defaultDate.AddDays(7);
 
                 var user = await mongoRepository.FirstOrDefaultAsync<User>(u => u.Email == httpContextAccessor.HttpContext.User.Identity.Name);
@@ -86,7 +86,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             if (sales)
                             {
                                 invoiceDatesForWeekly1 = await context.InvoiceDatesReadOnly
-                                .Where(d => user.BranchCodes.Contains(d.BranchCode) && ((d.Recurring && (d.RecurringDate >= defaultDate && d.RecurringDate <= endDate)) || (!d.Recurring && ((defaultDate > d.Date && d.TransactionDate == null && d.Date.Between(defaultDate, endDate)) || (d.TransactionDate >= defaultDate.Date && d.TransactionDate <= endDate)))))
+                                .Where(d => user.BranchCodes.Contains(d.BranchCode) && ((d.Recurring && (d.RecurringDate >= defaultDate && d.RecurringDate <= endDate)) || (!d.Recurring && ((defaultDate <= d.Date && d.TransactionDate == null && d.Date.Between(defaultDate, endDate)) || (d.TransactionDate >= defaultDate.Date && d.TransactionDate <= endDate)))))
                                 .ToListAsync();
 
                                 var invoiceDatesForWeekly2 = await context.InvoiceDatesReadOnly
@@ -115,8 +115,9 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             }
             catch (Exception ex)
             {
+                NLog.LogManager.GetLogger(nameof(DispatcherQueries)).Error(ex, "[DispatcherQueries] Query 'GetDailyLoads' failed.");
+                throw;
             }
-            return new List<DailyLoad>();
         }
 
         [GraphQLNonNullType]
@@ -168,7 +169,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             if (openService || sale)
                             {
                                 ipsForDaily = await context.InvoiceDateAddressesReadOnly
-                                        .Where(d => (!d.TransactionDate.HasValue && isBetween(d.Recurring ? d.RecurringDate : d.Date, startDate, endDate)) || (d.TransactionDate.HasValue && isBetween(d.Recurring ? d.RecurringDate : d.Date, startDate, endDate)) || (d.TransactionDate.HasValue && isBetween(d.TransactionDate, startDate, endDate)))
+                                        .Where(d => user.BranchCodes.Contains(d.BranchCode) && ((!d.TransactionDate.HasValue && isBetween(d.Recurring ? d.RecurringDate : d.Date, startDate, endDate)) || (d.TransactionDate.HasValue && isBetween(d.Recurring ? d.RecurringDate : d.Date, startDate, endDate)) || (d.TransactionDate.HasValue && isBetween(d.TransactionDate, startDate, endDate))))
                                         .Select(d => new AddressGrouping
                                         {
                                             Address = new ValueTuple<string, ZipCode>(d.StreetAddress + d.StreetAddress2, (d.ZipCodeCity == null && d.ZipCodeState == null && d.ZipCodeZip == null && d.ZipCodeCounty == null && d.ZipCodeCountry == null) ? null : new ZipCode()
@@ -282,7 +283,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             var wosForWeekly = new List<AddressGrouping>();
                             if (openCart || openService || installations || services)
                                 wosForWeekly = await context.WorkOrderDateAddressesReadOnly
-                                    .Where(w => user.BranchCodes.Contains(w.BranchCode) && user.BranchCodes.Contains(w.BranchCode) && (openCart || w.Type != InvoiceType.OpenCart.ToString()) && (openService || w.Type != "OpenService") && (installations || w.Type != "Installations") && (services || w.Type != "Services"))
+                                    .Where(w => (startDate <= (w.Recurring ? w.RecurringDate : w.Date) && (w.Recurring ? w.RecurringDate : w.Date) < endDate) && user.BranchCodes.Contains(w.BranchCode) && user.BranchCodes.Contains(w.BranchCode) && (openCart || w.Type != InvoiceType.OpenCart.ToString()) && (openService || w.Type != "OpenService") && (installations || w.Type != "Installations") && (services || w.Type != "Services"))
                                     .Select(d => new AddressGrouping
                                     {
                                         Address = new ValueTuple<string, ZipCode>((d.ZipCodeCity == null && d.ZipCodeState == null && d.ZipCodeZip == null && d.ZipCodeCounty == null && d.ZipCodeCountry == null) ? d.StreetAddress + " " + d.StreetAddress2 : d.StreetAddress + " " + d.ZipCodeCity + "," + " " + d.ZipCodeState + " " + d.ZipCodeZip, (d.ZipCodeCity == null && d.ZipCodeState == null && d.ZipCodeZip == null && d.ZipCodeCounty == null && d.ZipCodeCountry == null) ? null : new ZipCode()
