@@ -65,8 +65,8 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             && r.StartDate.Date <= endDate.Date 
                             || r.EndDate.Date <= endDate.Date 
                             && r.EndDate.Date >= startDate.Date 
-                            || r.EndDate.Date <= startDate.Date 
-                            && r.StartDate.Date >= endDate.Date))
+                            || r.StartDate.Date <= startDate.Date 
+                            && r.EndDate.Date >= endDate.Date))
                     .ToListAsync();
 
                 foreach (Invoice i in invoices)
@@ -91,12 +91,12 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                     // work order and rental pins that share a shipment id.
                     var pinDetails = i.Shipments.Select(s => new PinDetailsDTO()
                     {
-                        Id = "Invoice::" + s.Shipment.id,
+                        Id = s.Shipment != null ? "Invoice::" + s.Shipment.id : "Invoice::" + s.Id,
                         BillToName = i.Customer.BillToName,
                         DateOrdered = i.InvoiceDate.ToString(InvoiceModetype.Word),
                         InvoiceNumber = i.InvoiceNumber,
                         locationDescription = $"{i.ShipToName?.BillToName ?? i.Customer.BillToName} #{i.Customer.CustomerNumber}",
-                        Product = s.Shipment.Product?.Description ?? "N/A",
+                        Product = s.Shipment?.Product?.Description ?? "N/A",
                         Quantity = s.Quantity,
                         ShipCity = i.ShipToName?.City ?? i.Customer.City,
                         ShipName = i.ShipToName?.BillToName,
@@ -116,8 +116,8 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                     // location is placed at 0,0.
                     addresses.Add(new AddressGrouping
                     {
-                        Longitude = location?.Coordinates.Y ?? 0,
-                        Latitude = location?.Coordinates.X ?? 0,
+                        Longitude = location?.Coordinates?.Y ?? 0,
+                        Latitude = location?.Coordinates?.X ?? 0,
                         Address = i.ShipToName?.ZipCode == null
                             ? (i.Customer?.StreetAddress, i.Customer?.ZipCode)
                             : (i.ShipToName.StreetAddress, i.ShipToName.ZipCode),
@@ -143,8 +143,8 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             && r.StartDate.Date <= endDate.Date
                             || r.EndDate.Date <= endDate.Date
                             && r.EndDate.Date >= startDate.Date
-                            || r.EndDate.Date <= startDate.Date
-                            && r.StartDate.Date >= endDate.Date))
+                            || r.StartDate.Date <= startDate.Date
+                            && r.EndDate.Date >= endDate.Date))
                     .ToListAsync();
 
                 foreach (WorkOrder w in workOrders)
@@ -168,12 +168,12 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                     // pins. The work order number fills the InvoiceNumber field.
                     var pinDetails = w.Shipments.Select(s => new PinDetailsDTO()
                     {
-                        Id = "WorkOrder::" + s.Shipment.id,
+                        Id = s.Shipment != null ? "WorkOrder::" + s.Shipment.id : "WorkOrder::" + s.Id,
                         BillToName = w.Customer.BillToName,
                         DateOrdered = w.WorkOrderDate.ToString(WorkOrderModeType.Word),
                         InvoiceNumber = w.WorkOrderNumber,
                         locationDescription = $"{w.ShipToName?.BillToName ?? w.Customer.BillToName} #{w.Customer.CustomerNumber}",
-                        Product = s.Shipment.Product?.Description ?? "N/A",
+                        Product = s.Shipment?.Product?.Description ?? "N/A",
                         Quantity = s.Quantity,
                         ShipCity = w.ShipToName?.City ?? w.Customer.City,
                         ShipName = w.ShipToName?.BillToName,
@@ -218,8 +218,8 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             && r.StartDate.Date <= endDate.Date
                             || r.EndDate.Date <= endDate.Date
                             && r.EndDate.Date >= startDate.Date
-                            || r.EndDate.Date <= startDate.Date
-                            && r.StartDate.Date >= endDate.Date))
+                            || r.StartDate.Date <= startDate.Date
+                            && r.EndDate.Date >= endDate.Date))
                     .ToListAsync();
 
                 foreach (Rental r in rentals)
@@ -243,12 +243,12 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                     // The rental number fills InvoiceNumber.
                     var pinDetails = r.Shipments.Select(s => new PinDetailsDTO()
                     {
-                        Id = "Rental::" + s.Shipment.id,
+                        Id = s.Shipment != null ? "Rental::" + s.Shipment.id : "Rental::" + s.Id,
                         BillToName = r.Customer.BillToName,
                         DateOrdered = r.RentalDate.ToString(RentalViewType.Word),
                         InvoiceNumber = r.RentalNumber,
                         locationDescription = $"{r.ShipToName?.BillToName ?? r.Customer.BillToName} #{r.Customer.CustomerNumber}",
-                        Product = s.Shipment.Product?.Description ?? "N/A",
+                        Product = s.Shipment?.Product?.Description ?? "N/A",
                         Quantity = s.Quantity,
                         ShipCity = r.ShipToName?.City ?? r.Customer.City,
                         ShipName = r.ShipToName?.BillToName,
