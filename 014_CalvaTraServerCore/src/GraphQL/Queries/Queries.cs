@@ -186,7 +186,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
 
                 if (otherCount > 0)
                 {
-                    newResults.Add(new LabeledStatisticValue(string.Join(", ", ids), otherCount, string.Join(", ", labels)));
+                    newResults.Add(new LabeledStatisticValue(string.Join(", ", labels), otherCount, string.Join(", ", ids)));
                 }
 
                 return newResults;
@@ -358,6 +358,7 @@ ORDER BY d.id";
         /// <param name="factory"></param>
         /// <param name="customerId"></param>
         /// <returns></returns>
+        [Authorize(Policy = "CustomersRead")]
         public async Task<List<StatisticValue>> CustomerOrdersByMonth([Service] CompanyDbFactory factory, string customerId)
         {
             var now = DateTime.Now;
@@ -1032,6 +1033,7 @@ ORDER BY p.customer_id, period
         /// <param name="serverId"></param>
         /// <param name="manager"></param>
         /// <returns></returns>
+        [Authorize(Policy = "SystemAdmin")]
         public async Task<LegacyServerLogsResult> LegacyServerLogs(string serverId, [Service] ServerManagerService manager)
         {
             var service = manager.GetRequiredService(serverId);
