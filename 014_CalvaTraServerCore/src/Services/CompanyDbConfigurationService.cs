@@ -33,7 +33,7 @@ namespace CalvaTra.Server.Core.Services
                 options
                     .UseNpgsql(connectionString, x => x.UseNetTopologySuite())
                     .UseSnakeCaseNamingConvention()
-                    .EnableSensitiveDataLogging()
+                    .EnableSensitiveDataLogging(false)
                     .EnableDetailedErrors();
             }
         }
