@@ -24,7 +24,7 @@ namespace CalvaTra.Server.Core.Services
 
         public async Task<Email> SendEmailAsync(string id)
         {
-            var email = await context.Emails.FirstOrDefaultAsync(e => e.Id == id);
+            var email = await context.Emails.Include(e => e.Attachments).FirstOrDefaultAsync(e => e.Id == id);
             var emailMessage = new MimeMessage();
             emailMessage.From.Add(new MailboxAddress(email.FromName, email.From));
             emailMessage.To.Add(new MailboxAddress(email.ToName, email.To));
