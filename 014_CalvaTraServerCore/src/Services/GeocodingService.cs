@@ -78,9 +78,12 @@ namespace CalvaTra.Server.Core.Services
                     existing.CustomerId = customer.Id;
                     // Only the customer path records a verification on a reused position; the
                     // other entity types just relink.
-                    existing.Verifications.Add(new Verification { Date = DateTime.Now, Provider = coords.VerificationProvider.ToString(), VerificationId = coords.VerificationId });
+                    if (coords != null)
+                    {
+                        existing.Verifications.Add(new Verification { Date = DateTime.Now, Provider = coords.VerificationProvider.ToString(), VerificationId = coords.VerificationId });
+                    }
                 }
-                else
+                else if (coords != null)
                 {
                     // New positions store latitude as X and longitude as Y, the same order used in
                     // the match above; changing one side alone stops matches from being found.
@@ -141,7 +144,7 @@ namespace CalvaTra.Server.Core.Services
                 {
                     existing.NameId = name.Id;
                 }
-                else
+                else if (coords != null)
                 {
                     var toSave = new Location()
                     {
@@ -193,7 +196,7 @@ namespace CalvaTra.Server.Core.Services
                 {
                     existing.VendorId = vendor.Id;
                 }
-                else
+                else if (coords != null)
                 {
                     var toSave = new Location()
                     {
@@ -246,7 +249,7 @@ namespace CalvaTra.Server.Core.Services
                 {
                     existing.EmployeeId = employee.Id;
                 }
-                else
+                else if (coords != null)
                 {
                     var toSave = new Location()
                     {
