@@ -130,7 +130,11 @@ public class ServerManagerService
 			ApplicationDbContext context = scope.ServiceProvider.GetRequiredService<ApplicationDbContext>();
 			config = await GetByIdAsync(context, id);
 
-			// An unknown id gives a null config here, and Remove is then called with null.
+			// An unknown id gives a null config here, and there is then nothing to remove.
+			if (config == null)
+			{
+				return;
+			}
 			context.Remove(config);
 			await context.SaveChangesAsync();
 		}
