@@ -210,7 +210,10 @@ public class ServerService
 				RequiresAuthorization = proc.ExitCode == AUTHORIZATION_REQUIRED_CODE;
 			}
 			outputLog.AppendFormat("Process exited at {0} with code {1}\n", proc.ExitTime, proc.ExitCode);
-			process = null;
+			if (sender == process)
+			{
+				process = null;
+			}
 		}
 		SendStatusEvent();
 		logger.LogInformation(
