@@ -31,7 +31,7 @@ namespace CalvaTra.Server.Core.Services
         public void ScheduleMigrationAsync(string companyId, string migration)
         {
             System.Threading.Tasks.Task.Factory.StartNew(() => ExecuteMigrationStepsAsync(companyId, migration), 
-                TaskCreationOptions.LongRunning);
+                TaskCreationOptions.LongRunning).Unwrap().ContinueWith(t => logger.LogError(t.Exception, "Error migrating company " + companyId + "."), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         private async Task ExecuteMigrationStepsAsync(string companyId, string destMigration)
@@ -54,7 +54,13 @@ namespace CalvaTra.Server.Core.Services
                 int adder = currentMigrationIndex < latestMigrationIndex ? 1 : -1;
                 if (currentMigrationIndex < 0 || latestMigrationIndex < 0)
                 {
+                    Log("company_migrate_status", destMigration, MigrationStatus.Failed, "The migrations in the database and the migrations in the dbContext do not match. No migrations are possible in this state.");
                     throw new System.InvalidOperationException("The migrations in the database and the migrations in the dbContext do not match. No migrations are possible in this state.");
+                }
+                if (diff == 0)
+                {
+                    Log("company_migrate_status", destMigration, MigrationStatus.Completed);
+                    return;
                 }
                 
                 if (adder < 0)
@@ -83,7 +89,7 @@ namespace CalvaTra.Server.Core.Services
                     if (migrationToApply != destMigration)
                     {
                         System.Threading.Tasks.Task.Factory.StartNew(() => ExecuteMigrationStepsAsync(companyId, destMigration), 
-                            TaskCreationOptions.LongRunning);
+                            TaskCreationOptions.LongRunning).Unwrap().ContinueWith(t => logger.LogError(t.Exception, "Error migrating company " + companyId + "."), TaskContinuationOptions.OnlyOnFaulted);
                     }
                 }
                 catch (System.Exception e)
