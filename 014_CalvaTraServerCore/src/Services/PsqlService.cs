@@ -66,8 +66,8 @@ namespace CalvaTra.Server.Core.Services
             }
 
             // Stream end raises the events with null data, which adds a blank line.
-            process.OutputDataReceived += (e, a) => psqlOutput.AppendLine(a.Data);
-            process.ErrorDataReceived += (e, a) => psqlOutput.AppendLine(a.Data);
+            process.OutputDataReceived += (e, a) => { lock (psqlOutput) psqlOutput.AppendLine(a.Data); };
+            process.ErrorDataReceived += (e, a) => { lock (psqlOutput) psqlOutput.AppendLine(a.Data); };
 
             process.Start();
             process.BeginOutputReadLine();
