@@ -171,7 +171,7 @@ namespace CalvaTra.Server.Core.Services
                             // characters, and the screen index is the first segment minus one.
                             // CramId "4-5" gives screen index 3 and code "05".
                             var s = String.Join("", splitted.Last().Where(c => Char.IsDigit(c))).PadLeft(2, '0');
-                            var screen = Int32.Parse(splitted.First()) - 1;
+                            var screen = Int32.Parse(String.Join("", splitted.First().Where(c => Char.IsDigit(c)))) - 1;
                             if (!screens[screen].Split(2).Contains(s))
                             {
                                 screens[screen] += s;
@@ -200,9 +200,9 @@ namespace CalvaTra.Server.Core.Services
                 }
 
                 // When the number of distinct CategoryId values among the built rules (null from
-                // single-report rules counts as one) equals the number of categories, all rules
+                // single-report rules is not counted) equals the number of categories, all rules
                 // are replaced by one AllowAll rule.
-                if (groups.Count == reportAuthorizationRules.GroupBy(r => r.CategoryId).Count() && groups.Count > 0)
+                if (groups.Count == reportAuthorizationRules.Where(r => r.CategoryId != null).GroupBy(r => r.CategoryId).Count() && groups.Count > 0)
                 {
                     reportAuthorizationRules = new List<ReportAuthorizationRule>()
                     {
@@ -216,9 +216,8 @@ namespace CalvaTra.Server.Core.Services
                 }
 
                 var existingReportAuths = await context.ReportAuthorizationRules.Where(r => r.UserId == userId).AsNoTracking().Where(r => r.UserGroupId == groupId).ToListAsync();
-                // Rules are matched on ReportId, CategoryId and AllowAll only, so a rule that
-                // differs just in ReportIsCustom counts as unchanged.
-                foreach (var toRemove in existingReportAuths.Where(a => !reportAuthorizationRules.Any(r => r.ReportId == a.ReportId && r.CategoryId == a.CategoryId && r.AllowAll == a.AllowAll)))
+                // Rules are matched on ReportId, ReportIsCustom, CategoryId and AllowAll.
+                foreach (var toRemove in existingReportAuths.Where(a => !reportAuthorizationRules.Any(r => r.ReportId == a.ReportId && r.ReportIsCustom == a.ReportIsCustom && r.CategoryId == a.CategoryId && r.AllowAll == a.AllowAll)))
                 {
                     // The existing rules were read with AsNoTracking, so each one is loaded again
                     // as a tracked entity before it is removed.
@@ -228,7 +227,7 @@ namespace CalvaTra.Server.Core.Services
 
                 // Only new rules get timestamps and a fresh id. Rules that are kept stay
                 // untouched.
-                foreach (var toAdd in reportAuthorizationRules.Where(a => !existingReportAuths.Any(r => r.ReportId == a.ReportId && r.CategoryId == a.CategoryId && r.AllowAll == a.AllowAll)))
+                foreach (var toAdd in reportAuthorizationRules.Where(a => !existingReportAuths.Any(r => r.ReportId == a.ReportId && r.ReportIsCustom == a.ReportIsCustom && r.CategoryId == a.CategoryId && r.AllowAll == a.AllowAll)))
                 {
                     toAdd.Added = DateTime.Now;
                     toAdd.Updated = DateTime.Now;
@@ -283,8 +282,8 @@ namespace CalvaTra.Server.Core.Services
                         Type = PolicyType.Report,
                     })).ToList());
                     // Reports already produced by single-report rules are skipped. The check
-                    // compares against PolicyId, which may carry the "-custom" suffix.
-                    policies.AddRange(reportAuths.Where(r => !string.IsNullOrEmpty(r.CategoryId)).SelectMany(r => r.Category.ReportLinks.Where(l => !policies.Any(a => a.PolicyId == l.ReportId)).Select(l => new CompanyAuthorizationPolicy()
+                    // compares the suffixed report id against PolicyId within the same company.
+                    policies.AddRange(reportAuths.Where(r => !string.IsNullOrEmpty(r.CategoryId)).SelectMany(r => r.Category.ReportLinks.Where(l => !policies.Any(a => a.CompanyId == company && a.PolicyId == l.ReportId.CustomizeReportId(l.Report.IsCustom))).Select(l => new CompanyAuthorizationPolicy()
                     {
                         PolicyId = l.ReportId.CustomizeReportId(l.Report.IsCustom),
                         UserId = userId,
