@@ -21,7 +21,7 @@ namespace CalvaTra.Server.Core.Services
         {
             var folderSeedData = GetFolderSeedData();
 
-            var standardOptions = folderSeedData.Item2.ToList();
+            var standardOptions = folderSeedData.Item2?.ToList() ?? new List<SeedDataOption>();
 
             // Add additional non json figured entities manually
             standardOptions.AddRange(new List<SeedDataOption>
@@ -128,14 +128,14 @@ namespace CalvaTra.Server.Core.Services
                 Table = f.Table,
             }).ToList();
 
-            // Each subfolder becomes one option keyed by its FolderName, with its own options
+            // Each subfolder with a config.json becomes one option keyed by its FolderName, with its own options
             // nested as Items. GetDirectories returns rooted paths, so the Path.Combine call
             // yields f unchanged.
             options.AddRange(Directory.GetDirectories(folder).Select(f => new
             {
                 key = f,
                 options = ParseFolder(Path.Combine(folder,f))
-            }).Select(f=> new SeedDataOption
+            }).Where(f => f.options.Item1 != null).Select(f=> new SeedDataOption
             {
                 Items = f.options.Item2,
                 Key = f.options.Item1.FolderName,
@@ -143,12 +143,12 @@ namespace CalvaTra.Server.Core.Services
                 Value = true
             }).ToList());
 
-            // FolderName is the last backslash-separated segment of the path. MaxMigration carries
+            // FolderName is the last segment of the path. MaxMigration carries
             // the DatabaseVersion from config.json.
             return (new SeedDataMetadata
             {
                 Category = item.Category,
-                FolderName = folder.Split("\\").Last(),
+                FolderName = Path.GetFileName(folder),
                 MaxMigration = item.DatabaseVersion
             }, options);
         }
