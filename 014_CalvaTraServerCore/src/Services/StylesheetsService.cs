@@ -124,7 +124,7 @@ namespace CalvaTra.Server.Core.Services
 			// "report.v2"; a name with no '.' makes Substring get -1 and throw.
 			await stylesheetsService.AddAsync(new Stylesheet() {
 				IsCustom = asCustom,
-				Styles = Encoding.ASCII.GetBytes(text),
+				Styles = Encoding.UTF8.GetBytes(text),
 				Name = fileName.Substring(0, fileName.LastIndexOf('.'))
 			});
 		}
