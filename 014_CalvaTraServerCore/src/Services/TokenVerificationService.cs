@@ -99,14 +99,15 @@ namespace CalvaTra.Server.Core.Services
 			do {
 				oldTokens = tokens;
 				newTokens = new Token[oldTokens.Length];
+				result = false;
 
 				var index = 0;
 				for (var i = 0; i < oldTokens.Length; i++) {
 					var oldToken = oldTokens[i];
 					if (!oldToken.IsExpired) {
 						if (!result && oldToken.IsEqual(data)) {
-							// The retry loop keeps result from an earlier attempt, so later
-							// attempts skip matching and only rebuild.
+							// Each attempt recomputes result from the current array, so a match
+							// counts only when its removal is published.
 							result = true;
 							continue;
 						}
