@@ -110,7 +110,10 @@ namespace CalvaTra.Server.Core.Services
                     foreach (var header in elementChildren) {
                         // Column positions come from IndexOf, so if two children compare equal
                         // they share the first one's column.
-                        VisitTextBox(header, elementChildren.IndexOf(header) + 1, this.row, true);
+                        if (header is TextBox)
+                        {
+                            VisitTextBox(header, elementChildren.IndexOf(header) + 1, this.row, true);
+                        }
                     }
                     this.row += 1;
                     this.headers = true;
