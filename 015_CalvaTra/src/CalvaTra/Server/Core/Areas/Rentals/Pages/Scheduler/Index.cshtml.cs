@@ -484,7 +484,7 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Scheduler
 
                         var url = new URL(window.location.href);
                         var databaseEvent = {
-                            CustomerId: url.searchParams.get(""customerId""),
+                            CustomerId: url.searchParams.get(""customerId"") ?? url.searchParams.get(""filterby""),
                             ItemId: dragging.ItemId,
                             ParentId: dragging.ParentId,
                             Start: slot.startDate,
@@ -536,7 +536,7 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Scheduler
 
         function openCustomerSearch() {
             searchWindow.center().open();
-            setInterval(function () {
+            setTimeout(function () {
                 $(""[aria-owns=customerSearchSelect_listbox]"").focus();
             }, 200);
         }
