@@ -373,6 +373,7 @@ __Microsoft_AspNetCore_Mvc_TagHelpers_PartialTagHelper.Name = (string)__tagHelpe
         if (rental !== null) {
             if (type !== """") {
                 $(""#autobutton"").text(""Complete "" + type);
+                $(""#autobutton"").css(""display"", """");
             } else {
                 $(""#autobutton"").css(""display"", ""no");
             // Delivery shows log statuses 3, 1, 0 and null, and Pickup shows 4, 0, 1 and null. An
