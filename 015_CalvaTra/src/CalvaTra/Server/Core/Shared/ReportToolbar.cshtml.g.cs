@@ -105,7 +105,7 @@ WriteAttributeValue("", 22, (string)ViewData["printUrl"], 22, 32, false);
             WriteLiteral(" target=\"_blank\"><i class=\"icon print\"></i>Print</a>\r\n<a class=\"item\"");
             BeginWriteAttribute("href", " href=\"", 124, "\"", 162, 1);
 #line 4 "/Areas/Server/Views/Pages/Shared/_ReportToolbar.cshtml"
-WriteAttributeValue("", 131, (string)ViewData["printUrl"], 131, 31, false);
+WriteAttributeValue("", 131, (string)ViewData["pdfUrl"], 131, 31, false);
 
 #line default
 #line hidden
@@ -113,7 +113,7 @@ WriteAttributeValue("", 131, (string)ViewData["printUrl"], 131, 31, false);
             WriteLiteral(" target=\"_blank\"><i class=\"icon file pdf\"></i>PDF</a>\r\n<a class=\"item\"");
             BeginWriteAttribute("href", " href=\"", 233, "\"", 272, 1);
 #line 5 "/Areas/Server/Views/Pages/Shared/_ReportToolbar.cshtml"
-WriteAttributeValue("", 240, (string)ViewData["printUrl"], 240, 32, false);
+WriteAttributeValue("", 240, (string)ViewData["exportUrl"], 240, 32, false);
 
 #line default
 #line hidden
