@@ -67,7 +67,7 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Here
 			var locationResult = new CalvaTra.DataModels.Addresses.Lookup.Address
 			{
 				Street = result?.Address?.Street,
-				HouseNumber = address,
+				HouseNumber = result?.Address?.HouseNumber,
 				Latitude = result?.Position?.Lat,
 				Longitude = result?.Position?.Lng,
 				PostalCode = new PostalCode
@@ -114,6 +114,7 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Here
 	public class HereMapsAddress
 	{
 		public string Street { get; set; }
+		public string HouseNumber { get; set; }
 		public string Postalcode { get; set; }
 		public string City { get; set; }
 		public string County { get; set; }
