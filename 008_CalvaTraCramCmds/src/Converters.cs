@@ -133,7 +133,7 @@ namespace CalvaTra.CramCmds
                 DateTime fieldContentDate = DateTime.MinValue;
                 if (!string.IsNullOrWhiteSpace(fieldContents))
                 {
-                    DateTime.TryParse(fieldContents,
+                    DateTime.TryParse(fieldContents, CultureInfo.InvariantCulture, DateTimeStyles.None,
                                       out fieldContentDate);
                 }
 
