@@ -116,6 +116,11 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Guest
         public async Task<IActionResult> OnPostAsync()
         {
             var rental = await rentalsService.GetByIdAsync(Rental.Id);
+            if (rental == null)
+            {
+                return NotFound();
+            }
+
             rental.Status = RentalStatus.InProgress;
             await rentalsService.UpdateAsync(rental);
             await rentalsService.AddSignatureAsync(Rental.Id, Signature);
