@@ -218,7 +218,10 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 		public async Task<bool> LegacyServerDelete([Service] ServerManagerService serverManagerService, LegacyServerDeleteInput input)
 		{
 			// Retrieve server directory.
-			string directory = (await serverManagerService.GetByIdAsync(input.Id)).Directory;
+			LegacyServer server = await serverManagerService.GetByIdAsync(input.Id);
+			if (server == null)
+				return false;
+			string directory = server.Directory;
 
 			// Delete from manager (removes the service).
 			await serverManagerService.DeleteAsync(input.Id);
