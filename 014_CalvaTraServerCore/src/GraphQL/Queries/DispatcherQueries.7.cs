@@ -90,8 +90,8 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                 var l = invoice.ShipToName?.Locations == null ? invoice.Customer.Locations.FirstOrDefault() : invoice.ShipToName.Locations.FirstOrDefault();
                 addresses.Add(new AddressGrouping()
                 {
-                    Longitude = l?.Coordinates.Y ?? 0,
-                    Latitude = l?.Coordinates.X ?? 0,
+                    Longitude = l?.Coordinates?.Y ?? 0,
+                    Latitude = l?.Coordinates?.X ?? 0,
                     Address = invoice.ShipToName?.ZipCode == null ? (invoice.Customer?.StreetAddress, invoice.Customer?.ZipCode) : (invoice.ShipToName.StreetAddress, invoice.ShipToName.ZipCode),
 
                     TransactionShipments = new(invoice.Shipments),
@@ -133,8 +133,8 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                 var l = w.ShipToName?.Locations == null ? w.Customer.Locations.FirstOrDefault() : w.ShipToName.Locations.FirstOrDefault();
                 addresses.Add(new AddressGrouping()
                 {
-                    Longitude = l?.Coordinates.Y ?? 0,
-                    Latitude = l?.Coordinates.X ?? 0,
+                    Longitude = l?.Coordinates?.Y ?? 0,
+                    Latitude = l?.Coordinates?.X ?? 0,
                     Address = w.ShipToName?.ZipCode == null ? (w.Customer?.StreetAddress, w.Customer?.ZipCode) : (w.ShipToName.StreetAddress, w.ShipToName.ZipCode),
 
                     TransactionShipments = new(w.Shipments),
@@ -172,8 +172,8 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                 var l = r.ShippingCustomer?.Locations == null ? r.Customer.Locations.FirstOrDefault() : r.ShippingCustomer.Locations.FirstOrDefault();
                 addresses.Add(new AddressGrouping()
                 {
-                    Longitude = l?.Coordinates.Y ?? 0,
-                    Latitude = l?.Coordinates.X ?? 0,
+                    Longitude = l?.Coordinates?.Y ?? 0,
+                    Latitude = l?.Coordinates?.X ?? 0,
                     Address = r.ShippingCustomer?.ZipCode == null ? (r.Customer?.StreetAddress, r.Customer?.ZipCode) : (r.ShippingCustomer.StreetAddress, r.ShippingCustomer.ZipCode),
 
                     TransactionShipments = new(r.Shipments),

@@ -291,8 +291,8 @@ ORDER BY d.id";
                   {
                       i.CustomerId,
                       i.Customer.Name,
-                      X = i.Customer.Locations.Count > 0 ? i.Customer.Locations.First().Coordinates.X : 0d,
-                      Y = i.Customer.Locations.Count > 0 ? i.Customer.Locations.First().Coordinates.Y : 0d,
+                      X = i.Customer.Locations.Count > 0 && i.Customer.Locations.First().Coordinates != null ? i.Customer.Locations.First().Coordinates.X : 0d,
+                      Y = i.Customer.Locations.Count > 0 && i.Customer.Locations.First().Coordinates != null ? i.Customer.Locations.First().Coordinates.Y : 0d,
                   })
                   .Select(i => new CustomerSalesStatistic()
                   {
