@@ -128,7 +128,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             {
                 string type = resolverContext.Field.Name;
                 var mode = $"{(openCart ? "OpenCart" : "")}{(openService ? "OpenService" : "")}{(sale ? "Sales" : "")}{(installations ? "Installations" : "")}{(services ? "Services" : "")}";
-                var startDate = ((type == "daily") ? ((string.IsNullOrWhiteSpace(startDateString)) ? DateTime.Now : startDateString.ToDate()) : ((string.IsNullOrWhiteSpace(startDateString)) ? DateTime.Now.Date.StartOfWeekDate() : startDateString.ToDate()));
+                var startDate = ((type == "daily") ? ((string.IsNullOrWhiteSpace(startDateString)) ? DateTime.Now.Date : startDateString.ToDate()) : ((string.IsNullOrWhiteSpace(startDateString)) ? DateTime.Now.Date.StartOfWeekDate() : startDateString.ToDate()));
                 var endDate = ((type == "daily") ? startDate.AddDays(1) : ((string.IsNullOrWhiteSpace(endDateString)) ? startDate.AddDays(7) : endDateString.ToDate()));
 
                 var user = await mongoRepository.FirstOrDefaultAsync<User>(u => u.Email == httpContextAccessor.HttpContext.User.Identity.Name);
