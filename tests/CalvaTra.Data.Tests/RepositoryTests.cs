@@ -150,6 +150,30 @@ namespace CalvaTra.Data.Tests
         }
 
         [Fact]
+        public async Task EditingAnInvoiceLineSetsTheDeliveryWeightFromTheLinesInsteadOfAddingToIt()
+        {
+            using (var db = database.CreateContext())
+            {
+                await db.AddAsync(new Customer { Id = "C3", Name = "Baker" });
+                var invoice = new Invoice { CustomerId = "C3", DeliveryDate = new DateTime(2024, 6, 1) };
+                await db.AddAsync(invoice);
+                await db.SaveChangesAsync();
+                // A detail row carries its invoice's id
+                await db.AddAsync(new InvoiceDetail { Id = invoice.Id, LineNum = 1, SellQuantity = 2, TaxableAndWeight = "{\"weight\": \"2.5\"}" });
+                await db.SaveChangesAsync();
+
+                var line = await db.InvoiceDetail.SingleAsync();
+                line.SellQuantity = 3;
+                await db.SaveChangesAsync();
+            }
+
+            using (var db = database.CreateContext())
+            {
+                Assert.Equal(7.5m, (await db.InvoiceDates.SingleAsync()).Weight);
+            }
+        }
+
+        [Fact]
         public async Task OutstandingTransactionsOfABankStatementReadThroughTheDatabaseFunction()
         {
             long statementId;
@@ -171,6 +195,26 @@ namespace CalvaTra.Data.Tests
                 Assert.Equal(statementId, row.StatementId);
                 Assert.Equal("101", row.ReferenceNumber);
                 Assert.True(row.IsOutstanding);
+            }
+        }
+
+        [Fact]
+        public async Task APrintedCheckNumberSavesAndBecomesItsBankTransactionsReference()
+        {
+            var date = new DateTime(2024, 2, 1);
+            using (var db = database.CreateContext())
+            {
+                await db.AddAsync(new GlAccount { Id = 1000, Name = "Checking" });
+                await db.AddAsync(new LedgerBankTransaction { Ledger = 1, Id = 101, Date = date, GlAccountId = 1000, Amount = 40, LedgerType = "P" });
+                await db.SaveChangesAsync();
+                await db.AddAsync(new AccountsPayableCheck { Id = "P1", CheckId = "101", Date = date, Amount = 40, PrintedCheckId0 = "5001" });
+                await db.SaveChangesAsync();
+            }
+
+            using (var db = database.CreateContext())
+            {
+                Assert.Equal("5001", (await db.AccountsPayableCheck.SingleAsync()).PrintedCheckId0);
+                Assert.Equal("5001", (await db.LedgerBankTransactions.SingleAsync()).ReferenceNumber);
             }
         }
     }
