@@ -40,6 +40,14 @@ namespace CalvaTra.Legacy.Tests
         }
 
         [Fact]
+        public void SeveralLotsWithoutQuantitiesAreReadBackAsLots()
+        {
+            var converter = DataConverters.GetFieldConverter("B", 28);
+
+            Assert.Equal(",|A,|B", converter.SQLtoCram(converter.CramToSQL(",|A,|B")));
+        }
+
+        [Fact]
         public void TablesWithoutASpecialFieldAreConvertedAsTheyAre()
         {
             Assert.Null(DataConverters.GetFieldConverter("I", 42));

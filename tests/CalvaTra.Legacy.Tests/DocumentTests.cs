@@ -74,6 +74,20 @@ namespace CalvaTra.Legacy.Tests
         }
 
         [Fact]
+        public async Task RenamingToATakenNameWithoutADotNumbersTheNewName()
+        {
+            var (id, folder) = await OpenFolder();
+            File.WriteAllText(Path.Combine(folder, "readme"), "old");
+            File.WriteAllText(Path.Combine(folder, "notes"), "new");
+
+            var rename = await host.Client.PutAsync($"client/{id}/docs/rename?path={Url(Path.Combine(folder, "notes"))}&name=readme", null);
+
+            Assert.Equal(HttpStatusCode.NoContent, rename.StatusCode);
+            Assert.Equal("new", File.ReadAllText(Path.Combine(folder, "readme (1)")));
+            Assert.Equal("old", File.ReadAllText(Path.Combine(folder, "readme")));
+        }
+
+        [Fact]
         public async Task PathOutsideTheOpenedFolderIsForbidden()
         {
             var (id, folder) = await OpenFolder();

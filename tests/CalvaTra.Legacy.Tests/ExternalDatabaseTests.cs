@@ -79,6 +79,10 @@ namespace CalvaTra.Legacy.Tests
                 Run("count", "SELECT COUNT(*) FROM customer", "ExecuteScalar");
                 Assert.Equal("1", Call("GetExecuteResult", "count"));
 
+                // a scalar query with no rows completes with an empty result
+                Run("none", "SELECT name FROM customer WHERE id = 0", "ExecuteScalar");
+                Assert.Equal("", Call("GetExecuteResult", "none"));
+
                 Run("select", "SELECT name FROM customer", "ExecuteReader");
                 Assert.Equal(true, Call("Read", "select"));
                 WaitFor(() => (bool)Call("IsReadComplete", "select"));
