@@ -36,7 +36,8 @@ namespace CalvaTra.GraphQL.Tests
             var shipment = new CalvaTra.DataModels.Dispatching.Shipment { Id = "SH-MAP", Date = new DateTime(2024, 5, 6), Added = DateTime.Now };
             using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(await app.Company))
             {
-                db.AddRange(new Customer { Id = "C-MAP", Name = "Map Customer" },
+                // The customer's location was saved without coordinates (as the geocoder saves one it cannot place).
+                db.AddRange(new Customer { Id = "C-MAP", Name = "Map Customer", Locations = new() { new Location { Id = "LOC-MAP", Coordinates = null, Added = DateTime.Now } } },
                 new CalvaTra.DataModels.Invoices.Invoice
                 {
                     Id = 9101, CustomerId = "C-MAP",
@@ -49,7 +50,7 @@ namespace CalvaTra.GraphQL.Tests
 
             var data = await AdminAsync(@"{ dispatcherMapResult(mode: ""both"", startDate: ""2024-05-01T00:00:00"", endDate: ""2024-05-31T00:00:00"", includeInvoices: true) { latitude pinDetails { opacity } } }");
 
-            Assert.Single(data["dispatcherMapResult"].AsArray());
+            Assert.Equal(0, (double)Assert.Single(data["dispatcherMapResult"].AsArray())["latitude"]);
         }
 
         [Fact]
