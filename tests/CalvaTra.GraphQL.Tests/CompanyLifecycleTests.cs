@@ -8,7 +8,9 @@ using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using CalvaTra.DataModels.Contacts;
+using CalvaTra.Server.Core.Data.Models.Companies;
 using CalvaTra.Server.Core.GraphQL.Mutations.Companies.Models;
+using CalvaTra.Server.Core.Services.CompanyDb.Models;
 using CalvaTra.Server.Core.Services;
 using CalvaTra.Tests;
 using HotChocolate.Subscriptions;
@@ -59,6 +61,14 @@ namespace CalvaTra.GraphQL.Tests
             Assert.True(companies["errors"] == null, GraphQLApp.Errors(companies));
             var applied = await AppliedAsync(id);
 
+            await using var migrating = await app.Services.GetRequiredService<ITopicEventReceiver>().SubscribeAsync<CompanyMigrationStatus>("CompanyMigrationStatus");
+            using var migratingTimeout = new CancellationTokenSource(TimeSpan.FromMinutes(5));
+            var steps = migrating.ReadEventsAsync().GetAsyncEnumerator(migratingTimeout.Token);
+            async Task CompletedAsync(string m)
+            {
+                while (await steps.MoveNextAsync() && !(steps.Current.CompanyId == id && steps.Current.MigrationId == m && steps.Current.Status == MigrationStatus.Completed)) { }
+            }
+
             // One step down, then back up to the last migration.
             const string apply = "mutation($id: String, $m: String) { companyMigrationApply(companyId: $id, migration: $m) { status } }";
             var down = await GraphQLApp.PostAsync(client, apply, new { id, m = applied[^2] });
@@ -67,7 +77,21 @@ namespace CalvaTra.GraphQL.Tests
             var pending = await GraphQLApp.PostAsync(client, "query($id: String) { company(id: $id) { migrations(where: { status: { eq: PENDING } }) { name } } }", new { id });
             Assert.Equal(applied[^1], (string)Assert.Single(pending["data"]["company"]["migrations"].AsArray())["name"]);
             await GraphQLApp.PostAsync(client, apply, new { id, m = applied[^1] });
-            Assert.Equal(applied, await CoreApp.WaitForAsync(() => AppliedAsync(id), a => a.Count == applied.Count));
+            await CompletedAsync(applied[^1]);
+            Assert.Equal(applied, await AppliedAsync(id));
+
+            // Applying the migration the database is already at changes nothing (the last one's Down would drop customer.setup_date).
+            using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(id))
+            {
+                db.Customer.Add(new Customer { Id = "MIG1", Name = "Set Up" });
+                await db.SaveChangesAsync();
+                await db.Database.ExecuteSqlRawAsync("UPDATE customer SET setup_date = '2024-01-02' WHERE id = 'MIG1'");
+            }
+            await GraphQLApp.PostAsync(client, apply, new { id, m = applied[^1] });
+            await CompletedAsync(applied[^1]);
+            Assert.Equal(applied, await AppliedAsync(id));
+            using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(id))
+                Assert.Equal(new DateTime(2024, 1, 2), await db.Database.SqlQueryRaw<DateTime?>("SELECT setup_date AS \"Value\" FROM customer WHERE id = 'MIG1'").SingleAsync());
 
             var deleted = await GraphQLApp.PostAsync(client, "mutation($id: String) { companyDelete(id: $id, deleteDatabase: true) { companyId } }", new { id });
             Assert.True(deleted["errors"] == null, GraphQLApp.Errors(deleted));
