@@ -196,6 +196,15 @@ namespace CalvaTra.GraphQL.Tests
 
             var policies = await AdminAsync("query($id: String) { groupPolicies(groupId: $id) { policyId type } }", new { id });
             Assert.Equal(new[] { "CustomersRead POLICY", "route-sheet REPORT" }, policies["groupPolicies"].AsArray().Select(p => $"{p["policyId"]} {p["type"]}"));
+
+            // Billing wholly and routes in part: the grant stays these two reports, not a rule for all reports.
+            await AdminAsync(@"mutation($id: String) { userGroupUpdate(id: $id, userGroup: { name: ""Drivers"", members: [], authorizations: [
+                { policyId: ""bill"", enabled: true, type: REPORT }, { policyId: ""route-sheet"", enabled: true, type: REPORT }] }) { id } }", new { id });
+
+            policies = await AdminAsync("query($id: String) { groupPolicies(groupId: $id) { policyId type } }", new { id });
+            Assert.Equal(new[] { "bill REPORT", "route-sheet REPORT" }, policies["groupPolicies"].AsArray().Select(p => $"{p["policyId"]} {p["type"]}").OrderBy(p => p));
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(await app.Company);
+            Assert.False(await db.ReportAuthorizationRules.AnyAsync(r => r.UserGroupId == id && r.AllowAll));
         }
     }
 }
