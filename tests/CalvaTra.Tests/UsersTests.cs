@@ -47,6 +47,11 @@ namespace CalvaTra.Tests
             Assert.Equal(3, (int)grid["draw"]);
             Assert.Equal(1, (int)grid["recordsTotal"]);
             Assert.Equal("first-clerk", (string)grid["records"][0]["username"]);
+
+            var search = new HttpRequestMessage(HttpMethod.Get, "/api/users/users/search?draw=4&start=0&length=10&search%5Bvalue%5D=First");
+            search.Headers.Add("CompanyId", first);
+            var found = JObject.Parse(await (await app.CreateClient().SendAsync(search)).Content.ReadAsStringAsync());
+            Assert.Equal("first-clerk", (string)Assert.Single(found["records"])["username"]);
         }
     }
 }
