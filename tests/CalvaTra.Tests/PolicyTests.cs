@@ -9,6 +9,7 @@ using CalvaTra.Server.Core.Data.Models.AuthedRequests;
 using CalvaTra.Server.Core.Data.Models.Users;
 using CalvaTra.Server.Core.Requirements;
 using CalvaTra.Server.Core.Services;
+using CalvaTra.Server.Core.Services.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Identity;
@@ -170,6 +171,28 @@ namespace CalvaTra.Tests
 
             Assert.Contains(reportId, listed);
             Assert.Contains(await dashboard.GetReportsAsync(), b => b.Id == reportId);
+        }
+
+        [Fact]
+        public async Task AGroupsCategoryRuleGrantsTheCategorysReportsToAMemberWithoutOwnAuthorization()
+        {
+            var companyA = await app.CompanyA;
+            var (member, _) = await UserAsync();
+            var reportId = "C-" + Guid.NewGuid().ToString("N");
+            var categoryId = Guid.NewGuid().ToString();
+            var groupId = Guid.NewGuid().ToString();
+            await InCompanyAsync(companyA, async db =>
+            {
+                await db.AddAsync(new Report { Id = reportId, Name = "In category", CramId = "3-78", PrintChannel = new PrintChannel { Name = "Default Printer" }, Added = DateTime.Now });
+                await db.AddAsync(new Category { Id = categoryId, Name = "Sales", Added = DateTime.Now });
+                await db.AddAsync(new ReportCategory { CategoryId = categoryId, ReportId = reportId });
+                await db.AddAsync(new UserGroup { Id = groupId, Name = "Readers", Members = new[] { member.Id }, Policies = new string[0], Added = DateTime.Now });
+                await db.AddAsync(new ReportAuthorizationRule { Id = Guid.NewGuid().ToString(), UserGroupId = groupId, CategoryId = categoryId, Added = DateTime.Now });
+            });
+
+            var policies = app.Services.GetRequiredService<UserAuthorizationPoliciesCache>().GetUserPoliciesForCompany(member.Id, companyA);
+
+            Assert.Contains(policies, p => p.PolicyId == reportId && p.Type == PolicyType.Report);
         }
 
         private async Task<ClaimsPrincipal> LegacyUserAsync(string companyId, Action<UserCredential> rights)
