@@ -157,6 +157,25 @@ namespace CalvaTra.Areas.Tests
         }
 
         [Fact]
+        public async Task DownloadRendersAReportWhoseSubReportIsAStoredReportsFile()
+        {
+            var client = await AdminAsync();
+            await EnsureCategoryAsync(client, "3", "Sales");
+            var parent = "<Report Name=\"Parent\"><Items><DetailSection Name=\"detail\"><Items><SubReport Name=\"sub\"><ReportSource>" +
+                "<UriReportSource Uri=\"3-301 Sub.trdx\" /></ReportSource></SubReport></Items></DetailSection></Items></Report>";
+            var upload = new MultipartFormDataContent();
+            upload.Add(new ByteArrayContent(Encoding.UTF8.GetBytes("<Report Name=\"Sub\" />")), "customFiles", "3-301 Sub.trdx");
+            upload.Add(new ByteArrayContent(Encoding.UTF8.GetBytes(parent)), "customFiles", "3-302 Parent.trdx");
+            (await client.PostAsync("/api/companies/reports/manage/uploadcustom", upload)).EnsureSuccessStatusCode();
+            var id = CalvaTra.Server.Core.Areas.Reports.Services.ReportQueryHelpers.EncodeReportId("3-302 Parent.trdx", true);
+
+            var response = await client.GetAsync($"/api/reports/download/{System.Uri.EscapeDataString(id)}.pdf");
+
+            Assert.True(response.IsSuccessStatusCode, await response.Content.ReadAsStringAsync());
+            Assert.Equal("%PDF", Encoding.ASCII.GetString((await response.Content.ReadAsByteArrayAsync()).Take(4).ToArray()));
+        }
+
+        [Fact]
         public async Task SpreadsheetDownloadWritesTheDetailRows()
         {
             var client = await AdminAsync();
