@@ -52,6 +52,11 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Guest
 
             Rental = await rentalsService.GetByIdAsync(rentalId, true);
 
+            if (Rental == null)
+            {
+                return NotFound();
+            }
+
             Items = await rentalsService.RentalDetailsAsync(rentalId);
 
             Customer = await context.Customer.FirstOrDefaultAsync(c => c.Id == Rental.CustomerId);
@@ -111,6 +116,11 @@ namespace CalvaTra.Server.Core.Areas.Rentals.Pages.Guest
         public async Task<IActionResult> OnPostAsync()
         {
             var rental = await rentalsService.GetByIdAsync(Rental.Id);
+            if (rental == null)
+            {
+                return NotFound();
+            }
+
             rental.Status = RentalStatus.InProgress;
             await rentalsService.UpdateAsync(rental);
             await rentalsService.AddSignatureAsync(Rental.Id, Signature);
