@@ -1,6 +1,0 @@
-namespace CalvaTra.Server.Core.GraphQL.Mutations
-{
-	public partial class Mutations
-	{
-	}
-}
