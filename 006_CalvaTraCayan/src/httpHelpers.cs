@@ -42,10 +42,10 @@ namespace CalvaTra.Cayan
                 var data = string.Empty;
                 // A server that answered carries its response body; a connection or DNS failure
                 // has no response, so the innermost exception message is logged instead.
-                var wp = E.Response;
-                if (wp != null)
+                var response = E.Response;
+                if (response != null)
                 {
-                    using (var responseStream = wp.GetResponseStream())
+                    using (var responseStream = response.GetResponseStream())
                     {
                         data = new StreamReader(responseStream, Encoding.GetEncoding("utf-8"))
                             .ReadToEnd();    

@@ -160,8 +160,8 @@ namespace CalvaTra.Stubs.ExternalServices
                 var fields = new List<(string, object)> { ("ApprovalStatus", status) };
                 if (operation.Name.LocalName != "BalanceInquiryKeyed")
                     fields.Add(("AmountCharged", status == "APPROVED" ? CayanStore.Money(amount.Value) : "0.00"));
-                var now = store.GiftBalance(card);
-                fields.Add(("CardBalance", now == null ? "0.00" : CayanStore.Money(now.Value)));
+                var newBalance = store.GiftBalance(card);
+                fields.Add(("CardBalance", newBalance == null ? "0.00" : CayanStore.Money(newBalance.Value)));
                 fields.Add(("CardNumber", CayanStore.Mask(card)));
                 fields.Add(("ErrorMessage", error));
                 fields.Add(("ExtraData", extraData));

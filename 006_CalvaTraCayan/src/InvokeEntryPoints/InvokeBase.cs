@@ -10,24 +10,24 @@ namespace CalvaTra.Cayan.InvokeEntryPoints
     /// Holds one background task per user and reports its state and results; a user's entry is
     /// found by User.Number, and the first match wins if several share it.
     /// </summary>
-    public class InvokeBase<Itrans>
+    public class InvokeBase<TSession>
     {
         //===================================================================================
         public LocalErrorHandler LocalErrorHandler = new LocalErrorHandler();
-        public List<Itrans> Sessions = new List<Itrans>();
+        public List<TSession> Sessions = new List<TSession>();
         //===================================================================================
-        public Itrans getSession(IUser user)//get session out
+        public TSession getSession(IUser user)//get session out
         {
-            Itrans th = default(Itrans);
+            TSession session = default(TSession);
 
             if ((Sessions != null) && (Sessions.Count > 0))
             {
-                // Each session is cast to ITrans, so an Itrans that does not implement it fails
+                // Each session is cast to ITrans, so a TSession that does not implement it fails
                 // here with a null reference.
-                th = Sessions.Find(t => (t as ITrans).User.Number == user.Number);
+                session = Sessions.Find(t => (t as ITrans).User.Number == user.Number);
             }
 
-            return th;
+            return session;
         }
         //===================================================================================
         public void removeSession(IUser user)

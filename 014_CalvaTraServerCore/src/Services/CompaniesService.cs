@@ -90,12 +90,12 @@ namespace CalvaTra.Server.Core.Services
         throw new System.Exception("System setup record not found.");
       }
 
-      var returnc = await UpdateAsync(company);
+      var updated = await UpdateAsync(company);
 
       var config = (IConfigurationRoot)configuration;
       config.Reload();
 
-      return returnc;
+      return updated;
     }
 
     public async Task UpdateFromSystemSetup(HttpRequest request)

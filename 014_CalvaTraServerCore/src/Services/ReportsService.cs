@@ -289,9 +289,9 @@ namespace CalvaTra.Server.Core.Services
         }
 
 
-        public IEnumerable<Parameter> TranslateParameterTokens(Dictionary<string, string> paramters)
+        public IEnumerable<Parameter> TranslateParameterTokens(Dictionary<string, string> parameters)
         {
-            foreach (var d in paramters)
+            foreach (var d in parameters)
             {
                 yield return new Parameter(d.Key, TranslateValue(d.Value));
             }

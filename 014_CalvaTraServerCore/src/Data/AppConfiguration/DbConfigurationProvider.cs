@@ -22,14 +22,14 @@ namespace CalvaTra.Server.Core.Data.AppConfiguration
         /// </summary>
         public override void Load()
         {
-            using (var applicaitonDb = new ApplicationDbContext(configuration))
+            using (var applicationDb = new ApplicationDbContext(configuration))
             {
-                applicaitonDb.Database.Migrate();
+                applicationDb.Database.Migrate();
                 // Data is replaced wholesale, so companies removed from the table drop out on
                 // reload.
                 Data = new Dictionary<string, string>();
 
-                var parentCompanies = applicaitonDb.Companies;
+                var parentCompanies = applicationDb.Companies;
 
                 foreach (var company in parentCompanies)
                 {

@@ -276,10 +276,10 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Companies
 
             // The returned company comes from the main application database, not from the company
             // database that was just written.
-            var rioContext = factory.CreateDbContext();
-            var son = await rioContext.Companies.FirstOrDefaultAsync(c => c.Id == companyId);
+            var appDb = factory.CreateDbContext();
+            var companyRecord = await appDb.Companies.FirstOrDefaultAsync(c => c.Id == companyId);
 
-            return son;
+            return companyRecord;
         }
 
         public async Task<Company> UploadCompanyIconAsync(
@@ -308,10 +308,10 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Companies
                 await context.SaveChangesAsync();
             }
 
-            var rioContext = factory.CreateDbContext();
-            var son = await rioContext.Companies.FirstOrDefaultAsync(c => c.Id == companyId);
+            var appDb = factory.CreateDbContext();
+            var companyRecord = await appDb.Companies.FirstOrDefaultAsync(c => c.Id == companyId);
             
-            return son;
+            return companyRecord;
         }
     }
 }

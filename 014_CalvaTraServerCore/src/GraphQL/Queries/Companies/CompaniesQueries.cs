@@ -105,10 +105,10 @@ namespace CalvaTra.Server.Core.GraphQL.Queries.Companies
                 return null;
             }
 
-            List<string> metadaLines = File.ReadLines(backupPath).Take(4).ToList();
-            if (metadaLines.First().Contains("<SOLMEREN_METADATA>"))
+            List<string> metadataLines = File.ReadLines(backupPath).Take(4).ToList();
+            if (metadataLines.First().Contains("<SOLMEREN_METADATA>"))
             {
-                return JsonConvert.DeserializeObject<CompanyBackupMetadata>(metadaLines[2].Replace("-- ", ""))?.CompanyName;
+                return JsonConvert.DeserializeObject<CompanyBackupMetadata>(metadataLines[2].Replace("-- ", ""))?.CompanyName;
             }
 
             return null;
