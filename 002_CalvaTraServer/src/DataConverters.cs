@@ -81,7 +81,7 @@ namespace CalvaTra.Server
             {
                 throw new ArgumentException("Table Id must be at least 1 character and not more than 2 characters!");
             }
-            return (tableId.Length > 1 ? tableId[0] * 256 : 0) + (int)tableId.Substring(tableId.Length-1, 1)[0];
+            return (tableId.Length > 1 ? tableId[0] * 256 : 0) + tableId[tableId.Length - 1];
         }
         public static long StringToInt64OrZero(object o)
         {

@@ -52,7 +52,7 @@ namespace CalvaTra.Server.Core.Services
             };
             await AddAsync(link, true);
 
-            return $"/s/{id}";
+            return ShortLinksMiddleware.Prefix + id;
         }
 
         public override async Task<ShortLink> GetByIdAsync(string id, bool attach = true)

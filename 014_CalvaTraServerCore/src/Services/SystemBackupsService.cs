@@ -119,8 +119,7 @@ namespace CalvaTra.Server.Core.Services
 
         public async Task<FileStreamResult> DownloadBackupAsync(string fileName)
         {
-            FileStreamResult fsr = await DownloadBackupAsync(fileName, null);
-            return fsr;
+            return await DownloadBackupAsync(fileName, null);
         }
 
         public async Task RestoreBackupAsync(string fileName)

@@ -70,7 +70,6 @@ namespace CalvaTra.Server.Core.Areas.SMS.Controllers
             var solmerenNumber = phoneNumber?.Insert(0, "(").Insert(4, ")").Insert(8, "-");
             var table = "";
             var id = "";
-            var config = await context.SMSConfigs.FirstOrDefaultAsync();
             if (!string.IsNullOrEmpty(nameId))
             {
                 table = "N";
@@ -84,16 +83,16 @@ namespace CalvaTra.Server.Core.Areas.SMS.Controllers
             else if (!string.IsNullOrEmpty(phoneNumber))
             {
                 var localCustomer = await context.Customer.FirstOrDefaultAsync(c => (c.HomePhone + c.OfficePhone).Contains(solmerenNumber));
-                var tmp = await context.Name.FirstOrDefaultAsync(c => c.Phone.Contains(solmerenNumber));
+                var localName = await context.Name.FirstOrDefaultAsync(c => c.Phone.Contains(solmerenNumber));
                 if (localCustomer != null)
                 {
                     table = "C";
                     id = localCustomer.Id;
                 }
-                else if (tmp != null)
+                else if (localName != null)
                 {
                     table = "N";
-                    id = tmp.Id;
+                    id = localName.Id;
                 }
                 else
                 {
