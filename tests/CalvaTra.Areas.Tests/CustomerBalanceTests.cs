@@ -18,8 +18,8 @@ using Xunit;
 namespace CalvaTra.Areas.Tests
 {
     /// <summary>
-    /// The database functions on a migrated company: fixing posted balances (P14), the cash projection
-    /// (GraphQL J11, resolve_name) and the keyword search (core J46, the search-terms tables).
+    /// The database functions on a migrated company: fixing posted balances, the cash projection
+    /// (resolve_name) and the keyword search (the search-terms tables).
     /// </summary>
     public class CustomerBalanceTests : IClassFixture<AreasApp>
     {

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace CalvaTra.Areas.Tests
 {
-    /// <summary>SMS recipient pickers (core J23), item-log photos (R6), the report preview (P6) and the reports landing page (P15).</summary>
+    /// <summary>SMS recipient pickers, item-log photos, the report preview and the reports landing page.</summary>
     public class PickersPhotosAndReportPagesTests : IClassFixture<AreasApp>
     {
         private readonly AreasApp app;

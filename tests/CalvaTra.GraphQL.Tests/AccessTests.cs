@@ -4,7 +4,7 @@ using Xunit;
 
 namespace CalvaTra.GraphQL.Tests
 {
-    /// <summary>Sign-in over GraphQL (J26) and the permission fields (J1), through the policy bridge.</summary>
+    /// <summary>Sign-in over GraphQL and the permission fields, through the policy bridge.</summary>
     public class AccessTests : IClassFixture<GraphQLApp>
     {
         private readonly GraphQLApp app;

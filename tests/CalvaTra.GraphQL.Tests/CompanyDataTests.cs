@@ -14,7 +14,7 @@ using Xunit;
 namespace CalvaTra.GraphQL.Tests
 {
     /// <summary>
-    /// The company-database jobs on a company made from the company model, as a system administrator
+    /// The company-database queries and mutations on a company made from the company model, as a system administrator
     /// sending the company in its request.
     /// </summary>
     public class CompanyDataTests : IClassFixture<GraphQLApp>
@@ -90,7 +90,7 @@ namespace CalvaTra.GraphQL.Tests
         public async Task ReadsOfEachKindAnswerOnACompany()
         {
             // Contacts, statistics, items, invoices, rentals, print channels, form templates, dispatching,
-            // bank statements, setup, licence keys and the map key (J3-J7, J9-J11, J13-J16, J19, J21, J30, J31).
+            // bank statements, setup, licence keys and the map key.
             var data = await AdminAsync(@"{
                 customerTypeCounts { label value }
                 employees { nodes { id } } names { nodes { id } } vendors { nodes { id } } zipCodes { nodes { id } }

@@ -23,7 +23,7 @@ namespace CalvaTra.GraphQL.Tests
 {
     /// <summary>
     /// Companies through GraphQL: add (migrated and seeded, its progress pushed to the subscription topic
-    /// through the NLog target), list, migration stepping and delete with the database (J20, J22, J23, J34).
+    /// through the NLog target), list, migration stepping and delete with the database.
     /// </summary>
     public class CompanyLifecycleTests : IClassFixture<GraphQLApp>
     {

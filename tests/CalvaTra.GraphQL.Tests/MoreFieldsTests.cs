@@ -15,7 +15,7 @@ using Xunit;
 
 namespace CalvaTra.GraphQL.Tests
 {
-    /// <summary>The fields of J8, J12, J18, J24, J27 and J29, as a system administrator.</summary>
+    /// <summary>Geocoding, work-order forms and pin colours, report categories, system backups and legacy-server number checks, as a system administrator.</summary>
     public class MoreFieldsTests : IClassFixture<GraphQLApp>
     {
         private readonly GraphQLApp app;

@@ -47,7 +47,7 @@ namespace CalvaTra.GraphQL.Tests
         }
     }
 
-    /// <summary>Plaid token exchange (J32), the map key (J31) and the logging configuration (J28).</summary>
+    /// <summary>Plaid token exchange, the map key and the logging configuration.</summary>
     public class SettingsTests : IClassFixture<OutsideApp>
     {
         private readonly OutsideApp app;

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace CalvaTra.GraphQL.Tests
 {
-    /// <summary>Report stylesheets (core J43), the web-store claim (J47) and the bank transactions query (J48).</summary>
+    /// <summary>Report stylesheets, the web-store claim and the bank transactions query.</summary>
     public class StylesheetsBankAndWebStoreTests : IClassFixture<GraphQLApp>
     {
         private readonly GraphQLApp app;

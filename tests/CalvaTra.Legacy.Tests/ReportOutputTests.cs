@@ -14,7 +14,7 @@ using Xunit;
 
 namespace CalvaTra.Legacy.Tests
 {
-    /// <summary>E-mailing a report (legacy 29) and a print port's stream saved as PDF (legacy 30, 31) or sent to a web user's browser client.</summary>
+    /// <summary>E-mailing a report and a print port's stream saved as PDF or sent to a web user's browser client.</summary>
     [Collection("Host")]
     public class ReportOutputTests
     {

@@ -28,7 +28,7 @@ namespace CalvaTra.Legacy.Tests
     {
     }
 
-    /// <summary>Serving the web client: static files or reverse proxy (legacy 10), and HTTPS (legacy 11).</summary>
+    /// <summary>Serving the web client: static files or reverse proxy, and HTTPS.</summary>
     [Collection("Own settings")]
     public class WebClientServingTests
     {

@@ -25,9 +25,9 @@ using Xunit;
 namespace CalvaTra.Tests
 {
     /// <summary>
-    /// The browser terminal client through ClientController (core J7-J10) against a test double of the
+    /// The browser terminal client through ClientController against a test double of the
     /// legacy server's HTTP plug-in, which checks the API token it is given with the core's
-    /// /api/tokens/verify (J5).
+    /// /api/tokens/verify.
     /// </summary>
     public class ClientTests : IClassFixture<CoreApp>, IAsyncLifetime
     {

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace CalvaTra.Tests
 {
-    /// <summary>The add-company page /companies/add (core J28).</summary>
+    /// <summary>The add-company page /companies/add.</summary>
     public class CompanyAddPageTests : IClassFixture<CompaniesApp>
     {
         private readonly CompaniesApp app;

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace CalvaTra.Tests
 {
-    /// <summary>The web application's API for a signed-in system administrator (core J6, J11-J16, J18, J19).</summary>
+    /// <summary>The web application's API for a signed-in system administrator.</summary>
     public class WebApiTests : IClassFixture<CoreApp>
     {
         private readonly CoreApp app;
