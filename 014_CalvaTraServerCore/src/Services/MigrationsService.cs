@@ -88,8 +88,7 @@ namespace CalvaTra.Server.Core.Services
                     Log("company_migrate_status",migrationToApply, (adder >= 0 || migrationToApply == destMigration) ? MigrationStatus.Completed : MigrationStatus.Cascading);
                     if (migrationToApply != destMigration)
                     {
-                        System.Threading.Tasks.Task.Factory.StartNew(() => ExecuteMigrationStepsAsync(companyId, destMigration), 
-                            TaskCreationOptions.LongRunning).Unwrap().ContinueWith(t => logger.LogError(t.Exception, "Error migrating company " + companyId + "."), TaskContinuationOptions.OnlyOnFaulted);
+                        ScheduleMigrationAsync(companyId, destMigration);
                     }
                 }
                 catch (System.Exception e)

@@ -46,19 +46,30 @@ namespace CalvaTra.Server.Core.GraphQL.Queries.Companies
 
         public async Task<List<CompanyBackup>> CompanyBackups([Service] CompanyBackupsService backupsService, [Service] IHttpContextAccessor accessor, [Service] IAuthorizationService authorizationService, string companyId = null)
         {
-            if (string.IsNullOrEmpty(companyId) && (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded)
+            if (string.IsNullOrEmpty(companyId) && await MayReadBackupsAsync(accessor, authorizationService, companyId))
             {
                 List<CompanyBackup> systemBackups = await backupsService.FindBackupFilesAsync(companyId, true);
                 return systemBackups;
             }
 
-            if (companyId != null && (accessor.GetUser().HasClaim("CompanyAdmin", companyId) || (await authorizationService.AuthorizeAsync(accessor.GetUser(), new AuthorizedCompanyContext { CompanyId = companyId }, "CompanyAdmin")).Succeeded || (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded))
+            if (companyId != null && await MayReadBackupsAsync(accessor, authorizationService, companyId))
             {
                 List<CompanyBackup> backups = await backupsService.FindBackupFilesAsync(companyId, false);
                 return backups;
             }
 
             return new List<CompanyBackup>();
+        }
+
+        /// <summary>
+        /// Without a company id only a system administrator reads the system backups; a company's backups are read by
+        /// its company administrators and by system administrators.
+        /// </summary>
+        private static async Task<bool> MayReadBackupsAsync(IHttpContextAccessor accessor, IAuthorizationService authorizationService, string companyId)
+        {
+            return string.IsNullOrEmpty(companyId)
+                ? (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded
+                : accessor.GetUser().HasClaim("CompanyAdmin", companyId) || (await authorizationService.AuthorizeAsync(accessor.GetUser(), new AuthorizedCompanyContext { CompanyId = companyId }, "CompanyAdmin")).Succeeded || (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded;
         }
 
         [Authorize(Policy = "SystemAdmin")]
@@ -89,10 +100,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries.Companies
 
         public async Task<string> CompanyBackupNameAsync([Service] CompanyBackupsService backupsService, [Service] IHttpContextAccessor accessor, [Service] IAuthorizationService authorizationService, string backupName, string companyId = null)
         {
-            bool authorized = string.IsNullOrEmpty(companyId)
-                ? (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded
-                : accessor.GetUser().HasClaim("CompanyAdmin", companyId) || (await authorizationService.AuthorizeAsync(accessor.GetUser(), new AuthorizedCompanyContext { CompanyId = companyId }, "CompanyAdmin")).Succeeded || (await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Queries), "SystemAdmin")).Succeeded;
-            if (!authorized)
+            if (!await MayReadBackupsAsync(accessor, authorizationService, companyId))
             {
                 return null;
             }
