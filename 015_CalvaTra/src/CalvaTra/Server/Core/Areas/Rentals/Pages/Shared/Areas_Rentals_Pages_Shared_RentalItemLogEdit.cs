@@ -120,8 +120,7 @@ __Microsoft_AspNetCore_Mvc_TagHelpers_PartialTagHelper.Name = (string)__tagHelpe
             Write(__tagHelperExecutionContext.Output);
             __tagHelperExecutionContext = __tagHelperScopeManager.End();
             // Script state is page-global and shared by every openLogWindow call. rentalId is
-            // assigned only when a rental is passed, so opening for an item keeps the previous
-            // value, which itemEditor, saveAndCapture and getSignature still use.
+            // the passed rental's, and null when the window is opened for an item.
             // hasMaintenanceNotesTemplate returns an empty string for null or empty notes.
             // autoSetState counts view(), which is the current page after the status filter, so
             // rows hidden by the filter don't count.
@@ -234,6 +233,7 @@ __Microsoft_AspNetCore_Mvc_TagHelpers_PartialTagHelper.Name = (string)__tagHelpe
         }
         else {
             isRental = false;
+            rentalId = null;
             itemId = item;
             crudServiceBaseUrl = ""/api/rentals/rentalitemlogs/item/"" + itemId;
         }
