@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CalvaTra.DataModels.Trucking;
 using CalvaTra.DataModels.Users;
 
 namespace CalvaTra.DataModels
