@@ -98,8 +98,7 @@ namespace CalvaTra.Server
                 return tableId;
             }
 
-            // the last character defines the table.  Any leading character is kept in front of it.
-            string prefix = tableId.Length > 1 ? tableId.Substring(0, tableId.Length - 1) : string.Empty;
+            // the last character defines the table; a posted table's leading character is dropped.
             // Lower-case a to g all map to the base table "L" and "o" to "R"; any other last
             // character stands for itself.
             switch (tableId.Substring(tableId.Length - 1, 1))
@@ -120,7 +119,7 @@ namespace CalvaTra.Server
                     tableId = tableId.Substring(tableId.Length - 1, 1);
                     break;
             }
-            return prefix + tableId;
+            return tableId;
         }
         public static string GetShortName(string cramTableId)
         {

@@ -54,6 +54,13 @@ namespace CalvaTra.Legacy.Tests
         }
 
         [Fact]
+        public void PostedTableIdGivesItsBaseTable()
+        {
+            Assert.Equal("C", DataConverters.GetBaseTableId("!C"));
+            Assert.Equal("L", DataConverters.GetBaseTableId("!a"));
+        }
+
+        [Fact]
         public void FloatingDecimalKeepsItsScale()
         {
             // 1.50 at two places is 150 = bytes 1, 22, with the two-place flag on the first byte
