@@ -101,6 +101,11 @@ namespace CalvaTra.Server.IO.PortHandlers
 		/// <param name="command"></param>
 		private void ExecuteByte(int command)
 		{
+			// A line end can arrive before any command or text.
+			if (config == null)
+			{
+				CreateNewDocument();
+			}
 			switch (command)
 			{
 				case 10: //Move to next line
@@ -254,6 +259,12 @@ namespace CalvaTra.Server.IO.PortHandlers
 		/// </summary>
 		private void PrintData()
 		{
+			// Text can arrive before any command, or after a save cleared the document, so the
+			// document is created here too.
+			if (document == null)
+			{
+				CreateNewDocument();
+			}
 			// Adds a page deferred by a form feed before drawing, so the text lands on the new
 			// page.
 			if (startNewPage)
