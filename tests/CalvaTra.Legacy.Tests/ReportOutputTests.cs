@@ -126,6 +126,31 @@ namespace CalvaTra.Legacy.Tests
         }
 
         [Fact]
+        public void TextAfterACommandGoesOnAfterTheTextBeforeIt()
+        {
+            var ports = host.Host.Container.GetExportedValue<Ports>();
+            var address = new IntPtr(0x5156);
+            var saved = Path.Combine(Directory.GetCurrentDirectory(), "Memo 4.pdf");
+            File.Delete(saved);
+            ports.Init(null, address);
+            try
+            {
+                ServerInterop.Print(address, Encoding.ASCII.GetBytes("\u001bP#Name: \u001bPJBob\r\n\u001bPNMemo 4\r\u001bPD"));
+
+                using var document = PdfSharp.Pdf.IO.PdfReader.Open(saved, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+                var moves = PdfSharp.Pdf.Content.ContentReader.ReadContent(document.Pages[0]).OfType<PdfSharp.Pdf.Content.Objects.COperator>()
+                    .Where(op => op.OpCode.Name == "Td").Select(op => double.Parse(op.Operands[0].ToString(), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                // "Bob" is moved right by the width of "Name: ", six characters at 10 cpi (43.2 points)
+                Assert.InRange(moves[1], 40, 46);
+            }
+            finally
+            {
+                ports.Stop(address);
+                File.Delete(saved);
+            }
+        }
+
+        [Fact]
         public async Task WebUsersPrintGoesToItsBrowserClient()
         {
             var login = await host.Client.Login("bob", "hunter2");

@@ -277,6 +277,8 @@ namespace CalvaTra.Server.IO.PortHandlers
 			if (text != Environment.NewLine)
 			{
 				gfx.DrawString(text, config.Font, XBrushes.Black, new XPoint(config.Xpos, config.Ypos));
+				// Text after a command on the same line goes on after this text.
+				config.Xpos += gfx.MeasureString(text, config.Font).Width;
 			}
 			// A new builder replaces the old one, so the buffer is empty after every draw.
 			data = new StringBuilder();
