@@ -121,6 +121,22 @@ namespace CalvaTra.Areas.Tests
         }
 
         [Fact]
+        public async Task MelissaLookupTakesThePostalCodeFromTheReply()
+        {
+            await app.GiveOutsideAsync("keys", new { provider = "melissa", key = "melissa-key" });
+            var melissa = new CalvaTra.Server.Integrations.AddressLookup.Melissa.MelissaAddressLookupService(new CalvaTra.Server.Integrations.AddressLookup.Melissa.MelissaAddressLookupConfig
+            {
+                ApiKey = "melissa-key",
+                Url = app.ExternalServicesUrl + "/melissa/v2/lookups/addresscheck/address/"
+            });
+
+            var result = await melissa.GetLocationAsync("12 Main St, Springfield, IL 62701");
+
+            Assert.Equal(("12", "Main St"), (result.HouseNumber, result.Street));
+            Assert.Equal(("62701", "Springfield", "IL"), (result.PostalCode.Code, result.PostalCode.City, result.PostalCode.State));
+        }
+
+        [Fact]
         public async Task AnAddressTheProviderDoesNotKnowFailsWithoutALocation()
         {
             var response = await GeocodeCustomerAsync("GEO2");

@@ -64,7 +64,7 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Melissa
 			// Only the first match is used, and the others are ignored.
 			var result = results.First();
 
-			// Mapping as written: HouseNumber and Code both receive the house number field.
+			// The reply's fields map onto the address; the postal code comes from its PostalCode field.
 			var locationResult = new CalvaTra.DataModels.Addresses.Lookup.Address
 			{
 				Street = result.AddressStreetName,
@@ -73,7 +73,7 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Melissa
 				Latitude = string.IsNullOrEmpty(result.Latitude) ? default(double?) : double.Parse(result.Latitude, CultureInfo.InvariantCulture),
 				PostalCode = new PostalCode
 				{
-					Code = result.AddressHouseNumber,
+					Code = result.PostalCode,
 					City = result.City,
 					Area = result.CountyName,
 					State = result.State,
@@ -97,6 +97,7 @@ namespace CalvaTra.Server.Integrations.AddressLookup.Melissa
 		public string City { get; set; }
 		public string CountyName { get; set; }
 		public string State { get; set; }
+		public string PostalCode { get; set; }
 		public string CountryCode { get; set; }
 		public string Latitude { get; set; }
 		public string Longitude { get; set; }
