@@ -138,15 +138,21 @@ namespace CalvaTra.Tests
             var (admin, adminPrincipal) = await UserAsync();
             var (reader, readerPrincipal) = await UserAsync();
             var (other, otherPrincipal) = await UserAsync();
+            var (ruled, ruledPrincipal) = await UserAsync();
             await InCompanyAsync(companyA, async db =>
             {
                 await db.AddAsync(new UserAuthorization { Id = Guid.NewGuid().ToString(), UserId = admin.Id, Policies = new[] { "CompanyAdmin" }, Added = DateTime.Now });
                 await db.AddAsync(new ReportAuthorizationRule { Id = Guid.NewGuid().ToString(), UserId = reader.Id, AllowAll = true, Added = DateTime.Now });
+                var category = new Category { Id = Guid.NewGuid().ToString(), Name = "Ruled", Added = DateTime.Now };
+                await db.AddAsync(category);
+                await db.AddAsync(new ReportAuthorizationRule { Id = Guid.NewGuid().ToString(), UserId = ruled.Id, CategoryId = category.Id, Added = DateTime.Now });
             });
 
             Assert.True(await AuthorizeAsync(adminPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
             Assert.True(await AuthorizeAsync(readerPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
             Assert.False(await AuthorizeAsync(otherPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
+            // A user with rules but no AllowAll is refused a report that does not exist.
+            Assert.False(await AuthorizeAsync(ruledPrincipal, "Reports", companyA, new ReportAuth { ReportId = "R1", CompanyId = companyA }));
         }
 
         [Fact]

@@ -53,6 +53,11 @@ namespace CalvaTra.Server.Core.Areas.Reports.Services
 
             var report = await context.Reports.Include(r => r.CategoryLinks).FirstOrDefaultAsync(r => r.Id == reportId);
 
+            if (report == null)
+            {
+                return false;
+            }
+
             // A report with no category link gets a link that is never saved, so the category list
             // below holds one default CategoryId and is not empty.
             if (report.CategoryLinks.Count == 0)
