@@ -180,6 +180,16 @@ namespace CalvaTra.Tests
         }
 
         [Fact]
+        public void PackedLegacyReportCodesAreReadPairByPair()
+        {
+            using var scope = app.Services.CreateScope();
+            var service = scope.ServiceProvider.GetRequiredService<CalvaTra.Server.Core.Areas.Reports.Services.LegacyReportAuthorizationService>();
+
+            Assert.Equal(new[] { "12", "01", "23" }, service.GetReports("3", "120123").Select(r => r.ReportId));
+            Assert.Equal(new[] { "01", "02" }, service.GetReports("3", "010201 ").Select(r => r.ReportId));
+        }
+
+        [Fact]
         public async Task AGroupsCategoryRuleGrantsTheCategorysReportsToAMemberWithoutOwnAuthorization()
         {
             var companyA = await app.CompanyA;

@@ -463,12 +463,14 @@ namespace CalvaTra.Server.Core.Areas.Reports.Services
                 while (rawString.Length > 1)
                 {
                     // Report ids are packed as fixed two-character codes, e.g. "010203" gives
-                    // "01", "02", "03". Replace removes every copy of the taken pair, so a
-                    // repeated code is yielded once, and a single trailing character ends the loop
-                    // and is dropped.
+                    // "01", "02", "03". The pairs are taken in order and a repeated code is yielded
+                    // once; a single trailing character ends the loop and is dropped.
                     var id = rawString.Substring(0, 2);
-                    result.Add(id);
-                    rawString = rawString.Replace(id, "");
+                    if (!result.Contains(id))
+                    {
+                        result.Add(id);
+                    }
+                    rawString = rawString.Substring(2);
                 }
 
                 reportIds = result;
