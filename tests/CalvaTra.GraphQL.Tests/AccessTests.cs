@@ -55,6 +55,20 @@ namespace CalvaTra.GraphQL.Tests
         }
 
         [Fact]
+        public async Task APasswordResetToAPasswordTheRulesRefuseFailsAndKeepsTheOldPassword()
+        {
+            var user = await app.AddUserAsync("reset@example.com");
+            var admin = await app.AdminClientAsync(await app.Company);
+
+            var reset = await GraphQLApp.PostAsync(admin, "mutation($id: String!) { userPasswordReset(id: $id, password: \"short\") { success } }", new { id = user.Id });
+
+            Assert.True(reset["errors"] == null, GraphQLApp.Errors(reset));
+            Assert.False((bool)reset["data"]["userPasswordReset"]["success"]);
+            var signin = await GraphQLApp.PostAsync(app.CreateClient(), "mutation { signin(username: \"reset@example.com\", password: \"Secret-Pass1\") { success } }");
+            Assert.True((bool)signin["data"]["signin"]["success"]);
+        }
+
+        [Fact]
         public async Task TheSigninTokenSignsInARequestWithoutTheCookie()
         {
             await app.AddUserAsync("bearer@example.com", new Claim("SystemAdmin", "true"));

@@ -110,17 +110,19 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             User user = await context.Users.FirstOrDefaultAsync(u => u.Id == id);
             AuthorizationResult isSystemAdmin = await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Mutations), "SystemAdmin");
 
+            IdentityResult changed;
+
             if (isSystemAdmin.Succeeded)
             {
                 var resetCode = await userManager.GeneratePasswordResetTokenAsync(user);
-                await userManager.ResetPasswordAsync(user, resetCode, password);
+                changed = await userManager.ResetPasswordAsync(user, resetCode, password);
             }
             else
             {
-                await userManager.ChangePasswordAsync(user, existingPassword, password);
+                changed = await userManager.ChangePasswordAsync(user, existingPassword, password);
             }
 
-            return Result.Ok();
+            return changed.Succeeded ? Result.Ok() : Result.NotOk();
         }
 
         [HotChocolate.Authorization.Authorize(Policy = "SystemAdmin")]
