@@ -52,6 +52,11 @@ namespace CalvaTra.GraphQL.Tests
             await app.SignedInClientAsync("after@example.com");
             var old = await GraphQLApp.PostAsync(app.CreateClient(), "mutation { signin(username: \"before@example.com\", password: \"Secret-Pass1\") { success } }");
             Assert.False((bool)old["data"]["signin"]["success"]);
+
+            // A name another user already holds is refused, not reported as saved.
+            var other = await app.AddUserAsync("other@example.com");
+            var taken = await GraphQLApp.PostAsync(admin, "mutation($id: String!) { userUpdate(input: { id: $id, username: \"after@example.com\", email: \"other@example.com\" }) { userName } }", new { id = other.Id });
+            Assert.True(taken["errors"] != null, taken.ToJsonString());
         }
 
         [Fact]

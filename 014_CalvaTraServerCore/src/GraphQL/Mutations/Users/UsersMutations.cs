@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core.Areas.Identity.Services;
@@ -58,7 +59,12 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             user.PhoneNumber = input.PhoneNumber;
             user.DefaultCompanyId = input.DefaultCompanyId;
             // Saved through the user manager, which keeps the normalized name and e-mail (sign-in, look-ups) in step.
-            await userManager.UpdateAsync(user);
+            var updated = await userManager.UpdateAsync(user);
+
+            if (!updated.Succeeded)
+            {
+                throw new ArgumentException(string.Join(" ", updated.Errors.Select(e => e.Description)));
+            }
 
             return user;
         }
