@@ -2,11 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.IO;
 using System.Net.Http;
 using System.Security.Claims;
 using System.Threading.Tasks;
 using CalvaTra.DataModels.Contacts;
 using CalvaTra.DataModels.Reports;
+using CalvaTra.DataModels.Users;
+using CalvaTra.Server.Core.Authorization;
 using CalvaTra.Server.Core.Data.Models.Users;
 using CalvaTra.Server.Core.Services;
 using Microsoft.AspNetCore.Identity;
@@ -86,6 +89,28 @@ namespace CalvaTra.Tests
             Assert.NotEqual(HttpStatusCode.OK, (await app.CreateClient(new Microsoft.AspNetCore.Mvc.Testing.WebApplicationFactoryClientOptions { AllowAutoRedirect = false })
                 .GetAsync("/api/backups/download?backupName=" + Uri.EscapeDataString(backupName))).StatusCode);
             Assert.NotEqual(HttpStatusCode.OK, (await client.GetAsync("/api/forbidden")).StatusCode);
+        }
+
+        [Fact]
+        public async Task CompanyBackupIsDownloadedByTheCompanysAdministrator()
+        {
+            var companyId = await app.AddCompanyAsync(23, "Backed Works");
+            using (var scope = app.Services.CreateScope())
+                await File.WriteAllTextAsync(Path.Combine(await scope.ServiceProvider.GetRequiredService<CompanyBackupsService>().GetBackupsPathAsync(companyId), "company.pgsql"), "SELECT 1;");
+            var user = await app.AddUserAsync("companybackups@example.com");
+            using (var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(companyId))
+            {
+                db.Add(new UserAuthorization { Id = Guid.NewGuid().ToString(), UserId = user.Id, Policies = new[] { "CompanyAdmin" }, Added = DateTime.Now });
+                await db.SaveChangesAsync();
+            }
+            app.Services.GetRequiredService<UserAuthorizationPoliciesCache>().InvalidateCache();
+            var client = app.CreateCookieClient();
+            Assert.Equal(HttpStatusCode.Redirect, (await CoreApp.SignInAsync(client, "companybackups@example.com")).StatusCode);
+
+            var response = await client.GetAsync($"/api/backups/download?backupName=company.pgsql&companyId={companyId}");
+
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal("SELECT 1;", await response.Content.ReadAsStringAsync());
         }
     }
 }

@@ -47,10 +47,10 @@ namespace CalvaTra.Server.Core.Controllers
             else
             {
                 var authResultAdmin = await authorizationService.AuthorizeAsync(User, null, "SystemAdmin");
-                // Company backups require both SystemAdmin and CompanyAdmin for that company;
-                // CompanyAdmin is only checked once SystemAdmin passes.
+                // Company backups are downloaded by system admins and by that company's admins;
+                // CompanyAdmin is only checked when SystemAdmin fails.
                 var authResultCompany 
-                    = authResultAdmin.Succeeded && 
+                    = authResultAdmin.Succeeded || 
                     (await authorizationService.AuthorizeAsync(User, new AuthorizedCompanyContext { CompanyId = companyId }, "CompanyAdmin")).Succeeded;
 
                 if (authResultCompany)
