@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core.Data;
 using CalvaTra.Server.Core.Data.Models.Companies;
 using CalvaTra.Server.Core.Services;
+using CalvaTra.Server.Core.Services.Backups;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using Npgsql;
 using Xunit;
 
@@ -51,6 +56,36 @@ namespace CalvaTra.Tests
             NpgsqlConnection.ClearAllPools();
 
             Assert.Equal(0, await CompanyCountAsync());
+        }
+
+        private class RecordingLogger : ILogger<BaseBackupsService>
+        {
+            public List<string> Messages { get; } = new List<string>();
+            public IDisposable BeginScope<TState>(TState state) => null;
+            public bool IsEnabled(LogLevel logLevel) => true;
+            public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+                => Messages.Add(formatter(state, exception));
+        }
+
+        [Fact]
+        public async Task SystemRestoreStopsAtAFailedStepAndReportsItFailed()
+        {
+            Directory.CreateDirectory(app.BackupsPath);
+            await File.WriteAllTextAsync(Path.Combine(app.BackupsPath, "failing.pgsql"), "SELECT 1;");
+            // The maintenance database the first steps connect to does not exist, so the first step fails.
+            using var scope = app.Services.CreateScope();
+            var config = new ConfigurationBuilder().AddConfiguration(scope.ServiceProvider.GetRequiredService<IConfiguration>())
+                .AddInMemoryCollection(new Dictionary<string, string> { ["Backups:MaintenanceDatabase"] = app.DatabaseName + "_missing" }).Build();
+            var logger = new RecordingLogger();
+            var backups = ActivatorUtilities.CreateInstance<SystemBackupsService>(scope.ServiceProvider, config, logger);
+
+            await backups.RestoreBackupAsync("failing.pgsql");
+            await backups.DeleteBackupAsync("failing.pgsql");
+
+            Assert.Contains(logger.Messages, m => m.Contains("\"Status\":\"failed\""));
+            Assert.DoesNotContain(logger.Messages, m => m.Contains("\"Status\":\"restored\""));
+            // The restore step, which would have printed the query's column, did not run.
+            Assert.DoesNotContain(logger.Messages, m => m.Contains("?column?"));
         }
     }
 }

@@ -174,17 +174,22 @@ namespace CalvaTra.Server.Core.Services
                 // Each step overwrites the same createdb.sql in the app folder, so the steps must
                 // run one after another and not alongside another restore.
                 var createScriptResult = ExecutePSQL($"-d {postgresDbConString} -f \"{createFile}\"", fileName, null, false, true);
-                // premature only logs; it neither throws nor returns, so a failed step is followed
-                // by the next one anyway.
+                // A failed step is reported as failed and ends the restore before the next step.
                 if (!createScriptResult.Item1)
+                {
                     premature(true);
+                    return;
+                }
 
                 // Double quotes in the name are doubled so it stays a single quoted identifier.
                 contents = $"DROP DATABASE IF EXISTS \"{con.Database.Replace("\"", "\"\"")}\";";
                 await File.WriteAllTextAsync(createFile, contents);
                 createScriptResult = ExecutePSQL($"-d {postgresDbConString} -f \"{createFile}\"", fileName, null, false, true);
                 if (!createScriptResult.Item1)
+                {
                     premature(true);
+                    return;
+                }
 
                 // template0 lets the encoding and collation be set freely; copying template1 could
                 // clash with the UTF8 and 'C' collation asked for here.
@@ -196,12 +201,18 @@ namespace CalvaTra.Server.Core.Services
                 await File.WriteAllTextAsync(createFile, contents);
                 createScriptResult = ExecutePSQL($"-d {postgresDbConString} -f \"{createFile}\"", fileName, null, false, true);
                 if (!createScriptResult.Item1)
+                {
                     premature(true);
+                    return;
+                }
 
                 // now restore the .pgsql file
                 createScriptResult = ExecutePSQL($"-d {dbConString} -f \"{filePath}\"", fileName, null, false, true);
                 if (!createScriptResult.Item1)
+                {
                     premature(true);
+                    return;
+                }
 
                 // The first step ended this application's own pooled connections too.
                 Npgsql.NpgsqlConnection.ClearAllPools();
@@ -228,7 +239,7 @@ namespace CalvaTra.Server.Core.Services
                     Created = DateTime.Now,
                     Name = fileInfo.Name,
                     Size = fileInfo.Length,
-                    Status = "restored"
+                    Status = premature ? "failed" : "restored"
                 })), null, ServerCoreEvent.Formatter);
         }
     }
