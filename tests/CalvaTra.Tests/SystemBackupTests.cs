@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core.Data;
 using CalvaTra.Server.Core.Data.Models.Companies;
@@ -56,6 +57,23 @@ namespace CalvaTra.Tests
             NpgsqlConnection.ClearAllPools();
 
             Assert.Equal(0, await CompanyCountAsync());
+        }
+
+        [Fact]
+        public async Task UploadedBackupReplacesALongerFileOfTheSameName()
+        {
+            using var scope = app.Services.CreateScope();
+            var companyFolder = Path.Combine(app.BackupsPath, "Upload Company");
+            Directory.CreateDirectory(companyFolder);
+            await File.WriteAllTextAsync(Path.Combine(app.BackupsPath, "upload.pgsql"), "SELECT 'an older and longer backup';");
+            await File.WriteAllTextAsync(Path.Combine(companyFolder, "upload.pgsql"), "SELECT 'an older and longer backup';");
+
+            await scope.ServiceProvider.GetRequiredService<SystemBackupsService>().CreateBackupFromStreamAsync(new MemoryStream(Encoding.UTF8.GetBytes("SELECT 1;")), "upload.pgsql");
+            await scope.ServiceProvider.GetRequiredService<CompanyBackupsService>().CreateBackupFromStreamAsync(new MemoryStream(Encoding.UTF8.GetBytes("SELECT 1;")), "upload.pgsql", null, "Upload Company");
+
+            Assert.Equal("SELECT 1;", await File.ReadAllTextAsync(Path.Combine(app.BackupsPath, "upload.pgsql")));
+            Assert.Equal("SELECT 1;", await File.ReadAllTextAsync(Path.Combine(companyFolder, "upload.pgsql")));
+            File.Delete(Path.Combine(app.BackupsPath, "upload.pgsql"));
         }
 
         private class RecordingLogger : ILogger<BaseBackupsService>

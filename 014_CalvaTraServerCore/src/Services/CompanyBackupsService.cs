@@ -47,7 +47,7 @@ namespace CalvaTra.Server.Core.Services
             if (!path.StartsWith(backupsPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal))
                 throw new ArgumentException("The backup file name must refer to a file inside the backups folder.", nameof(fileName));
 
-            using (Stream outStream = File.OpenWrite(path))
+            using (Stream outStream = File.Create(path))
             {
                 await stream.CopyToAsync(outStream);
             }

@@ -81,7 +81,7 @@ namespace CalvaTra.Server.Core.Services
         {
             string path = ResolveBackupFilePath(await GetBackupsPathAsync(null, null), fileName);
 
-            using (Stream outStream = File.OpenWrite(path))
+            using (Stream outStream = File.Create(path))
             {
                 await stream.CopyToAsync(outStream);
                 // Size is taken from the source stream's Length, so the stream must support
