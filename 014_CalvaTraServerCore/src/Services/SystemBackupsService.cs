@@ -37,10 +37,10 @@ namespace CalvaTra.Server.Core.Services
 
             var connectionString = config.GetConnectionString("DefaultConnection").TrimEnd(';');
 
-            // Splits "Key=Value" pairs on ';' and the first '='. Only the part before a second '='
-            // is kept, and a repeated key throws. The keys read below must be present with exactly
-            // this spelling and case.
-            Dictionary<string, string> conStringBits = connectionString.Split(";").ToList().ToDictionary(bits => bits.Split("=")[0], bits => bits.Split("=")[1]);
+            // Splits "Key=Value" pairs on ';' and the first '=', so a value keeps any further '='.
+            // A repeated key throws. The keys read below must be present with exactly this
+            // spelling and case.
+            Dictionary<string, string> conStringBits = connectionString.Split(";").ToList().ToDictionary(bits => bits.Split("=", 2)[0], bits => bits.Split("=", 2)[1]);
             PostgresConnectionInfo con = new PostgresConnectionInfo()
             {
                 Database = conStringBits["Database"],
@@ -127,7 +127,7 @@ namespace CalvaTra.Server.Core.Services
 
             var connectionString = config.GetConnectionString("DefaultConnection").TrimEnd(';');
 
-            Dictionary<string, string> conStringBits = connectionString.Split(";").ToList().ToDictionary(bits => bits.Split("=")[0], bits => bits.Split("=")[1]);
+            Dictionary<string, string> conStringBits = connectionString.Split(";").ToList().ToDictionary(bits => bits.Split("=", 2)[0], bits => bits.Split("=", 2)[1]);
            
             PostgresConnectionInfo con = new PostgresConnectionInfo()
             {
