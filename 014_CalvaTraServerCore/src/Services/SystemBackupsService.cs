@@ -160,10 +160,9 @@ namespace CalvaTra.Server.Core.Services
             {
                 // Do the dbcreation bits
                 string dbConString = string.Format("postgres://{0}:{1}@{2}:{3}/\"{4}\"", con.UserId, Uri.EscapeDataString(con.Password), con.Server, con.Port, con.Database);
-                // Replaces every occurrence of the database name in the URI, so the maintenance
-                // steps connect to that fixed database instead; the target cannot be dropped while
-                // psql is connected to it.
-                string postgresDbConString = dbConString.Replace(con.Database, this.config.GetValue("Backups:MaintenanceDatabase", "abcserver.core_v16.5"));
+                // The maintenance steps connect to the Backups:MaintenanceDatabase database instead;
+                // the target cannot be dropped while psql is connected to it.
+                string postgresDbConString = string.Format("postgres://{0}:{1}@{2}:{3}/\"{4}\"", con.UserId, Uri.EscapeDataString(con.Password), con.Server, con.Port, this.config.GetValue("Backups:MaintenanceDatabase", "abcserver.core_v16.5"));
 
                 string createFile = Path.Combine(AppContext.BaseDirectory, $"createdb.sql");
 
