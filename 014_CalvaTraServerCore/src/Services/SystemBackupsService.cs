@@ -173,10 +173,12 @@ namespace CalvaTra.Server.Core.Services
                 // Each step overwrites the same createdb.sql in the app folder, so the steps must
                 // run one after another and not alongside another restore.
                 var createScriptResult = ExecutePSQL($"-d {postgresDbConString} -f \"{createFile}\"", fileName, null, false, true);
-                // A failed step is reported as failed and ends the restore before the next step.
+                // A failed step is reported as failed and ends the restore before the next step; the
+                // pools are cleared as at the end, since the first step may have ended their sessions.
                 if (!createScriptResult.Item1)
                 {
                     premature(true);
+                    Npgsql.NpgsqlConnection.ClearAllPools();
                     return;
                 }
 
@@ -187,6 +189,7 @@ namespace CalvaTra.Server.Core.Services
                 if (!createScriptResult.Item1)
                 {
                     premature(true);
+                    Npgsql.NpgsqlConnection.ClearAllPools();
                     return;
                 }
 
@@ -202,6 +205,7 @@ namespace CalvaTra.Server.Core.Services
                 if (!createScriptResult.Item1)
                 {
                     premature(true);
+                    Npgsql.NpgsqlConnection.ClearAllPools();
                     return;
                 }
 
@@ -210,6 +214,7 @@ namespace CalvaTra.Server.Core.Services
                 if (!createScriptResult.Item1)
                 {
                     premature(true);
+                    Npgsql.NpgsqlConnection.ClearAllPools();
                     return;
                 }
 
