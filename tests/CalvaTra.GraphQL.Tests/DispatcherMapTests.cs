@@ -134,5 +134,22 @@ namespace CalvaTra.GraphQL.Tests
                 .Concat(db.RentalShipments.Where(s => s.RentalId == rental).Select(s => s.Id)).ToListAsync());
             Assert.True(await db.Invoice.AnyAsync(i => i.Id == 9202) && await db.WorkOrder.AnyAsync(w => w.Id == 9202) && await db.Rentals.AnyAsync(r => r.Id == rental));
         }
+
+        [Fact]
+        public async Task UnassigningOneItemRemovesThatItemsLinkOnly()
+        {
+            var company = await app.MigratedCompany;
+            await AddOrdersAsync(company, 9203, "Scissor Lift");
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(company);
+            db.Add(new Item { Id = "I9203B", Description = "Boom Lift" });
+            await db.SaveChangesAsync();
+            await AdminAsync(@"mutation { dispatchingLoadAdd(id: ""L9203"") { success } }", company: company);
+            await AdminAsync(@"mutation { dispatchingAssignInvoiceToLoad(invoiceId: 9203, loadId: ""L9203"", itemId: ""I9203"") { success } }", company: company);
+            await AdminAsync(@"mutation { dispatchingAssignInvoiceToLoad(invoiceId: 9203, loadId: ""L9203"", itemId: ""I9203B"") { success } }", company: company);
+
+            await AdminAsync(@"mutation { dispatchingAssignInvoiceToLoad(invoiceId: 9203, loadId: """", itemId: ""I9203B"") { success } }", company: company);
+
+            Assert.Equal("I9203", Assert.Single(await db.InvoiceShipments.Where(s => s.InvoiceId == 9203).Select(s => s.ItemId).ToListAsync()));
+        }
     }
 }

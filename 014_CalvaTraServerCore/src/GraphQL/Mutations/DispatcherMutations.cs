@@ -237,9 +237,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
             var context = factory.CreateDbContext();
             if (String.IsNullOrEmpty(loadId))
             {
-                // Unassigning matches on the invoice only, not the item id. It removes the first
-                // shipment link for the invoice, whichever item it belongs to.
-                var invoiceShipment = await context.InvoiceShipments.FirstOrDefaultAsync(s => s.InvoiceId == invoiceId);
+                var invoiceShipment = await context.InvoiceShipments.Where(s => s.ItemId == itemId).FirstOrDefaultAsync(s => s.InvoiceId == invoiceId);
                 if (invoiceShipment != null)
                     context.Remove(invoiceShipment);
             }
