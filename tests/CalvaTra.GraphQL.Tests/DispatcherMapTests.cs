@@ -144,12 +144,16 @@ namespace CalvaTra.GraphQL.Tests
             db.Add(new Item { Id = "I9203B", Description = "Boom Lift" });
             await db.SaveChangesAsync();
             await AdminAsync(@"mutation { dispatchingLoadAdd(id: ""L9203"") { success } }", company: company);
-            await AdminAsync(@"mutation { dispatchingAssignInvoiceToLoad(invoiceId: 9203, loadId: ""L9203"", itemId: ""I9203"") { success } }", company: company);
-            await AdminAsync(@"mutation { dispatchingAssignInvoiceToLoad(invoiceId: 9203, loadId: ""L9203"", itemId: ""I9203B"") { success } }", company: company);
+            foreach (var (kind, key) in new[] { ("Invoice", "invoiceId"), ("WorkOrder", "workOrderId") })
+            {
+                await AdminAsync($@"mutation {{ dispatchingAssign{kind}ToLoad({key}: 9203, loadId: ""L9203"", itemId: ""I9203"") {{ success }} }}", company: company);
+                await AdminAsync($@"mutation {{ dispatchingAssign{kind}ToLoad({key}: 9203, loadId: ""L9203"", itemId: ""I9203B"") {{ success }} }}", company: company);
 
-            await AdminAsync(@"mutation { dispatchingAssignInvoiceToLoad(invoiceId: 9203, loadId: """", itemId: ""I9203B"") { success } }", company: company);
+                await AdminAsync($@"mutation {{ dispatchingAssign{kind}ToLoad({key}: 9203, loadId: """", itemId: ""I9203B"") {{ success }} }}", company: company);
+            }
 
             Assert.Equal("I9203", Assert.Single(await db.InvoiceShipments.Where(s => s.InvoiceId == 9203).Select(s => s.ItemId).ToListAsync()));
+            Assert.Equal("I9203", Assert.Single(await db.WorkOrderShipments.Where(s => s.WorkOrderId == 9203).Select(s => s.ItemId).ToListAsync()));
         }
     }
 }

@@ -293,8 +293,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
             var context = factory.CreateDbContext();
             if (String.IsNullOrEmpty(loadId))
             {
-                // Unassigning matches on the work order only, not the item id.
-                var workOrderShipment = await context.WorkOrderShipments.FirstOrDefaultAsync(s => s.WorkOrderId == workOrderId);
+                var workOrderShipment = await context.WorkOrderShipments.Where(s => s.ItemId == itemId).FirstOrDefaultAsync(s => s.WorkOrderId == workOrderId);
                 if (workOrderShipment != null)
                     context.Remove(workOrderShipment);
             }
