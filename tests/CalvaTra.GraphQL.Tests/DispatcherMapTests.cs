@@ -155,5 +155,20 @@ namespace CalvaTra.GraphQL.Tests
             Assert.Equal("I9203", Assert.Single(await db.InvoiceShipments.Where(s => s.InvoiceId == 9203).Select(s => s.ItemId).ToListAsync()));
             Assert.Equal("I9203", Assert.Single(await db.WorkOrderShipments.Where(s => s.WorkOrderId == 9203).Select(s => s.ItemId).ToListAsync()));
         }
+
+        [Fact]
+        public async Task AssigningAWorkOrderWhoseLinkHasNoShipmentPutsItOnTheLoad()
+        {
+            var company = await app.MigratedCompany;
+            await AddOrdersAsync(company, 9204, "Dump Truck");
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(company);
+            db.Add(new CalvaTra.DataModels.Dispatching.WorkOrderShipment { Id = "WS9204", WorkOrderId = 9204, Added = DateTime.Now });
+            await db.SaveChangesAsync();
+
+            await AdminAsync(@"mutation { dispatchingLoadAdd(id: ""L9204"") { success }
+                dispatchingAssignWorkOrderToLoad(workOrderId: 9204, loadId: ""L9204"") { success } }", company: company);
+
+            Assert.True(await db.WorkOrderShipments.AnyAsync(s => s.WorkOrderId == 9204 && s.Shipment.LoadId == "L9204"));
+        }
     }
 }

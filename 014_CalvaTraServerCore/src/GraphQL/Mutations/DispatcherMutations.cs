@@ -302,10 +302,9 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 
                 var workOrder = await context.WorkOrder.Include(r => r.ShipToName).ThenInclude(c => c.ZipCode).Include(r => r.Customer).ThenInclude(c => c.ZipCode).Include(r => r.Dates).FirstOrDefaultAsync(r => r.Id == workOrderId);
                 var workOrderShipment = await context.WorkOrderShipments.Include(s => s.Shipment).Where(s => s.WorkOrderId == workOrderId).Where(m => m.ItemId == itemId).FirstOrDefaultAsync();
-                // Unlike the rental and invoice paths, an existing link is followed straight to
-                // its Shipment. A given date also moves the shipment and adds an Assignment log
-                // dated on that date.
-                if (workOrderShipment != null)
+                // Unlike the rental and invoice paths, a given date also moves an existing shipment
+                // and adds an Assignment log dated on that date.
+                if (workOrderShipment != null && workOrderShipment.Shipment != null)
                 {
                     workOrderShipment.Shipment.LoadId = loadId;
                     if (shipmentDate.HasValue)
