@@ -170,5 +170,20 @@ namespace CalvaTra.GraphQL.Tests
 
             Assert.True(await db.WorkOrderShipments.AnyAsync(s => s.WorkOrderId == 9204 && s.Shipment.LoadId == "L9204"));
         }
+
+        [Fact]
+        public async Task ARentalWithoutAShipToNameCanBeAssignedToALoad()
+        {
+            var company = await app.MigratedCompany;
+            var rental = new Rental { Id = Guid.NewGuid().ToString(), Number = 9205, Status = RentalStatus.Active };
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(company);
+            db.Add(rental);
+            await db.SaveChangesAsync();
+
+            await AdminAsync(@"mutation($r: String) { dispatchingLoadAdd(id: ""L9205"") { success }
+                dispatchingAssignRentalToLoad(rentalId: $r, loadId: ""L9205"") { success } }", new { r = rental.Id }, company);
+
+            Assert.True(await db.RentalShipments.AnyAsync(s => s.RentalId == rental.Id && s.Shipment.LoadId == "L9205"));
+        }
     }
 }

@@ -216,7 +216,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
                             LoadId = loadId,
                             Logs = new List<ShipmentLog> { new ShipmentLog { Id = Guid.NewGuid().ToString(), Added = DateTime.Now, Updated = DateTime.Now, Date = DateTime.Now, Status = "Assignment", ShipmentId = shipmentId } },
                             DeliveryAddressId = addressId,
-                            DeliveryAddress = new Address { Id = addressId, Added = DateTime.Now, Updated = DateTime.Now, Line1 = rental.ShippingCustomer.StreetAddress, ZipCodeId = rental.ShippingCustomer.ZipCodeId }
+                            DeliveryAddress = new Address { Id = addressId, Added = DateTime.Now, Updated = DateTime.Now, Line1 = rental.ShippingCustomer?.StreetAddress, ZipCodeId = rental.ShippingCustomer?.ZipCodeId }
                         },
                         RentalDetailId = itemId
                     });
