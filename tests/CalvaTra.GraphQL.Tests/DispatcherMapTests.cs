@@ -81,6 +81,31 @@ namespace CalvaTra.GraphQL.Tests
             }
         }
 
+        /// <summary>The company record (no warehouse coordinates or zip code) and a load with the given shipments.</summary>
+        private async Task AddLoadAsync(string loadId, params CalvaTra.DataModels.Dispatching.Shipment[] shipments)
+        {
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(await app.Company);
+            if (!await db.SystemSetup.AnyAsync(s => s.Id == "#"))
+                db.SystemSetup.Add(new CalvaTra.DataModels.Configurations.SystemSetup { Id = "#", Name = "Dispatch Company", StreetAddress = "1 Depot Rd" });
+            db.Loads.Add(new CalvaTra.DataModels.Dispatching.Load { Id = loadId, Shipments = shipments.ToList(), Added = DateTime.Now });
+            await db.SaveChangesAsync();
+        }
+
+        [Fact]
+        public async Task LoadRouteStartsAndEndsAtAWarehouseWithoutCoordinatesOrZipCode()
+        {
+            await AddLoadAsync("L-ROUTE", new CalvaTra.DataModels.Dispatching.Shipment
+            {
+                Id = "SH-ROUTE", Date = new DateTime(2024, 5, 6, 14, 0, 0), Added = DateTime.Now,
+                Invoices = new() { new CalvaTra.DataModels.Dispatching.InvoiceShipment { Id = "IS-ROUTE", Added = DateTime.Now, Invoice = new Invoice { Id = 9301,
+                    Customer = new Customer { Id = "C-ROUTE", Name = "Route Customer", Locations = new() { new Location { Id = "LOC-ROUTE", Coordinates = new NetTopologySuite.Geometries.Point(-75.1, 40.2), Added = DateTime.Now } } } } } }
+            });
+
+            var stops = (await AdminAsync(@"{ dispatchingCoordinatesForLoad(loadId: ""L-ROUTE"") { lat long } }"))["dispatchingCoordinatesForLoad"].AsArray();
+
+            Assert.Equal(new[] { 0d, 40.2, 0d }, stops.Select(s => (double)s["lat"]));
+        }
+
         /// <summary>A customer, a ship-to name, an item, and an invoice, a work order and a rental with a line of the item.</summary>
         private async Task<string> AddOrdersAsync(string company, long number, string description)
         {

@@ -55,9 +55,9 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             var invoiceCoordinates = load.Shipments.SelectMany(s => s.Invoices.Select(w => w.Invoice.ShipToName != null ? (w.Invoice.ShipToName.Locations.FirstOrDefault()?.Coordinates, s.Date, w.Invoice.ShipToName.Locations.FirstOrDefault()?.CompleteAddress) : (w.Invoice.Customer.Locations.FirstOrDefault()?.Coordinates, s.Date, w.Invoice.Customer.Locations.FirstOrDefault()?.CompleteAddress))).ToList();
             var rentalCoordinates = load.Shipments.SelectMany(s => s.Rentals.Select(w => w.Rental.ShippingCustomer != null ? (w.Rental.ShippingCustomer.Locations.FirstOrDefault()?.Coordinates, s.Date, w.Rental.ShippingCustomer.Locations.FirstOrDefault()?.CompleteAddress) : (w.Rental.Customer.Locations.FirstOrDefault()?.Coordinates, s.Date, w.Rental.Customer.Locations.FirstOrDefault()?.CompleteAddress))).ToList();
 
-            // Field202 and Field203 hold the warehouse latitude and longitude. Parsing follows the
-            // current culture.
-            double warehouseLat = double.Parse(companyRecord.Field202.ToString() ?? "0"), warehouseLong = double.Parse(companyRecord.Field203.ToString() ?? "0");
+            // Field202 and Field203 hold the warehouse latitude and longitude; an unset one reads
+            // as 0. Parsing follows the current culture.
+            double warehouseLat = double.Parse(companyRecord.Field202?.ToString() ?? "0"), warehouseLong = double.Parse(companyRecord.Field203?.ToString() ?? "0");
             // Item1 is a point, so Y is read as latitude and X as longitude. A party with no
             // location gives a null point and that stop is skipped.
             locations.AddRange(workOrderCoordinates.Where(c => c.Item1 != null).Select(c => new Coordinates { Lat = c.Item1.Y, Long = c.Item1.X, Date = c.Item2, Address = c.Item3 }));
@@ -65,7 +65,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             locations.AddRange(rentalCoordinates.Where(c => c.Item1 != null).Select(c => new Coordinates { Lat = c.Item1.Y, Long = c.Item1.X, Date = c.Item2, Address = c.Item3 }));
 
             var companyZip = companyRecord.ZipCode;
-            string warehouseAddress = $"{companyRecord?.StreetAddress} {companyZip.City}, {companyZip.State} {companyZip.Id}";
+            string warehouseAddress = $"{companyRecord?.StreetAddress} {companyZip?.City}, {companyZip?.State} {companyZip?.Id}";
             // The opening warehouse stop takes midnight of the earliest shipment date. Min throws
             // when the load has no stops, so an empty load fails here rather than returning only
             // the warehouse.
