@@ -106,6 +106,19 @@ namespace CalvaTra.GraphQL.Tests
             Assert.Equal(new[] { 0d, 40.2, 0d }, stops.Select(s => (double)s["lat"]));
         }
 
+        [Fact]
+        public async Task LoadWithNoOrdersOrNoShipmentsGivesOnlyTheWarehouseStops()
+        {
+            await AddLoadAsync("L-EMPTY");
+            await AddLoadAsync("L-NO-ORDERS", new CalvaTra.DataModels.Dispatching.Shipment { Id = "SH-NO-ORDERS", Date = new DateTime(2024, 5, 6), Added = DateTime.Now });
+
+            foreach (var load in new[] { "L-EMPTY", "L-NO-ORDERS" })
+            {
+                var stops = (await AdminAsync(@"query($l: String!) { dispatchingCoordinatesForLoad(loadId: $l) { lat } }", new { l = load }))["dispatchingCoordinatesForLoad"].AsArray();
+                Assert.Equal(new[] { 0d, 0d }, stops.Select(s => (double)s["lat"]));
+            }
+        }
+
         /// <summary>A customer, a ship-to name, an item, and an invoice, a work order and a rental with a line of the item.</summary>
         private async Task<string> AddOrdersAsync(string company, long number, string description)
         {
