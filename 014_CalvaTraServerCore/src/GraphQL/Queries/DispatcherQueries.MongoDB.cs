@@ -380,7 +380,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                                     (
                                         !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.Branches.Any(b => t.TransactionShipments.Any(tr => tr.BranchCode == b))) &&
                                         !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.Customers.Any(c => t.TransactionShipments.Any(tr => tr.Customer.Code == c))) &&
-                                        !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.WorkTypes.Any(w => t.TransactionShipments.Any(tr => tr.IdNumber == t.TransactionShipments[0].IdNumber))) &&
+                                        !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.WorkTypes.Any(w => t.TransactionShipments.Any(tr => tr.WorkType == w))) &&
                                         !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.Products.Any(p => t.TransactionShipments.Any(tr => tr.Product.Code == p)))
                                     )
                                 )
