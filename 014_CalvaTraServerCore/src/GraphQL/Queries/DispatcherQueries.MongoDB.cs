@@ -374,7 +374,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             }
 
                             return wosForWeekly.Concat(ipsForWeekly).Concat(opsForWeekly).Concat(rpsForWeekly)
-                                .Where(t =>
+                                .Where(t => t.TransactionShipments.Count == 0 ||
                                     configs.Contains(t.TransactionShipments.FirstOrDefault()?.Type) &&
                                     mode.Contains(t.TransactionShipments.FirstOrDefault().Type) &&
                                     (
