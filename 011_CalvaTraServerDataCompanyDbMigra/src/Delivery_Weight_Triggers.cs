@@ -15,11 +15,11 @@ namespace CalvaTra.Server.Data.CompanyDb.Migrations
         /// </summary>
         protected override void Up(MigrationBuilder migrationBuilder)
         {
-            // When delivery_date changes, the dates rows are rebuilt with weight 0. Two nulls
-            // count as equal. A non-null delivery_date resets weight to 0 on every update. Each
-            // detail insert, update or delete then sets the weight to the sum of weight times
-            // quantity over the order's lines (detail rows carry their order's id), with an empty
-            // weight read as 0. For example, weight "2.5" and quantity 3 give 7.50.
+            // When delivery_date changes, the dates rows are rebuilt. Two nulls count as equal.
+            // With a non-null delivery_date, and on each detail insert, update or delete, the
+            // weight is set to the sum of weight times quantity over the order's lines (detail
+            // rows carry their order's id), with an empty weight read as 0. For example, weight
+            // "2.5" and quantity 3 give 7.50.
             migrationBuilder.Sql(@"
 -- -- -- -- -- -- -- -- -- -- -- -- --
 -- Replace delivery date functions  --
@@ -45,7 +45,9 @@ BEGIN
 	END IF;
 	
 	IF new.delivery_date IS NOT Null THEN
-		UPDATE invoice_dates SET weight = 0 WHERE invoice_id = new.id;
+		UPDATE invoice_dates SET weight = (SELECT COALESCE(ROUND(SUM(COALESCE(NULLIF(d.taxable_and_weight->>'weight', ''), '0')::decimal * d.sell_quantity), 2), 0)
+			FROM invoice_detail AS d WHERE d.id = new.id)
+		WHERE invoice_id = new.id;
 	END IF;
 	
 	RETURN new;
@@ -72,7 +74,9 @@ BEGIN
 	END IF;
 	
 	IF new.delivery_date IS NOT Null THEN
-		UPDATE work_order_dates SET weight = 0 WHERE work_order_id = new.id;
+		UPDATE work_order_dates SET weight = (SELECT COALESCE(ROUND(SUM(COALESCE(NULLIF(d.taxable_and_weight->>'weight', ''), '0')::decimal * d.ordered_quantity), 2), 0)
+			FROM work_order_detail AS d WHERE d.id = new.id)
+		WHERE work_order_id = new.id;
 	END IF;
 	
     RETURN new;

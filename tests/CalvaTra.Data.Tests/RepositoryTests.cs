@@ -14,6 +14,7 @@ using CalvaTra.DataModels.Rentals;
 using CalvaTra.DataModels.Reports;
 using CalvaTra.DataModels.Trucking;
 using CalvaTra.DataModels.Users;
+using CalvaTra.DataModels.WorkOrders;
 using CalvaTra.Server.Data.CompanyDb.Repositories;
 using CalvaTra.Server.Data.CompanyDb.Repositories.Rentals;
 using CalvaTra.Server.Data.CompanyDb.Repositories.Reports;
@@ -170,6 +171,31 @@ namespace CalvaTra.Data.Tests
             using (var db = database.CreateContext())
             {
                 Assert.Equal(7.5m, (await db.InvoiceDates.SingleAsync()).Weight);
+            }
+        }
+
+        [Fact]
+        public async Task ChangingTheDeliveryDateKeepsTheWeightOfTheLines()
+        {
+            using (var db = database.CreateContext())
+            {
+                await db.AddAsync(new Customer { Id = "C4", Name = "Carter" });
+                var invoice = new Invoice { CustomerId = "C4", DeliveryDate = new DateTime(2024, 6, 1) };
+                var workOrder = new WorkOrder { Id = 41, CustomerId = "C4", DeliveryDate = new DateTime(2024, 6, 1) };
+                await db.AddRangeAsync(invoice, workOrder);
+                await db.SaveChangesAsync();
+                await db.AddRangeAsync(new InvoiceDetail { Id = invoice.Id, LineNum = 1, SellQuantity = 3, TaxableAndWeight = "{\"weight\": \"2.5\"}" },
+                    new WorkOrderDetail { Id = workOrder.Id, LineNum = 1, OrderedQuantity = 2, TaxableAndWeight = "{\"weight\": \"4\"}" });
+                await db.SaveChangesAsync();
+
+                invoice.DeliveryDate = workOrder.DeliveryDate = new DateTime(2024, 6, 8);
+                await db.SaveChangesAsync();
+            }
+
+            using (var db = database.CreateContext())
+            {
+                Assert.Equal(7.5m, (await db.InvoiceDates.SingleAsync()).Weight);
+                Assert.Equal(8m, (await db.WorkOrderDates.SingleAsync()).Weight);
             }
         }
 
