@@ -52,6 +52,25 @@ namespace CalvaTra.GraphQL.Tests
             await app.SignedInClientAsync("after@example.com");
             var old = await GraphQLApp.PostAsync(app.CreateClient(), "mutation { signin(username: \"before@example.com\", password: \"Secret-Pass1\") { success } }");
             Assert.False((bool)old["data"]["signin"]["success"]);
+
+            // A name another user already holds is refused, not reported as saved.
+            var other = await app.AddUserAsync("other@example.com");
+            var taken = await GraphQLApp.PostAsync(admin, "mutation($id: String!) { userUpdate(input: { id: $id, username: \"after@example.com\", email: \"other@example.com\" }) { userName } }", new { id = other.Id });
+            Assert.True(taken["errors"] != null, taken.ToJsonString());
+        }
+
+        [Fact]
+        public async Task APasswordResetToAPasswordTheRulesRefuseFailsAndKeepsTheOldPassword()
+        {
+            var user = await app.AddUserAsync("reset@example.com");
+            var admin = await app.AdminClientAsync(await app.Company);
+
+            var reset = await GraphQLApp.PostAsync(admin, "mutation($id: String!) { userPasswordReset(id: $id, password: \"short\") { success } }", new { id = user.Id });
+
+            Assert.True(reset["errors"] == null, GraphQLApp.Errors(reset));
+            Assert.False((bool)reset["data"]["userPasswordReset"]["success"]);
+            var signin = await GraphQLApp.PostAsync(app.CreateClient(), "mutation { signin(username: \"reset@example.com\", password: \"Secret-Pass1\") { success } }");
+            Assert.True((bool)signin["data"]["signin"]["success"]);
         }
 
         [Fact]

@@ -81,6 +81,44 @@ namespace CalvaTra.GraphQL.Tests
             }
         }
 
+        /// <summary>The company record (no warehouse coordinates or zip code) and a load with the given shipments.</summary>
+        private async Task AddLoadAsync(string loadId, params CalvaTra.DataModels.Dispatching.Shipment[] shipments)
+        {
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(await app.Company);
+            if (!await db.SystemSetup.AnyAsync(s => s.Id == "#"))
+                db.SystemSetup.Add(new CalvaTra.DataModels.Configurations.SystemSetup { Id = "#", Name = "Dispatch Company", StreetAddress = "1 Depot Rd" });
+            db.Loads.Add(new CalvaTra.DataModels.Dispatching.Load { Id = loadId, Shipments = shipments.ToList(), Added = DateTime.Now });
+            await db.SaveChangesAsync();
+        }
+
+        [Fact]
+        public async Task LoadRouteStartsAndEndsAtAWarehouseWithoutCoordinatesOrZipCode()
+        {
+            await AddLoadAsync("L-ROUTE", new CalvaTra.DataModels.Dispatching.Shipment
+            {
+                Id = "SH-ROUTE", Date = new DateTime(2024, 5, 6, 14, 0, 0), Added = DateTime.Now,
+                Invoices = new() { new CalvaTra.DataModels.Dispatching.InvoiceShipment { Id = "IS-ROUTE", Added = DateTime.Now, Invoice = new Invoice { Id = 9301,
+                    Customer = new Customer { Id = "C-ROUTE", Name = "Route Customer", Locations = new() { new Location { Id = "LOC-ROUTE", Coordinates = new NetTopologySuite.Geometries.Point(-75.1, 40.2), Added = DateTime.Now } } } } } }
+            });
+
+            var stops = (await AdminAsync(@"{ dispatchingCoordinatesForLoad(loadId: ""L-ROUTE"") { lat long } }"))["dispatchingCoordinatesForLoad"].AsArray();
+
+            Assert.Equal(new[] { 0d, 40.2, 0d }, stops.Select(s => (double)s["lat"]));
+        }
+
+        [Fact]
+        public async Task LoadWithNoOrdersOrNoShipmentsGivesOnlyTheWarehouseStops()
+        {
+            await AddLoadAsync("L-EMPTY");
+            await AddLoadAsync("L-NO-ORDERS", new CalvaTra.DataModels.Dispatching.Shipment { Id = "SH-NO-ORDERS", Date = new DateTime(2024, 5, 6), Added = DateTime.Now });
+
+            foreach (var load in new[] { "L-EMPTY", "L-NO-ORDERS" })
+            {
+                var stops = (await AdminAsync(@"query($l: String!) { dispatchingCoordinatesForLoad(loadId: $l) { lat } }", new { l = load }))["dispatchingCoordinatesForLoad"].AsArray();
+                Assert.Equal(new[] { 0d, 0d }, stops.Select(s => (double)s["lat"]));
+            }
+        }
+
         /// <summary>A customer, a ship-to name, an item, and an invoice, a work order and a rental with a line of the item.</summary>
         private async Task<string> AddOrdersAsync(string company, long number, string description)
         {
@@ -133,6 +171,57 @@ namespace CalvaTra.GraphQL.Tests
                 .Concat(db.WorkOrderShipments.Where(s => s.WorkOrderId == 9202).Select(s => s.Id))
                 .Concat(db.RentalShipments.Where(s => s.RentalId == rental).Select(s => s.Id)).ToListAsync());
             Assert.True(await db.Invoice.AnyAsync(i => i.Id == 9202) && await db.WorkOrder.AnyAsync(w => w.Id == 9202) && await db.Rentals.AnyAsync(r => r.Id == rental));
+        }
+
+        [Fact]
+        public async Task UnassigningOneItemRemovesThatItemsLinkOnly()
+        {
+            var company = await app.MigratedCompany;
+            await AddOrdersAsync(company, 9203, "Scissor Lift");
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(company);
+            db.Add(new Item { Id = "I9203B", Description = "Boom Lift" });
+            await db.SaveChangesAsync();
+            await AdminAsync(@"mutation { dispatchingLoadAdd(id: ""L9203"") { success } }", company: company);
+            foreach (var (kind, key) in new[] { ("Invoice", "invoiceId"), ("WorkOrder", "workOrderId") })
+            {
+                await AdminAsync($@"mutation {{ dispatchingAssign{kind}ToLoad({key}: 9203, loadId: ""L9203"", itemId: ""I9203"") {{ success }} }}", company: company);
+                await AdminAsync($@"mutation {{ dispatchingAssign{kind}ToLoad({key}: 9203, loadId: ""L9203"", itemId: ""I9203B"") {{ success }} }}", company: company);
+
+                await AdminAsync($@"mutation {{ dispatchingAssign{kind}ToLoad({key}: 9203, loadId: """", itemId: ""I9203B"") {{ success }} }}", company: company);
+            }
+
+            Assert.Equal("I9203", Assert.Single(await db.InvoiceShipments.Where(s => s.InvoiceId == 9203).Select(s => s.ItemId).ToListAsync()));
+            Assert.Equal("I9203", Assert.Single(await db.WorkOrderShipments.Where(s => s.WorkOrderId == 9203).Select(s => s.ItemId).ToListAsync()));
+        }
+
+        [Fact]
+        public async Task AssigningAWorkOrderWhoseLinkHasNoShipmentPutsItOnTheLoad()
+        {
+            var company = await app.MigratedCompany;
+            await AddOrdersAsync(company, 9204, "Dump Truck");
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(company);
+            db.Add(new CalvaTra.DataModels.Dispatching.WorkOrderShipment { Id = "WS9204", WorkOrderId = 9204, Added = DateTime.Now });
+            await db.SaveChangesAsync();
+
+            await AdminAsync(@"mutation { dispatchingLoadAdd(id: ""L9204"") { success }
+                dispatchingAssignWorkOrderToLoad(workOrderId: 9204, loadId: ""L9204"") { success } }", company: company);
+
+            Assert.True(await db.WorkOrderShipments.AnyAsync(s => s.WorkOrderId == 9204 && s.Shipment.LoadId == "L9204"));
+        }
+
+        [Fact]
+        public async Task ARentalWithoutAShipToNameCanBeAssignedToALoad()
+        {
+            var company = await app.MigratedCompany;
+            var rental = new Rental { Id = Guid.NewGuid().ToString(), Number = 9205, Status = RentalStatus.Active };
+            using var db = app.Services.GetRequiredService<CompanyDbFactory>().CreateDbContextFromCompanyId(company);
+            db.Add(rental);
+            await db.SaveChangesAsync();
+
+            await AdminAsync(@"mutation($r: String) { dispatchingLoadAdd(id: ""L9205"") { success }
+                dispatchingAssignRentalToLoad(rentalId: $r, loadId: ""L9205"") { success } }", new { r = rental.Id }, company);
+
+            Assert.True(await db.RentalShipments.AnyAsync(s => s.RentalId == rental.Id && s.Shipment.LoadId == "L9205"));
         }
     }
 }

@@ -98,6 +98,59 @@ namespace CalvaTra.Legacy.Tests
         }
 
         [Fact]
+        public void PrintedStreamMayStartWithTextOrALineEnd()
+        {
+            var ports = host.Host.Container.GetExportedValue<Ports>();
+            var address = new IntPtr(0x5154);
+            var saved = new[] { "Memo 1.pdf", "Memo 2.pdf", "Memo 3.pdf" }.Select(name => Path.Combine(Directory.GetCurrentDirectory(), name)).ToArray();
+            Array.ForEach(saved, File.Delete);
+            ports.Init(null, address);
+            try
+            {
+                ServerInterop.Print(address, Encoding.ASCII.GetBytes("Opening line\r\n\u001bPNMemo 1\r\u001bPD"));
+                ServerInterop.Print(address, Encoding.ASCII.GetBytes("Page one\r\n\fPage two\r\n\u001bPNMemo 2\r\u001bPD"));
+                ports.Init(null, address);
+                ServerInterop.Print(address, Encoding.ASCII.GetBytes("\r\nAfter a blank line\r\n\u001bPNMemo 3\r\u001bPD"));
+
+                Assert.Equal(new[] { 1, 2, 1 }, saved.Select(path =>
+                {
+                    using var document = PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+                    return document.PageCount;
+                }));
+            }
+            finally
+            {
+                ports.Stop(address);
+                Array.ForEach(saved, File.Delete);
+            }
+        }
+
+        [Fact]
+        public void TextAfterACommandGoesOnAfterTheTextBeforeIt()
+        {
+            var ports = host.Host.Container.GetExportedValue<Ports>();
+            var address = new IntPtr(0x5156);
+            var saved = Path.Combine(Directory.GetCurrentDirectory(), "Memo 4.pdf");
+            File.Delete(saved);
+            ports.Init(null, address);
+            try
+            {
+                ServerInterop.Print(address, Encoding.ASCII.GetBytes("\u001bP#Name: \u001bPJBob\r\n\u001bPNMemo 4\r\u001bPD"));
+
+                using var document = PdfSharp.Pdf.IO.PdfReader.Open(saved, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+                var moves = PdfSharp.Pdf.Content.ContentReader.ReadContent(document.Pages[0]).OfType<PdfSharp.Pdf.Content.Objects.COperator>()
+                    .Where(op => op.OpCode.Name == "Td").Select(op => double.Parse(op.Operands[0].ToString(), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                // "Bob" is moved right by the width of "Name: ", six characters at 10 cpi (43.2 points)
+                Assert.InRange(moves[1], 40, 46);
+            }
+            finally
+            {
+                ports.Stop(address);
+                File.Delete(saved);
+            }
+        }
+
+        [Fact]
         public async Task WebUsersPrintGoesToItsBrowserClient()
         {
             var login = await host.Client.Login("bob", "hunter2");

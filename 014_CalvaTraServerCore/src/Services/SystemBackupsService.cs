@@ -37,10 +37,10 @@ namespace CalvaTra.Server.Core.Services
 
             var connectionString = config.GetConnectionString("DefaultConnection").TrimEnd(';');
 
-            // Splits "Key=Value" pairs on ';' and the first '='. Only the part before a second '='
-            // is kept, and a repeated key throws. The keys read below must be present with exactly
-            // this spelling and case.
-            Dictionary<string, string> conStringBits = connectionString.Split(";").ToList().ToDictionary(bits => bits.Split("=")[0], bits => bits.Split("=")[1]);
+            // Splits "Key=Value" pairs on ';' and the first '=', so a value keeps any further '='.
+            // A repeated key throws. The keys read below must be present with exactly this
+            // spelling and case.
+            Dictionary<string, string> conStringBits = connectionString.Split(";").ToList().ToDictionary(bits => bits.Split("=", 2)[0], bits => bits.Split("=", 2)[1]);
             PostgresConnectionInfo con = new PostgresConnectionInfo()
             {
                 Database = conStringBits["Database"],
@@ -81,7 +81,7 @@ namespace CalvaTra.Server.Core.Services
         {
             string path = ResolveBackupFilePath(await GetBackupsPathAsync(null, null), fileName);
 
-            using (Stream outStream = File.OpenWrite(path))
+            using (Stream outStream = File.Create(path))
             {
                 await stream.CopyToAsync(outStream);
                 // Size is taken from the source stream's Length, so the stream must support
@@ -127,7 +127,7 @@ namespace CalvaTra.Server.Core.Services
 
             var connectionString = config.GetConnectionString("DefaultConnection").TrimEnd(';');
 
-            Dictionary<string, string> conStringBits = connectionString.Split(";").ToList().ToDictionary(bits => bits.Split("=")[0], bits => bits.Split("=")[1]);
+            Dictionary<string, string> conStringBits = connectionString.Split(";").ToList().ToDictionary(bits => bits.Split("=", 2)[0], bits => bits.Split("=", 2)[1]);
            
             PostgresConnectionInfo con = new PostgresConnectionInfo()
             {
@@ -160,10 +160,9 @@ namespace CalvaTra.Server.Core.Services
             {
                 // Do the dbcreation bits
                 string dbConString = string.Format("postgres://{0}:{1}@{2}:{3}/\"{4}\"", con.UserId, Uri.EscapeDataString(con.Password), con.Server, con.Port, con.Database);
-                // Replaces every occurrence of the database name in the URI, so the maintenance
-                // steps connect to that fixed database instead; the target cannot be dropped while
-                // psql is connected to it.
-                string postgresDbConString = dbConString.Replace(con.Database, this.config.GetValue("Backups:MaintenanceDatabase", "abcserver.core_v16.5"));
+                // The maintenance steps connect to the Backups:MaintenanceDatabase database instead;
+                // the target cannot be dropped while psql is connected to it.
+                string postgresDbConString = string.Format("postgres://{0}:{1}@{2}:{3}/\"{4}\"", con.UserId, Uri.EscapeDataString(con.Password), con.Server, con.Port, this.config.GetValue("Backups:MaintenanceDatabase", "abcserver.core_v16.5"));
 
                 string createFile = Path.Combine(AppContext.BaseDirectory, $"createdb.sql");
 
@@ -174,17 +173,25 @@ namespace CalvaTra.Server.Core.Services
                 // Each step overwrites the same createdb.sql in the app folder, so the steps must
                 // run one after another and not alongside another restore.
                 var createScriptResult = ExecutePSQL($"-d {postgresDbConString} -f \"{createFile}\"", fileName, null, false, true);
-                // premature only logs; it neither throws nor returns, so a failed step is followed
-                // by the next one anyway.
+                // A failed step is reported as failed and ends the restore before the next step; the
+                // pools are cleared as at the end, since the first step may have ended their sessions.
                 if (!createScriptResult.Item1)
+                {
                     premature(true);
+                    Npgsql.NpgsqlConnection.ClearAllPools();
+                    return;
+                }
 
                 // Double quotes in the name are doubled so it stays a single quoted identifier.
                 contents = $"DROP DATABASE IF EXISTS \"{con.Database.Replace("\"", "\"\"")}\";";
                 await File.WriteAllTextAsync(createFile, contents);
                 createScriptResult = ExecutePSQL($"-d {postgresDbConString} -f \"{createFile}\"", fileName, null, false, true);
                 if (!createScriptResult.Item1)
+                {
                     premature(true);
+                    Npgsql.NpgsqlConnection.ClearAllPools();
+                    return;
+                }
 
                 // template0 lets the encoding and collation be set freely; copying template1 could
                 // clash with the UTF8 and 'C' collation asked for here.
@@ -196,12 +203,20 @@ namespace CalvaTra.Server.Core.Services
                 await File.WriteAllTextAsync(createFile, contents);
                 createScriptResult = ExecutePSQL($"-d {postgresDbConString} -f \"{createFile}\"", fileName, null, false, true);
                 if (!createScriptResult.Item1)
+                {
                     premature(true);
+                    Npgsql.NpgsqlConnection.ClearAllPools();
+                    return;
+                }
 
                 // now restore the .pgsql file
                 createScriptResult = ExecutePSQL($"-d {dbConString} -f \"{filePath}\"", fileName, null, false, true);
                 if (!createScriptResult.Item1)
+                {
                     premature(true);
+                    Npgsql.NpgsqlConnection.ClearAllPools();
+                    return;
+                }
 
                 // The first step ended this application's own pooled connections too.
                 Npgsql.NpgsqlConnection.ClearAllPools();
@@ -228,7 +243,7 @@ namespace CalvaTra.Server.Core.Services
                     Created = DateTime.Now,
                     Name = fileInfo.Name,
                     Size = fileInfo.Length,
-                    Status = "restored"
+                    Status = premature ? "failed" : "restored"
                 })), null, ServerCoreEvent.Formatter);
         }
     }

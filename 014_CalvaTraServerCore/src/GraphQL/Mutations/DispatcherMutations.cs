@@ -216,7 +216,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
                             LoadId = loadId,
                             Logs = new List<ShipmentLog> { new ShipmentLog { Id = Guid.NewGuid().ToString(), Added = DateTime.Now, Updated = DateTime.Now, Date = DateTime.Now, Status = "Assignment", ShipmentId = shipmentId } },
                             DeliveryAddressId = addressId,
-                            DeliveryAddress = new Address { Id = addressId, Added = DateTime.Now, Updated = DateTime.Now, Line1 = rental.ShippingCustomer.StreetAddress, ZipCodeId = rental.ShippingCustomer.ZipCodeId }
+                            DeliveryAddress = new Address { Id = addressId, Added = DateTime.Now, Updated = DateTime.Now, Line1 = rental.ShippingCustomer?.StreetAddress, ZipCodeId = rental.ShippingCustomer?.ZipCodeId }
                         },
                         RentalDetailId = itemId
                     });
@@ -237,9 +237,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
             var context = factory.CreateDbContext();
             if (String.IsNullOrEmpty(loadId))
             {
-                // Unassigning matches on the invoice only, not the item id. It removes the first
-                // shipment link for the invoice, whichever item it belongs to.
-                var invoiceShipment = await context.InvoiceShipments.FirstOrDefaultAsync(s => s.InvoiceId == invoiceId);
+                var invoiceShipment = await context.InvoiceShipments.Where(s => s.ItemId == itemId).FirstOrDefaultAsync(s => s.InvoiceId == invoiceId);
                 if (invoiceShipment != null)
                     context.Remove(invoiceShipment);
             }
@@ -295,8 +293,7 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
             var context = factory.CreateDbContext();
             if (String.IsNullOrEmpty(loadId))
             {
-                // Unassigning matches on the work order only, not the item id.
-                var workOrderShipment = await context.WorkOrderShipments.FirstOrDefaultAsync(s => s.WorkOrderId == workOrderId);
+                var workOrderShipment = await context.WorkOrderShipments.Where(s => s.ItemId == itemId).FirstOrDefaultAsync(s => s.WorkOrderId == workOrderId);
                 if (workOrderShipment != null)
                     context.Remove(workOrderShipment);
             }
@@ -305,10 +302,9 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations
 
                 var workOrder = await context.WorkOrder.Include(r => r.ShipToName).ThenInclude(c => c.ZipCode).Include(r => r.Customer).ThenInclude(c => c.ZipCode).Include(r => r.Dates).FirstOrDefaultAsync(r => r.Id == workOrderId);
                 var workOrderShipment = await context.WorkOrderShipments.Include(s => s.Shipment).Where(s => s.WorkOrderId == workOrderId).Where(m => m.ItemId == itemId).FirstOrDefaultAsync();
-                // Unlike the rental and invoice paths, an existing link is followed straight to
-                // its Shipment. A given date also moves the shipment and adds an Assignment log
-                // dated on that date.
-                if (workOrderShipment != null)
+                // Unlike the rental and invoice paths, a given date also moves an existing shipment
+                // and adds an Assignment log dated on that date.
+                if (workOrderShipment != null && workOrderShipment.Shipment != null)
                 {
                     workOrderShipment.Shipment.LoadId = loadId;
                     if (shipmentDate.HasValue)

@@ -68,7 +68,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             return workOrderDatesForDaily.Where(w => configs.Contains(w.Type) && mode.Contains(w.Type) && (!configs[w.Type].First().HiddenArgs.Any(h => h.Branches.Count > 0 && h.Branches.Contains(w.BranchCode)) && !configs[w.Type].First().HiddenArgs.Any(h => h.WorkGroups.Count > 0 && h.WorkGroups.Contains(w.WorkGroup)) && !configs[w.Type].First().HiddenArgs.Any(h => h.WorkTypes.Count > 0 && h.WorkTypes.Contains(w.WorkType))))
                                 .Select(g => new DailyLoad() { Date = ((DateTime)g.Date).Date, Count = 1, HexColor = (configs.Contains(g.Type) ? configs[g.Type].First().Color.Color : null) })
                                 .Concat(invoiceDatesForDaily.Where(i => configs.Contains(i.Type) && mode.Contains(i.Type) && (!configs[i.Type].First().HiddenArgs.Any(h => h.Branches.Count > 0 && h.Branches.Contains(i.BranchCode)) && !configs[i.Type].First().HiddenArgs.Any(h => h.WorkGroups.Count > 0 && h.WorkGroups.Contains(i.WorkGroup)) && !configs[i.Type].First().HiddenArgs.Any(h => h.WorkTypes.Count > 0 && h.WorkTypes.Contains(i.WorkType))))
-                                .Select(g => new DailyLoad() { Date = ((DateTime)g.Date != defaultDate.Date ? (DateTime)g.Date : (DateTime)g.TransactionDate).Date, Count = 1, HexColor = (configs.Contains(g.Type) ? configs[g.Type].First().Color.Color : null) }))
+                                .Select(g => new DailyLoad() { Date = ((DateTime)g.Date != defaultDate.Date ? (DateTime)g.Date : (DateTime)(g.TransactionDate ?? g.Date)).Date, Count = 1, HexColor = (configs.Contains(g.Type) ? configs[g.Type].First().Color.Color : null) }))
                                 .GroupBy(d => d.Date).Select(g => new DailyLoad() { Date = g.Key, Count = g.Count(), HexColor = string.Join("-", configs.Where(c => mode.Contains(c.Key)).Select(c => c.Key == InvoiceType.Sale.ToString() && (context.InvoicesReadOnly.Any(i => i.BranchCode == user.BranchCode) || context.RentalsReadOnly.Any(r => r.BranchCode == user.BranchCode) || context.WorkOrdersReadOnly.Any(w => w.BranchCode == user.BranchCode))
                                     ? configs[c.Key].First().Color.Color
                                     : "00FF00")) }).ToList();
@@ -102,7 +102,7 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
 
                             return workOrderDatesForWeekly.Where(d => workOrderDatesForWeekly.Count > 0).Select(w => new DailyLoad() { Date = ((DateTime)w.Date).Date, Count = 1, HexColor = (configs.Contains(w.Type) ? configs[w.Type].First().Color.Color : null) })
                                 .Concat(rentalDatesForWeekly.Where(w => rentalDatesForWeekly.Count > 0).Select(r => new DailyLoad() { Date = ((DateTime)r.Date).Date, Count = 1, HexColor = (configs.Contains(r.Type) ? configs[r.Type].First().Color.Color : null) }))
-                                .Concat(invoiceDatesForWeekly1.Select(g => new DailyLoad() { Date = ((DateTime)g.Date != defaultDate.Date ? (DateTime)g.Date : (DateTime)g.TransactionDate).Date, Count = 1, HexColor = (configs.Contains(g.Type) ? configs[g.Type].First().Color.Color : null) }))
+                                .Concat(invoiceDatesForWeekly1.Select(g => new DailyLoad() { Date = ((DateTime)g.Date != defaultDate.Date ? (DateTime)g.Date : (DateTime)(g.TransactionDate ?? g.Date)).Date, Count = 1, HexColor = (configs.Contains(g.Type) ? configs[g.Type].First().Color.Color : null) }))
                                 .GroupBy(d => d.Date).Select(g => new DailyLoad() { Date = g.Key, Count = g.Count(), HexColor = string.Join("-", configs.Where(c => mode.Contains(c.Key)).Select(c => c.Key == InvoiceType.Sale.ToString() && (context.InvoicesReadOnly.Any(i => i.BranchCode == user.BranchCode) || context.RentalsReadOnly.Any(r => r.BranchCode == user.BranchCode) || context.WorkOrdersReadOnly.Any(w => w.BranchCode == user.BranchCode))
                                     ? configs[c.Key].First().Color.Color
                                     : "00FF00")) }).ToList();
@@ -374,13 +374,13 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
                             }
 
                             return wosForWeekly.Concat(ipsForWeekly).Concat(opsForWeekly).Concat(rpsForWeekly)
-                                .Where(t =>
+                                .Where(t => t.TransactionShipments.Count == 0 ||
                                     configs.Contains(t.TransactionShipments.FirstOrDefault()?.Type) &&
                                     mode.Contains(t.TransactionShipments.FirstOrDefault().Type) &&
                                     (
                                         !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.Branches.Any(b => t.TransactionShipments.Any(tr => tr.BranchCode == b))) &&
                                         !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.Customers.Any(c => t.TransactionShipments.Any(tr => tr.Customer.Code == c))) &&
-                                        !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.WorkTypes.Any(w => t.TransactionShipments.Any(tr => tr.IdNumber == t.TransactionShipments[0].IdNumber))) &&
+                                        !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.WorkTypes.Any(w => t.TransactionShipments.Any(tr => tr.WorkType == w))) &&
                                         !configs[t.TransactionShipments.FirstOrDefault().Type].First().HiddenArgs.Any(h => h.Products.Any(p => t.TransactionShipments.Any(tr => tr.Product.Code == p)))
                                     )
                                 )

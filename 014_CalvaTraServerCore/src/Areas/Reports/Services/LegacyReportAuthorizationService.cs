@@ -53,6 +53,11 @@ namespace CalvaTra.Server.Core.Areas.Reports.Services
 
             var report = await context.Reports.Include(r => r.CategoryLinks).FirstOrDefaultAsync(r => r.Id == reportId);
 
+            if (report == null)
+            {
+                return false;
+            }
+
             // A report with no category link gets a link that is never saved, so the category list
             // below holds one default CategoryId and is not empty.
             if (report.CategoryLinks.Count == 0)
@@ -458,12 +463,14 @@ namespace CalvaTra.Server.Core.Areas.Reports.Services
                 while (rawString.Length > 1)
                 {
                     // Report ids are packed as fixed two-character codes, e.g. "010203" gives
-                    // "01", "02", "03". Replace removes every copy of the taken pair, so a
-                    // repeated code is yielded once, and a single trailing character ends the loop
-                    // and is dropped.
+                    // "01", "02", "03". The pairs are taken in order and a repeated code is yielded
+                    // once; a single trailing character ends the loop and is dropped.
                     var id = rawString.Substring(0, 2);
-                    result.Add(id);
-                    rawString = rawString.Replace(id, "");
+                    if (!result.Contains(id))
+                    {
+                        result.Add(id);
+                    }
+                    rawString = rawString.Substring(2);
                 }
 
                 reportIds = result;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using CalvaTra.Server.Core.Areas.Identity.Services;
@@ -58,7 +59,12 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             user.PhoneNumber = input.PhoneNumber;
             user.DefaultCompanyId = input.DefaultCompanyId;
             // Saved through the user manager, which keeps the normalized name and e-mail (sign-in, look-ups) in step.
-            await userManager.UpdateAsync(user);
+            var updated = await userManager.UpdateAsync(user);
+
+            if (!updated.Succeeded)
+            {
+                throw new ArgumentException(string.Join(" ", updated.Errors.Select(e => e.Description)));
+            }
 
             return user;
         }
@@ -110,17 +116,19 @@ namespace CalvaTra.Server.Core.GraphQL.Mutations.Users
             User user = await context.Users.FirstOrDefaultAsync(u => u.Id == id);
             AuthorizationResult isSystemAdmin = await authorizationService.AuthorizeAsync(accessor.GetUser(), typeof(Mutations), "SystemAdmin");
 
+            IdentityResult changed;
+
             if (isSystemAdmin.Succeeded)
             {
                 var resetCode = await userManager.GeneratePasswordResetTokenAsync(user);
-                await userManager.ResetPasswordAsync(user, resetCode, password);
+                changed = await userManager.ResetPasswordAsync(user, resetCode, password);
             }
             else
             {
-                await userManager.ChangePasswordAsync(user, existingPassword, password);
+                changed = await userManager.ChangePasswordAsync(user, existingPassword, password);
             }
 
-            return Result.Ok();
+            return changed.Succeeded ? Result.Ok() : Result.NotOk();
         }
 
         [HotChocolate.Authorization.Authorize(Policy = "SystemAdmin")]
