@@ -76,43 +76,20 @@ namespace CalvaTra.Legacy.Tests
         {
             var ports = host.Host.Container.GetExportedValue<Ports>();
             var address = new IntPtr(0x5150);
-            var saved = new[] { "SOLMEREN Accounting.pdf", "Invoice 12.pdf" }.Select(name => Path.Combine(Directory.GetCurrentDirectory(), name)).ToArray();
+            var saved = new[] { "SOLMEREN Accounting.pdf", "Invoice 12.pdf", "Memo 1.pdf", "Memo 2.pdf", "Memo 3.pdf" }.Select(name => Path.Combine(Directory.GetCurrentDirectory(), name)).ToArray();
             Array.ForEach(saved, File.Delete);
             ports.Init(null, address);
             try
             {
                 ServerInterop.Print(address, Encoding.ASCII.GetBytes("\u001bP#Hello report\r\n\u001bPD"));
                 ServerInterop.Print(address, Encoding.ASCII.GetBytes("\u001bPNInvoice 12\rPage one\r\n\fPage two\r\n\u001bPD"));
-
-                Assert.Equal(new[] { 1, 2 }, saved.Select(path =>
-                {
-                    using var document = PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
-                    return document.PageCount;
-                }));
-            }
-            finally
-            {
-                ports.Stop(address);
-                Array.ForEach(saved, File.Delete);
-            }
-        }
-
-        [Fact]
-        public void PrintedStreamMayStartWithTextOrALineEnd()
-        {
-            var ports = host.Host.Container.GetExportedValue<Ports>();
-            var address = new IntPtr(0x5154);
-            var saved = new[] { "Memo 1.pdf", "Memo 2.pdf", "Memo 3.pdf" }.Select(name => Path.Combine(Directory.GetCurrentDirectory(), name)).ToArray();
-            Array.ForEach(saved, File.Delete);
-            ports.Init(null, address);
-            try
-            {
+                // A stream may also start with text, after a save or on a fresh port with a line end.
                 ServerInterop.Print(address, Encoding.ASCII.GetBytes("Opening line\r\n\u001bPNMemo 1\r\u001bPD"));
                 ServerInterop.Print(address, Encoding.ASCII.GetBytes("Page one\r\n\fPage two\r\n\u001bPNMemo 2\r\u001bPD"));
                 ports.Init(null, address);
                 ServerInterop.Print(address, Encoding.ASCII.GetBytes("\r\nAfter a blank line\r\n\u001bPNMemo 3\r\u001bPD"));
 
-                Assert.Equal(new[] { 1, 2, 1 }, saved.Select(path =>
+                Assert.Equal(new[] { 1, 2, 1, 2, 1 }, saved.Select(path =>
                 {
                     using var document = PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
                     return document.PageCount;
