@@ -68,11 +68,12 @@ namespace CalvaTra.Server.Core.GraphQL.Queries
             string warehouseAddress = $"{companyRecord?.StreetAddress} {companyZip?.City}, {companyZip?.State} {companyZip?.Id}";
             // The opening warehouse stop takes midnight of the earliest shipment date. A load with
             // no stops gets only the two warehouse stops, dated today.
-            var allLocations = new List<Coordinates>() { new Coordinates(warehouseLat, warehouseLong, locations.Select(c => c.Date.Date).DefaultIfEmpty(DateTime.Today).Min(), warehouseAddress) };
+            var shipmentDays = locations.Select(c => c.Date.Date).DefaultIfEmpty(DateTime.Today);
+            var allLocations = new List<Coordinates>() { new Coordinates(warehouseLat, warehouseLong, shipmentDays.Min(), warehouseAddress) };
             allLocations.AddRange(locations);
             // The closing stop lands at 23:59 of the latest shipment day, e.g. a last shipment
             // dated 2 pm on the 14th gives 23:59 on the 14th.
-            allLocations.Add(new Coordinates(warehouseLat, warehouseLong, locations.Select(c => c.Date.Date).DefaultIfEmpty(DateTime.Today).Max().AddHours(23).AddMinutes(59), warehouseAddress));
+            allLocations.Add(new Coordinates(warehouseLat, warehouseLong, shipmentDays.Max().AddHours(23).AddMinutes(59), warehouseAddress));
 
             // OrderBy is stable, so a stop dated exactly midnight on the first day stays after the
             // opening warehouse stop, and nothing can sort after the closing one at 23:59 of the
